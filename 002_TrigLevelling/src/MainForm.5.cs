@@ -1,0 +1,489 @@
+using log4net;
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Security.Principal;
+using System.Windows.Forms;
+using Brimeto.Ssi.Interfaces.Tilt;
+using TrigLevelling.Connection;
+using TrigLevelling.Models;
+using TrigLevelling.TieIn;
+namespace TrigLevelling
+{
+    public partial class MainForm : Form
+    {
+        private void UpdateUI()
+        {
+            _logger.Info("Update UI");
+            bool flag = _project == null;
+            bool flag2 = HasTieIn > 0;
+            bool flag3 = !flag && string.IsNullOrWhiteSpace(_project.FileName);
+            bool flag4 = _van1Angles == null;
+            bool flag5 = _van1Angles == null;
+            bool flag6 = _measureList == null;
+            // Only enabled rows count as active measures. A null list counts as zero.
+            int num = flag6 ? 0 : _measureList.Count((MeasureDataGridViewModel e) => e.Enabled);
+            bool flag7 = num > 2;
+            bool flag8 = num > 0;
+            _logger.Info("- IsProjectNull?: " + flag);
+            _logger.Info("- IsTieInAbove0?: " + flag2);
+            _logger.Info("- IsFileNameNull?: " + flag3);
+            _logger.Info("- IsVan1Face1Null?: " + flag4);
+            _logger.Info("- IsVan1Face2Null?: " + flag5);
+            _logger.Info("- IsMeasureListNull?: " + flag6);
+            _logger.Info("- IsMeasureListAbove2?: " + flag7);
+            _logger.Info("- IsMeasureListAbove0?: " + flag8);
+            _logger.Info("- ActiveMeasures: " + num);
+            MnItmDeleteLastHead.Enabled = !flag;
+            // Deleting the last setup is offered only when the project reports earlier setups.
+            MnItmDeleteLastSetup.Enabled = !flag && _project.AnyPreviousSetups;
+            MnItmPrint.Enabled = !flag && !flag3;
+            BtnTieIn.Enabled = !flag;
+            // Measuring is allowed only after at least one tie-in.
+            BtnMeasure.Enabled = !flag && flag2;
+            UpdateConnectionButtons();
+            // Save needs a project and a measurement list. While connecting it also needs round
+            // angles and more than two active measures; otherwise one active measure is enough.
+            BtnSave.Enabled = (!flag && ((_isConnecting && !flag4 && !flag5) || !_isConnecting) && !flag6 && ((_isConnecting && flag7) || (!_isConnecting && flag8)));
+        }
+
+        private void PrepareUI()
+        {
+            UpdateStopVisibility(b: true);
+            UpdateStopEnabled(b: true);
+            _stopPressed = false;
+            SetStatus("");
+        }
+
+        private void StoppedUI()
+        {
+            SetStatus("Measurement stopped");
+            StopTimer();
+            SetLblRed(LblTime);
+            UpdateUI();
+        }
+
+        private void SetLblDistRound()
+        {
+            if (_project != null)
+            {
+                LblDistRound.Text = _project.CurrentDist.ToString("0.000");
+                if (Project.PrintObservation != null)
+                {
+                    // The distance check passes when the total control value does not exceed the
+                    // criterion. An equal value is accepted.
+                    bool flag = Project.PrintObservation.DistanceControlValueTotal <= Project.PrintObservation.DistanceControlCriteria;
+                    _project.MathLog_Log("LblDistLabel\tCurrentDist\tControlVal\tControlCrit\tAccept");
+                    _project.MathLog_Log($"-----------\t\t{_project.CurrentDist:0.000}\t\t\t\t{Project.PrintObservation.DistanceControlValueTotal:0.000}\t\t\t\t{Project.PrintObservation.DistanceControlCriteria:0.000}\t\t\t\t{flag}");
+                    if (flag)
+                    {
+                        LblDistChk.Text = "OK";
+                        SetLblGreen(LblDistChk);
+                        SetLblGreen(LblDistRound);
+                    }
+                    else
+                    {
+                        LblDistChk.Text = "NOT OK";
+                        SetLblRed(LblDistChk);
+                        SetLblRed(LblDistRound);
+                    }
+                }
+                else
+                {
+                    // With no printed observation yet there is nothing to check against, so the
+                    // distance is shown green without a verdict.
+                    SetLblGreen(LblDistRound);
+                }
+            }
+        }
+
+        private void ResetUI()
+        {
+            DataGridClear();
+            PnlClosing.Visible = false;
+            LblResultLine.Text = "#";
+            SetLblGray(LblTime);
+            LblTime.Text = "00:00";
+            SetLblGray(LblHeight);
+            LblHeight.Text = "-";
+            SetLblGray(LblDist);
+            LblDist.Text = "-";
+            SetLblGray(LblSetups);
+            LblSetups.Text = "0";
+            ResetRoundData();
+            SetStatus("");
+        }
+
+        private void DisplayWaitCursor()
+        {
+            Cursor = Cursors.WaitCursor;
+        }
+
+        private void DisplayDefaultCursor()
+        {
+            Cursor = Cursors.Default;
+            dataGridMeasurements.Cursor = Cursor;
+        }
+
+        private void ToggleStatusLineVsBoxes(bool showBoxes)
+        {
+            StatusLayoutPanel.Visible = showBoxes;
+            LblResultLine.Visible = !showBoxes;
+        }
+
+        private void UpdateStatusBoxes()
+        {
+            try
+            {
+                string[] array = File.ReadAllLines(_project.FileName);
+                // An empty results file leaves the previous result line in place.
+                if (array.Length != 0)
+                {
+                    LblResultLine.Text = array.Last();
+                }
+            }
+            catch (Exception exception)
+            {
+                _logger.Error("Failed to update result line : " + exception.Message, exception);
+            }
+            try
+            {
+                // The per-project log holds the height on line one, the distance on line two and
+                // the setup count on line three. A missing file or a bad line is logged and leaves
+                // the boxes unchanged.
+                string[] array2 = File.ReadAllLines("C:/TrigLevelling/Results/Logs/" + Path.GetFileNameWithoutExtension(_project.FileName) + ".txt");
+                double num = double.Parse(array2[0]);
+                double num2 = double.Parse(array2[1]);
+                int num3 = int.Parse(array2[2]);
+                LblHeight.Text = $"{num:F5}";
+                LblDist.Text = $"{num2:F2}";
+                LblSetups.Text = $"{num3}";
+                SetLblGreen(LblHeight);
+                SetLblGreen(LblDist);
+                SetLblGreen(LblSetups);
+            }
+            catch (Exception exception2)
+            {
+                _logger.Error("Failed to update statusboxes : " + exception2.Message, exception2);
+            }
+        }
+
+        private void UpdateAngleRound()
+        {
+            if (_van1Angles != null && _van1Angles.Face1.Count > 0)
+            {
+                LblAngleRound.Text = _van1Angles.Face1[0].ToString("0.000");
+                // This is the distance of the face 1 angle from the nearer of 100 and 300, the two
+                // horizontal readings. Below 10 shows green, below 15 shows amber, and anything
+                // else shows red.
+                double num = Math.Min(Math.Abs(100.0 - _van1Angles.Face1[0]), Math.Abs(300.0 - _van1Angles.Face1[0]));
+                if (num < 10.0)
+                {
+                    SetLblGreen(LblAngleRound);
+                }
+                else if (num < 15.0)
+                {
+                    LblAngleRound.ForeColor = _mid;
+                }
+                else
+                {
+                    SetLblRed(LblAngleRound);
+                }
+            }
+        }
+
+        private void ResetRoundData()
+        {
+            SetLblGray(LblDistRound);
+            LblDistRound.Text = "-";
+            SetLblGray(LblDistChk);
+            LblDistChk.Text = "-";
+            SetLblGray(LblAngleRound);
+            LblAngleRound.Text = "-";
+        }
+
+        private void SetLblGray(Label lbl)
+        {
+            lbl.ForeColor = _gray;
+        }
+
+        private void SetLblRed(Label lbl)
+        {
+            lbl.ForeColor = _red;
+        }
+
+        private void SetLblGreen(Label lbl)
+        {
+            lbl.ForeColor = _green;
+        }
+
+        private void SetStatus(string text)
+        {
+            // Connection and tilt events can arrive on other threads, so updates are marshalled to
+            // the UI thread before they touch controls.
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action<string>(SetStatus), text);
+            }
+            else
+            {
+                ToolLblStatusText.Text = text;
+            }
+        }
+
+        private void SetTiltState(int sensorId, TiltState tiltState)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action<int, TiltState>(SetTiltState), sensorId, tiltState);
+                return;
+            }
+            // Any sensor id other than 1 is shown on the station 2 label.
+            ToolStripStatusLabel toolStripStatusLabel = ((sensorId == 1) ? ToolLblStation1TiltText : ToolLblStation2TiltText);
+            // Tilt states not listed here leave the label unchanged.
+            switch (tiltState)
+            {
+                case TiltState.TiltInRange:
+                    toolStripStatusLabel.ForeColor = _ok;
+                    toolStripStatusLabel.Text = "OK";
+                    break;
+                case TiltState.TiltNeedsCheck:
+                    toolStripStatusLabel.ForeColor = _mid;
+                    toolStripStatusLabel.Text = "Needs check";
+                    break;
+                case TiltState.TiltNeedsCalibration:
+                    toolStripStatusLabel.ForeColor = _mid;
+                    toolStripStatusLabel.Text = "Needs calibration";
+                    break;
+                case TiltState.TiltOutOfRange:
+                    toolStripStatusLabel.ForeColor = _bad;
+                    toolStripStatusLabel.Text = "Out of range";
+                    break;
+                case TiltState.NotKnown:
+                    toolStripStatusLabel.ForeColor = _down;
+                    toolStripStatusLabel.Text = "Unknown";
+                    break;
+            }
+            _logger.Debug($"State Sensor{sensorId}: " + tiltState);
+        }
+
+        private void SetStationStatus(int stationId)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action<int>(SetStationStatus), stationId);
+                return;
+            }
+            Brimeto.Ssi.Connection.ConnectionState connectionState = ((stationId == 1) ? Constants.Sensor1.ConnectionState : Constants.Sensor2.ConnectionState);
+            ToolStripStatusLabel toolStripStatusLabel = ((stationId == 1) ? ToolLblStation1Text : ToolLblStation2Text);
+            _logger.Info($"TotalStation {stationId}: " + connectionState);
+            switch (connectionState)
+            {
+                case Brimeto.Ssi.Connection.ConnectionState.DataLinkEstablished:
+                    toolStripStatusLabel.ForeColor = _ok;
+                    toolStripStatusLabel.Text = "Connected";
+                    break;
+                case Brimeto.Ssi.Connection.ConnectionState.Connecting:
+                    toolStripStatusLabel.ForeColor = _mid;
+                    toolStripStatusLabel.Text = "Connecting";
+                    break;
+                case Brimeto.Ssi.Connection.ConnectionState.Disconnecting:
+                    toolStripStatusLabel.ForeColor = _mid;
+                    toolStripStatusLabel.Text = "Disconnecting";
+                    break;
+                case Brimeto.Ssi.Connection.ConnectionState.Disconnected:
+                    toolStripStatusLabel.ForeColor = _bad;
+                    toolStripStatusLabel.Text = "Disconnected";
+                    break;
+                case Brimeto.Ssi.Connection.ConnectionState.DataLinkDown:
+                    toolStripStatusLabel.ForeColor = _down;
+                    toolStripStatusLabel.Text = "Link down";
+                    break;
+            }
+            UpdateConnectionButtons();
+        }
+
+        private void DataGridMeasurements_SelectionChanged(object sender, EventArgs e)
+        {
+            // The handler is detached while clearing so that ClearSelection does not raise this
+            // event again and recurse. This keeps the grid permanently unselected.
+            dataGridMeasurements.SelectionChanged -= DataGridMeasurements_SelectionChanged;
+            dataGridMeasurements.ClearSelection();
+            dataGridMeasurements.SelectionChanged += DataGridMeasurements_SelectionChanged;
+        }
+
+        private void DataGridMeasurements_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            try
+            {
+                // Header rows have a negative index and are left with default styling.
+                if (e.RowIndex >= 0 && _measureList != null)
+                {
+                    Color color = dataGridMeasurements.RowsDefaultCellStyle.ForeColor;
+                    Color color2 = dataGridMeasurements.RowsDefaultCellStyle.BackColor;
+                    Color color3 = Color.FromArgb(102, 102, 102);
+                    MeasureDataGridViewModel measureDataGridViewModel = _measureList[e.RowIndex];
+                    if (measureDataGridViewModel == null)
+                    {
+                        return;
+                    }
+                    if (measureDataGridViewModel.SumRow)
+                    {
+                        e.CellStyle.Font = new Font(dataGridMeasurements.RowsDefaultCellStyle.Font, FontStyle.Bold);
+                    }
+                    else if (e.ColumnIndex == dataGridMeasurements.Columns["HeightDiffVan1"].Index || e.ColumnIndex == dataGridMeasurements.Columns["HeightDiffVan2"].Index)
+                    {
+                        if (measureDataGridViewModel.Enabled && !measureDataGridViewModel.HeightDiffTolerable)
+                        {
+                            color = _red;
+                        }
+                        else if (!measureDataGridViewModel.Enabled && measureDataGridViewModel.HeightDiffTolerable)
+                        {
+                            color = color3;
+                        }
+                        else if (!measureDataGridViewModel.Enabled && !measureDataGridViewModel.HeightDiffTolerable)
+                        {
+                            color = Color.FromArgb(58, 148, 59, 65);
+                        }
+                    }
+                    else if (!measureDataGridViewModel.Enabled)
+                    {
+                        color = color3;
+                    }
+                    // Disabled non-sum rows get a light background across every column.
+                    if (!measureDataGridViewModel.Enabled && !measureDataGridViewModel.SumRow)
+                    {
+                        color2 = Color.FromArgb(240, 240, 240);
+                    }
+                    if (!measureDataGridViewModel.SumRow && e.ColumnIndex == dataGridMeasurements.Columns["AngleCheck"].Index)
+                    {
+                        e.CellStyle.Format = "0.0000";
+                    }
+                    e.CellStyle.ForeColor = color;
+                    e.CellStyle.BackColor = color2;
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private void DataGridMeasurements_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
+        {
+            // Defaulting to not handled lets the grid paint every cell that this method does not
+            // fully draw itself.
+            e.Handled = false;
+            if (e.RowIndex < 0)
+            {
+                return;
+            }
+            try
+            {
+                Color gridColor = dataGridMeasurements.GridColor;
+                Color backgroundColor = dataGridMeasurements.BackgroundColor;
+                Pen pen = new Pen(gridColor);
+                Pen pen2 = new Pen(backgroundColor);
+                MeasureDataGridViewModel measureDataGridViewModel = _measureList[e.RowIndex];
+                if (measureDataGridViewModel.SumRow)
+                {
+                    // Sum rows blank every cell except the average height difference by filling it
+                    // with the grid background, so only that total is drawn.
+                    if (e.ColumnIndex != dataGridMeasurements.Columns["HeightDiffAvg"].Index)
+                    {
+                        e.Graphics.FillRectangle(pen2.Brush, e.CellBounds.Left, e.CellBounds.Top, e.CellBounds.Width, e.CellBounds.Height);
+                        e.Handled = true;
+                    }
+                }
+                else if (e.ColumnIndex == dataGridMeasurements.Columns["scatterPlot"].Index)
+                {
+                    Color gray = Color.FromArgb(159, 159, 159);
+                    Color color2 = Color.FromArgb(179, 0, 0);
+                    Color color3 = Color.FromArgb(0, 115, 169);
+                    Color forestGreen = Color.FromArgb(226, 244, 230);
+                    Color mistyRose = Color.FromArgb(244, 214, 217);
+                    Color firebrick = Color.FromArgb(176, 0, 0);
+                    Color arrowGreen = Color.FromArgb(31, 169, 29);
+                    Pen pen3 = new Pen(color3);
+                    Pen pen4 = new Pen(forestGreen);
+                    Pen pen5 = new Pen(mistyRose);
+                    Pen pen6 = new Pen(firebrick);
+                    Pen pen7 = new Pen(arrowGreen);
+                    if (measureDataGridViewModel != null && !measureDataGridViewModel.SumRow)
+                    {
+                        int dotSize = 12;
+                        double num = e.CellBounds.Left - 1 + e.CellBounds.Width / 2;
+                        double num2 = (Init.UsePrecision ? Init.HeightDevCheckConstantPrec : Init.HeightDevCheckConstant);
+                        // The deviation is expressed as a percentage of the height tolerance,
+                        // which is the precision constant when precision mode is on. Example: a
+                        // deviation of -0.5 against a tolerance of 2.0 gives 25.
+                        double num3 = Math.Abs(measureDataGridViewModel.HeightDiffAvgDev / num2 * 100.0);
+                        // A quarter of the cell width on each side of the centre marks the
+                        // tolerance band, so a deviation equal to the tolerance lands exactly on a
+                        // red boundary line.
+                        double num4 = e.CellBounds.Width / 4;
+                        // The dot moves left of the centre for a negative deviation and right for
+                        // a positive one. Example: cell width 200 gives a band of 50 px, and 25
+                        // percent puts the dot 12.5 px from the centre.
+                        double num5 = ((measureDataGridViewModel.HeightDiffAvgDev == 0.0) ? num : ((measureDataGridViewModel.HeightDiffAvgDev < 0.0) ? (num - num4 / 100.0 * num3) : (num + num4 / 100.0 * num3)));
+                        // Out-of-tolerance dots turn red and are only clamped to the cell edges,
+                        // leaving half the dot size of margin, so they stay visible outside the
+                        // band.
+                        if (!measureDataGridViewModel.HeightDevTolerable)
+                        {
+                            pen3.Color = color2;
+                            if (num5 > (double)e.CellBounds.Right - (double)dotSize / 2.0)
+                            {
+                                num5 = (double)e.CellBounds.Right - (double)dotSize / 2.0;
+                            }
+                            else if (num5 < (double)e.CellBounds.Left + (double)dotSize / 2.0)
+                            {
+                                num5 = (double)e.CellBounds.Left + (double)dotSize / 2.0;
+                            }
+                        }
+                        else if (num5 > num + num4 + (double)dotSize / 2.0)
+                        {
+                            num5 = num + num4 - (double)dotSize / 2.0;
+                        }
+                        else if (num5 < num - num4 - (double)dotSize / 2.0)
+                        {
+                            num5 = num - num4 + (double)dotSize / 2.0;
+                        }
+                        if (!measureDataGridViewModel.Enabled)
+                        {
+                            pen3.Color = gray;
+                        }
+                        // The cell is drawn as a rose outer zone, a green band of twice the
+                        // quarter width, a green centre line and red band edges. The dot is drawn
+                        // last so it sits on top.
+                        e.Graphics.FillRectangle(pen5.Brush, e.CellBounds.Left, e.CellBounds.Top, (int)(e.CellBounds.Width / 2 - num4), e.CellBounds.Height);
+                        e.Graphics.FillRectangle(pen4.Brush, (int)(num - num4), e.CellBounds.Top, (int)(2.0 * num4), e.CellBounds.Height);
+                        e.Graphics.FillRectangle(pen5.Brush, (int)(num + num4), e.CellBounds.Top, e.CellBounds.Right - (int)(e.CellBounds.Width / 2 + num4), e.CellBounds.Height);
+                        e.Graphics.DrawLine(pen7, (int)num, e.CellBounds.Top, (int)num, e.CellBounds.Bottom);
+                        e.Graphics.DrawLine(pen6, (int)(num - num4), e.CellBounds.Top, (int)(num - num4), e.CellBounds.Bottom);
+                        e.Graphics.DrawLine(pen6, (int)(num + num4), e.CellBounds.Top, (int)(num + num4), e.CellBounds.Bottom);
+                        e.Graphics.FillEllipse(pen3.Brush, (int)(num5 - (double)dotSize / 2.0), e.CellBounds.Top + e.CellBounds.Height / 2 - dotSize / 2, dotSize, dotSize);
+                    }
+                    // The bottom and right grid lines are drawn by hand because the cell is marked
+                    // as handled and the default painting is skipped.
+                    e.Graphics.DrawLine(pen, e.CellBounds.Left, e.CellBounds.Bottom - 1, e.CellBounds.Right - 1, e.CellBounds.Bottom - 1);
+                    e.Graphics.DrawLine(pen, e.CellBounds.Right - 1, e.CellBounds.Top, e.CellBounds.Right - 1, e.CellBounds.Bottom);
+                    e.Handled = true;
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+    }
+}

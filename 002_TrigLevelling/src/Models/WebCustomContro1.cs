@@ -1,0 +1,36 @@
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.Diagnostics;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace TrigLevelling.Models
+{
+    [DefaultProperty("Text")]
+    [ToolboxData("<{0}:WebCustomContro1 runat=server></{0}:WebCustomContro1>")]
+    public class WebCustomContro1 : WebControl
+    {
+        [Bindable(true)]
+        [Category("Appearance")]
+        [DefaultValue("")]
+        [Localizable(true)] 
+        public WebCustomContro1()
+        {
+            // Opens index.html from the application folder with its default handler each time an
+            // instance is created.
+            Process.Start(string.Format("{0}\\index.html", Application.StartupPath));
+        }
+
+        public string Text
+        {
+            // Missing or non-string view state reads as an empty string, never null.
+            get => ViewState["Text"] as string ?? string.Empty;
+            set => ViewState["Text"] = value;
+        }
+
+        protected override void RenderContents(HtmlTextWriter output)
+        {
+            output.Write(Text);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Brimeto
+{
+    class LicenseException : Exception
+    {
+        public LicenseException(string message) : base(message) { }
+        public LicenseException(string message, Exception innerException) : base(message, innerException) { }
+    }
+}
