@@ -515,10 +515,7 @@ namespace TrigLevelling
                 ResetUI();
                 _project = new Project(fdlg.FileName);
                 LblTitleText.Text = StringExtensions.FirstLetterToUpper(fdlg.FileName);
-                // The file name is taken from the fourth path segment, so this assumes the result
-                // file sits exactly three folders deep, for example C:\a\b\name.txt.
-                string[] temp = fdlg.FileName.Split('\\');
-                var filename = Regex.Split(temp[3], ".txt")[0];
+                var filename = Path.GetFileNameWithoutExtension(fdlg.FileName);
                 // The companion log file has the same base name in the results log folder and is
                 // read by fixed line positions.
                 string rowFile = Resources.ResultsLogFolder + filename + ".txt";
@@ -847,8 +844,27 @@ namespace TrigLevelling
             var readFile = new StreamReader(_project.FileName);
             PrintDocument p = new PrintDocument();
             p.DocumentName = _project.FileName;
+            p.PrintPage += (s, ev) => PrintLines(readFile, ev);
             p.Print();
             readFile.Close();
+        }
+
+        /// <summary>
+        /// Prints the reader's lines from the top margin down, and asks for another page while
+        /// lines are left.
+        /// </summary>
+        internal static void PrintLines(StreamReader reader, PrintPageEventArgs e)
+        {
+            float y = e.MarginBounds.Top;
+            float lineHeight = DefaultFont.GetHeight(e.Graphics);
+            string line;
+            while (y + lineHeight <= e.MarginBounds.Bottom && (line = reader.ReadLine()) != null)
+            {
+                e.Graphics.DrawString(line, DefaultFont, System.Drawing.Brushes.Black, e.MarginBounds.Left, y);
+                y += lineHeight;
+            }
+
+            e.HasMorePages = reader.Peek() != -1;
         }
 
         private void UpdateStopVisibility(bool visible)

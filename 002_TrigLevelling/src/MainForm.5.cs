@@ -153,7 +153,7 @@ namespace TrigLevelling
                 // The per-project log holds the height on line one, the distance on line two and
                 // the setup count on line three. A missing file or a bad line is logged and leaves
                 // the boxes unchanged.
-                string[] array2 = File.ReadAllLines("C:/TrigLevelling/Results/Logs/" + Path.GetFileNameWithoutExtension(_project.FileName) + ".txt");
+                string[] array2 = File.ReadAllLines(Properties.Resources.ResultsLogFolder + Path.GetFileNameWithoutExtension(_project.FileName) + ".txt");
                 double num = double.Parse(array2[0]);
                 double num2 = double.Parse(array2[1]);
                 int num3 = int.Parse(array2[2]);

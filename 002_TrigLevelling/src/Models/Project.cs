@@ -440,8 +440,7 @@ namespace TrigLevelling.Models
         // Gets the id of the last connected van
         public int FindVanID()
         {
-            string[] strFileNameTemp = FileName.Split('\\');
-            string fileName = System.Text.RegularExpressions.Regex.Split(strFileNameTemp[3], ".txt")[0];
+            string fileName = Path.GetFileNameWithoutExtension(FileName);
             string[] lines = File.ReadAllLines(Resources.ResultsLogFolder + fileName + ".txt");
             int totalConnections = int.Parse(lines[2]);
             int lastConnection = int.Parse(lines[7]);
@@ -711,16 +710,15 @@ namespace TrigLevelling.Models
         }
 
         /// <summary>
-        /// Builds the summary that the finish dialog shows. Any failure, such as a missing log or a
-        /// path with fewer than four segments, returns the text built so far.
+        /// Builds the summary that the finish dialog shows. Any failure, such as a missing log,
+        /// returns the text built so far.
         /// </summary>
         public string PrintFinalizeToScreen()
         {
             string txt = "";
             try
             {
-                string[] strFileNameTemp = FileName.Split('\\');
-                string fileName = System.Text.RegularExpressions.Regex.Split(strFileNameTemp[3], ".txt")[0];
+                string fileName = Path.GetFileNameWithoutExtension(FileName);
                 string[] lines = File.ReadAllLines(Resources.ResultsLogFolder + fileName + ".txt");
 
                 txt += "Result:  \r\n";
@@ -1336,8 +1334,7 @@ namespace TrigLevelling.Models
         {
             try
             {
-                string[] strFileNameTemp = file.Split('\\');
-                string fileName = System.Text.RegularExpressions.Regex.Split(strFileNameTemp[3], ".txt")[0];
+                string fileName = Path.GetFileNameWithoutExtension(file);
                 string[] lines = File.ReadAllLines(Resources.ResultsLogFolder + fileName + ".txt");
                 using (FileStream stream = new FileStream(file, FileMode.Append, FileAccess.Write))
                 using (StreamWriter writer = new StreamWriter(stream))
