@@ -1,7 +1,6 @@
 using log4net;
 using System;
 using System.ComponentModel;
-using System.Data;
 using System.Linq;
 using System.Media;
 using System.Net.NetworkInformation;
@@ -12,7 +11,6 @@ using Timer = System.Timers.Timer;
 using TrigLevelling.Models;
 using TrigLevelling.Properties;
 using Brimeto.Ssi;
-using Brimeto.Ssi.Core;
 using Brimeto.Ssi.Interfaces;
 using Brimeto.Ssi.Interfaces.Tilt;
 using Brimeto.Ssi.Interfaces.TotalStation;

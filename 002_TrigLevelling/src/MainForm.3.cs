@@ -10,10 +10,8 @@ using System.Web;
 using System.Windows.Forms;
 using Brimeto.Ssi; // Base
 using Brimeto.Ssi.Connection;
-using Brimeto.Ssi.CoordinateReferenceSystems.CoordinateOperations;
 using Brimeto.Ssi.Driver; // Driver
 using Brimeto.Ssi.Interfaces.Tilt;
-using Brimeto.Ssi.Interfaces.TotalStation.FineAdjust; // Fine adjust
 using Brimeto.Ssi.Interfaces.TotalStation.Observations; // Measures
 using Brimeto.Ssi.Interfaces.TotalStation.Search; // Find target
 using Brimeto.Ssi.Interfaces.TotalStation.Targets;

@@ -3,10 +3,7 @@
 using Brimeto.Csi.Licensing;
 using Brimeto.Ssi;
 using Brimeto.Ssi.Connection;
-using Brimeto.Ssi.Core;
-using Brimeto.Ssi.Integration;
 using Brimeto.Ssi.Interfaces;
-using Brimeto.Ssi.Interfaces.TotalStation.Measure;
 using Brimeto.Ssi.Interfaces.TotalStation.Search;
 using Brimeto.Ssi.Interfaces.TotalStation.Targets;
 using Brimeto.Ssi.Interfaces.Vision;
