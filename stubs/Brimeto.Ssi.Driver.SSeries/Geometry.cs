@@ -25,7 +25,9 @@ namespace Brimeto.Ssi.Driver.SSeries
         /// <summary>The geometry for the port, or null when the file has no section for it.</summary>
         public static Geometry Read(int port)
         {
-            string path = Path.Combine(Path.GetDirectoryName(typeof(Geometry).Assembly.Location), "geometry.ini");
+            // CodeBase is where the driver was loaded from, also when the host runs a shadow copy of it.
+            string driverFolder = Path.GetDirectoryName(new Uri(typeof(Geometry).Assembly.CodeBase).LocalPath);
+            string path = Path.Combine(driverFolder, "geometry.ini");
             var values = new Dictionary<string, double>();
             string section = null;
             foreach (string fileLine in File.ReadAllLines(path))
