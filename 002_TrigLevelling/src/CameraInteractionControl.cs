@@ -202,9 +202,9 @@ namespace TrigLevelling
             foreach (var point in _points)
             {
                 SurveyAngles.AnglesToPoint(point.HorizontalAngle, point.VerticalAngle, point.SlopeDistance,
-                    ref hoz, ref ver, ref distance);
+                    out hoz, out ver, out distance);
 
-                _calibration.PointToPixel(hoz, ver, distance, ref x, ref y);
+                _calibration.PointToPixel(hoz, ver, distance, out x, out y);
 
                 // PointToPixel yields fractions of the frame, scaled here to pixels; for example
                 // 0.5, 0.25 on a 640 by 480 frame gives pixel 320, 120.

@@ -18,7 +18,7 @@ using Brimeto.Ssi.Interfaces.TotalStation.Observations; // Measures
 using Brimeto.Ssi.Interfaces.TotalStation.Search; // Find target
 using Brimeto.Ssi.Interfaces.TotalStation.Targets;
 using Brimeto.Ssi.Interfaces.TotalStation;
-using static TrigLevelling.Models.Constants;
+using static TrigLevelling.Constants;
 using TrigLevelling.Models;
 using System.Runtime.ExceptionServices;
 using System.Security.Policy;

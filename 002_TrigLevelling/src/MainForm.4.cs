@@ -29,7 +29,6 @@ using TrigLevelling.Helper;
 using TrigLevelling.Models;
 using TrigLevelling.Properties;
 using AngleFaces = TrigLevelling.Models.AngleFaces;
-using Measurement = TrigLevelling.Models.Measurement;
 using StringExtensions = TrigLevelling.Models.StringExtensions;
 using System.Runtime.InteropServices.ComTypes;
 
@@ -427,7 +426,7 @@ namespace TrigLevelling
 
                 _isSaving = false;
                 // Every successful save flips the direction between Forward and Backwards.
-                Direction = Direction == Direction.Forward ? Direction.Backwards : Direction.Forward;
+                Direction = Direction == Direction.Forwards ? Direction.Backwards : Direction.Forwards;
                 SetStatus("Observation saved");
                 ResetRoundData();
                 DataGridClear();
@@ -534,7 +533,7 @@ namespace TrigLevelling
                     var direction = int.TryParse(rowData[6], out directionNum)
                         ? directionNum
                         : (int)Enum.Parse(typeof(Direction), rowData[6]);
-                    Direction = direction == 0 ? Direction.Backwards : Direction.Forward;
+                    Direction = direction == 0 ? Direction.Backwards : Direction.Forwards;
                     HasTieIn = rowData[4].ToString() == "0" ? 0 : 1;
                     // A finalized project has no tie-in left to continue, so HasTieIn is forced
                     // back to 0.
@@ -742,7 +741,7 @@ namespace TrigLevelling
             PnlClosing.Visible = false;
             TieIn = new Connection();
             // An even tie-in count means Forward and an odd count means Backwards.
-            Direction = HasTieIn % 2 == 0 ? Direction.Forward : Direction.Backwards;
+            Direction = HasTieIn % 2 == 0 ? Direction.Forwards : Direction.Backwards;
             var raw = new Connection();
             raw.ReadRawFile(Direction);
             _isConnecting = true;

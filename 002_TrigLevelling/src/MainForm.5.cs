@@ -7,9 +7,7 @@ using System.Linq;
 using System.Security.Principal;
 using System.Windows.Forms;
 using Brimeto.Ssi.Interfaces.Tilt;
-using TrigLevelling.Connection;
 using TrigLevelling.Models;
-using TrigLevelling.TieIn;
 namespace TrigLevelling
 {
     public partial class MainForm : Form
@@ -51,8 +49,8 @@ namespace TrigLevelling
 
         private void PrepareUI()
         {
-            UpdateStopVisibility(b: true);
-            UpdateStopEnabled(b: true);
+            UpdateStopVisibility(visible: true);
+            UpdateStopEnabled(enabled: true);
             _stopPressed = false;
             SetStatus("");
         }

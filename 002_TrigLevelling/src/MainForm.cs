@@ -5,6 +5,7 @@ namespace TrigLevelling
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Diagnostics;
+    using System.Drawing;
     using System.Linq;
     using System.Reflection;
     using System.Threading;
@@ -34,6 +35,19 @@ namespace TrigLevelling
         private double _rawDistanceVan1 = 0, _rawDistanceVan2 = 0;
         private Project _project;
         public static Connection TieIn;
+        public static int HasTieIn;
+        public static int SignedFromVan;
+        public static Enums.Direction Direction;
+        public static bool TieInOpen;
+
+        private static readonly ILog _logger = LogManager.GetLogger(typeof(MainForm));
+        private readonly Color _ok = Color.FromArgb(31, 169, 29);
+        private readonly Color _bad = Color.FromArgb(176, 0, 0);
+        private readonly Color _mid = Color.FromArgb(230, 140, 0);
+        private readonly Color _down = Color.FromArgb(102, 102, 102);
+        private readonly Color _gray = Color.FromArgb(159, 159, 159);
+        private readonly Color _red = Color.FromArgb(176, 0, 0);
+        private readonly Color _green = Color.FromArgb(31, 169, 29);
 
         private DateTime _startInterval;
         public static int VanId { get; private set; }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TrigLevelling.Enums;
+using TrigLevelling.Models;
 
 namespace TrigLevelling
 {
