@@ -6,6 +6,7 @@ using System.IO.Ports;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using TrigLevelling.Enums;
+using TrigLevelling.Models;
 
 namespace TrigLevelling
 {

@@ -24,8 +24,6 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using TrigLevelling.Enums;
 using TrigLevelling.Forms;
-using TrigLevelling.HandlerClasses;
-using TrigLevelling.Helper;
 using TrigLevelling.Models;
 using TrigLevelling.Properties;
 using AngleFaces = TrigLevelling.Models.AngleFaces;

@@ -26,6 +26,7 @@ namespace TrigLevelling.Tests
             var previousFolder = Environment.CurrentDirectory;
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             File.Copy("Init.txt", Resources.IniFilePath, true);
+            var earlierMaps = Application.OpenForms.OfType<Browser>().ToList();
             var log = new MemoryAppender();
             BasicConfigurator.Configure(log);
             // Message boxes (a missing thermometer or GPS receiver) would wait for a click.
@@ -41,13 +42,13 @@ namespace TrigLevelling.Tests
                     Assert.Equal("Disconnected", Field<ToolStripStatusLabel>(main, "ToolLblStation2Text").Text);
                     var columns = Field<DataGridView>(main, "dataGridMeasurements").Columns.Cast<DataGridViewColumn>().Select(c => c.Name).OrderBy(n => n);
                     Assert.Equal(new[] { "AngleCheck", "Enabled", "HeightDiffAvg", "HeightDiffAvgDev", "HeightDiffVan1", "HeightDiffVan2", "scatterPlot" }, columns);
-                    Assert.Single(Application.OpenForms.OfType<Browser>());
+                    Assert.Single(Application.OpenForms.OfType<Browser>().Except(earlierMaps));
                 }
             }
             finally
             {
                 closer.Dispose();
-                Application.OpenForms.OfType<Browser>().ToList().ForEach(b => b.Close());
+                Application.OpenForms.OfType<Browser>().Except(earlierMaps).ToList().ForEach(b => b.Close());
                 Environment.CurrentDirectory = previousFolder;
             }
         }
