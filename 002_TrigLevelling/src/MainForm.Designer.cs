@@ -212,8 +212,15 @@ namespace TrigLevelling
             this.dataGridMeasurements.RowHeadersVisible = false;
             this.dataGridMeasurements.BackgroundColor = SystemColors.Window;
             // Mono names generated columns by their display name; the code looks them up by the
-            // property name, as the Windows grid names them.
-            this.dataGridMeasurements.ColumnAdded += (sender, e) => e.Column.Name = e.Column.DataPropertyName == "" ? e.Column.Name : e.Column.DataPropertyName;
+            // property name, as the Windows grid names them, and the header keeps the display name.
+            this.dataGridMeasurements.ColumnAdded += (sender, e) =>
+            {
+                if (e.Column.DataPropertyName != "")
+                {
+                    e.Column.HeaderText = e.Column.Name;
+                    e.Column.Name = e.Column.DataPropertyName;
+                }
+            };
             this.panel15.Controls.Add(this.dataGridMeasurements);
             //
             // MainForm
