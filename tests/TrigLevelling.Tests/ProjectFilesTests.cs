@@ -14,46 +14,7 @@ namespace TrigLevelling.Tests
 {
     public class ProjectFilesTests
     {
-        /// <summary>
-        /// Answers the program's modal dialogs from a timer that ticks inside their message loop:
-        /// a StartPrompt or FinishPrompt gets the given fields and OK, any other modal form (a
-        /// message box) is closed and its caption kept.
-        /// </summary>
-        private sealed class DialogAnswers : IDisposable
-        {
-            private readonly Timer _timer = new Timer { Interval = 50 };
-            private readonly HashSet<Form> _answered = new HashSet<Form>();
-            public readonly List<string> Closed = new List<string>();
-
-            public DialogAnswers(params (string Control, string Text)[] fields)
-            {
-                _timer.Tick += (sender, e) =>
-                {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                    {
-                        if (!form.Visible || !form.Modal || !_answered.Add(form)) continue;
-                        if (form is StartPrompt || form is FinishPrompt)
-                        {
-                            foreach (var field in fields) form.Controls.Find(field.Control, true)[0].Text = field.Text;
-                            ((Button)form.Controls.Find("BtnOk", true)[0]).PerformClick();
-                        }
-                        else
-                        {
-                            Closed.Add(form.Text);
-                            form.Close();
-                        }
-                    }
-                };
-                _timer.Start();
-            }
-
-            public void Dispose() => _timer.Dispose();
-        }
-
         private static string NewName() => "h4" + Guid.NewGuid().ToString("N").Substring(0, 8);
-
-        private static object Member(MainForm form, string name) =>
-            typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 
         /// <summary>
         /// Runs New from the menu with the prompt answered. The sensors are cleared and the driver
@@ -73,8 +34,8 @@ namespace TrigLevelling.Tests
                     Constants.Sensor1 = null;
                     Constants.Sensor2 = null;
                     Constants.DriverAssemblyPath = "missing.dll";
-                    typeof(MainForm).GetMethod("MnItmNew_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { null, EventArgs.Empty });
-                    return ((Project)Member(main, "_project"), ((Label)Member(main, "LblTitleText")).Text, answers.Closed);
+                    ProgramMembers.Click(main, "MnItmNew_Click");
+                    return (ProgramMembers.Field<Project>(main, "_project"), ProgramMembers.Field<Label>(main, "LblTitleText").Text, answers.Closed);
                 }
                 finally
                 {

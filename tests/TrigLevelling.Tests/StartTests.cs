@@ -17,9 +17,6 @@ namespace TrigLevelling.Tests
     [Collection("Program working folder")]
     public class StartTests
     {
-        private static T Field<T>(MainForm form, string name) =>
-            (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-
         [Fact]
         public void MainForm_StartsWithBothStationsDisconnected_TheGridColumns_AndTheMapWindow()
         {
@@ -38,9 +35,9 @@ namespace TrigLevelling.Tests
                 using (var main = new MainForm())
                 {
                     Assert.Contains(log.GetEvents(), e => e.RenderedMessage == "Initialization succesful");
-                    Assert.Equal("Disconnected", Field<ToolStripStatusLabel>(main, "ToolLblStation1Text").Text);
-                    Assert.Equal("Disconnected", Field<ToolStripStatusLabel>(main, "ToolLblStation2Text").Text);
-                    var columns = Field<DataGridView>(main, "dataGridMeasurements").Columns.Cast<DataGridViewColumn>().Select(c => c.Name).OrderBy(n => n);
+                    Assert.Equal("Disconnected", ProgramMembers.Field<ToolStripStatusLabel>(main, "ToolLblStation1Text").Text);
+                    Assert.Equal("Disconnected", ProgramMembers.Field<ToolStripStatusLabel>(main, "ToolLblStation2Text").Text);
+                    var columns = ProgramMembers.Field<DataGridView>(main, "dataGridMeasurements").Columns.Cast<DataGridViewColumn>().Select(c => c.Name).OrderBy(n => n);
                     Assert.Equal(new[] { "AngleCheck", "Enabled", "HeightDiffAvg", "HeightDiffAvgDev", "HeightDiffVan1", "HeightDiffVan2", "scatterPlot" }, columns);
                     Assert.Single(Application.OpenForms.OfType<Browser>().Except(earlierMaps));
                 }

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace TrigLevelling.Tests
+{
+    /// <summary>
+    /// Answers the program's modal dialogs from a timer that ticks inside their message loop:
+    /// a StartPrompt or FinishPrompt gets the given fields and OK, any other modal form (a
+    /// message box) is closed and its caption kept.
+    /// </summary>
+    internal sealed class DialogAnswers : IDisposable
+    {
+        private readonly Timer _timer = new Timer { Interval = 50 };
+        private readonly HashSet<Form> _answered = new HashSet<Form>();
+        public readonly List<string> Closed = new List<string>();
+
+        public DialogAnswers(params (string Control, string Text)[] fields)
+        {
+            _timer.Tick += (sender, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (!form.Visible || !form.Modal || !_answered.Add(form)) continue;
+                    if (form is StartPrompt || form is FinishPrompt)
+                    {
+                        foreach (var field in fields) form.Controls.Find(field.Control, true)[0].Text = field.Text;
+                        ((Button)form.Controls.Find("BtnOk", true)[0]).PerformClick();
+                    }
+                    else
+                    {
+                        Closed.Add(form.Text);
+                        form.Close();
+                    }
+                }
+            };
+            _timer.Start();
+        }
+
+        public void Dispose() => _timer.Dispose();
+    }
+
+    /// <summary>The program's own members, reached as its windows reach them.</summary>
+    internal static class ProgramMembers
+    {
+        private const BindingFlags Flags = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+
+        public static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, Flags).GetValue(owner);
+
+        /// <summary>Runs a control's event handler, as a click on it does.</summary>
+        public static void Click(object owner, string handler) =>
+            owner.GetType().GetMethod(handler, Flags).Invoke(owner, new object[] { null, EventArgs.Empty });
+    }
+}
