@@ -320,14 +320,8 @@ namespace TrigLevelling.Models
                         Init.TargetHeightVan2, Init.EarthCurvation);
                     angleDiffVan2.Add(angleCorrection2);
 
-                    // The two lists grow only for enabled rounds, so they are shorter than i + 1
-                    // once any round has been skipped. From that point on, no more mean sights are
-                    // added.
-                    if (heightsDifVan1.Count > i && heightsDifVan2.Count > i)
-                    {
-                        double meanSight = MeasureRound.GetMeanSight(heightsDifVan1[i], heightsDifVan2[i]);
-                        meanSights.Add(meanSight);
-                    }
+                    double meanSight = MeasureRound.GetMeanSight(heightDifVan1, heightDifVan2);
+                    meanSights.Add(meanSight);
                 }
             }
 
