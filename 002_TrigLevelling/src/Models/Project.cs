@@ -1582,7 +1582,8 @@ namespace TrigLevelling.Models
                     
                     MathLog.WriteLine("\n\n");
                     
-                    // Print computed AngleDifferences for each round
+                    // Print computed AngleDifferences for each round; the lists hold enabled rounds only
+                    int enabled = 0;
                     for (int i = 0; i < PrintObservation.Rounds.Count; i++)
                     {
                         MeasureRound round = PrintObservation.Rounds[i];
@@ -1602,11 +1603,11 @@ namespace TrigLevelling.Models
                             MathLog.WriteLine($"Van2 - Angle2: {round.Van2.Face2}");
 
                             MathLog.WriteLine($"");
-                            MathLog.WriteLine($"Van1 - AngleDiff: {angleDifferencesVan1[i]}");
-                            MathLog.WriteLine($"Van2 - AngleDiff: {angleDifferencesVan2[i]}");
+                            MathLog.WriteLine($"Van1 - AngleDiff: {angleDifferencesVan1[enabled]}");
+                            MathLog.WriteLine($"Van2 - AngleDiff: {angleDifferencesVan2[enabled]}");
 
                             MathLog.WriteLine($"");
-                            MathLog.WriteLine($"AngleDiff: {_anglesDifferences[i]}");
+                            MathLog.WriteLine($"AngleDiff: {_anglesDifferences[enabled++]}");
                             
                             MathLog.WriteLine($"\n");
                         }
