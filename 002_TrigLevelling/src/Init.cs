@@ -97,16 +97,16 @@ namespace TrigLevelling
         public static string SerialVan2 { get; private set; } = string.Empty;
         #endregion
         readonly static ILog _logger = LogManager.GetLogger(typeof(Init));
-        public Init()
+        public Init(bool reset = false)
         {
             InitializeComponent();
-            ShowVaribles();
+            ShowVaribles(reset);
         }
-        void ShowVaribles()
+        void ShowVaribles(bool reset = false)
         {
             // The file is read again each time the fields are filled, so the form shows the saved
-            // file rather than earlier in-memory changes.
-            SetVariables(false);
+            // file (the original one on reset) rather than earlier in-memory changes.
+            SetVariables(reset);
 
             TbTargetIdVan1.Text = TargetIdVan1.ToString();
             TbSerialVan1.Text = SerialVan1;

@@ -723,7 +723,7 @@ namespace TrigLevelling
         {
             _logger.Info("Pressed - MnItmResetInit");
             Init.SetVariables(true);
-            Init init = new Init();
+            Init init = new Init(true);
             init.Show();
         }
 
