@@ -53,4 +53,28 @@ namespace TrigLevelling.Tests
         public static void Click(object owner, string handler) =>
             owner.GetType().GetMethod(handler, Flags).Invoke(owner, new object[] { null, EventArgs.Empty });
     }
+
+    /// <summary>
+    /// Answers the program's next file dialog (under Mono a modal form) with a path and Open.
+    /// Start it before a DialogAnswers: its timer then ticks first.
+    /// </summary>
+    internal sealed class FileDialogAnswer : IDisposable
+    {
+        private readonly Timer _timer = new Timer { Interval = 10 };
+
+        public FileDialogAnswer(string path)
+        {
+            _timer.Tick += (sender, e) =>
+            {
+                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal && f.Controls.OfType<ComboBox>().Any());
+                if (form == null) return;
+                _timer.Stop();
+                form.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                form.AcceptButton.PerformClick();
+            };
+            _timer.Start();
+        }
+
+        public void Dispose() => _timer.Dispose();
+    }
 }
