@@ -211,6 +211,7 @@ namespace TrigLevelling
             this.dataGridMeasurements.ReadOnly = true;
             this.dataGridMeasurements.RowHeadersVisible = false;
             this.dataGridMeasurements.BackgroundColor = SystemColors.Window;
+            this.dataGridMeasurements.RowsDefaultCellStyle = new DataGridViewCellStyle { BackColor = SystemColors.Window, ForeColor = SystemColors.ControlText, Font = Control.DefaultFont };
             // Mono names generated columns by their display name; the code looks them up by the
             // property name, as the Windows grid names them, and the header keeps the display name.
             this.dataGridMeasurements.ColumnAdded += (sender, e) =>
