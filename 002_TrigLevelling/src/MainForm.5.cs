@@ -319,7 +319,7 @@ namespace TrigLevelling
                 // Header rows have a negative index and are left with default styling.
                 if (e.RowIndex >= 0 && _measureList != null)
                 {
-                    Color color = dataGridMeasurements.DefaultCellStyle.ForeColor;
+                    Color color = dataGridMeasurements.RowsDefaultCellStyle.ForeColor;
                     Color color2 = dataGridMeasurements.RowsDefaultCellStyle.BackColor;
                     Color color3 = Color.FromArgb(102, 102, 102);
                     MeasureDataGridViewModel measureDataGridViewModel = _measureList[e.RowIndex];
