@@ -21,4 +21,4 @@ sleep 1
 
 run=()
 [ -n "${DISPLAY:-}" ] || run=(xvfb-run -a)
-LD_PRELOAD="$PWD/modemlines.so" "${run[@]}" mono TrigLevelling.exe
+LD_PRELOAD="$PWD/modemlines.so" ALSA_CONFIG_PATH=/usr/share/alsa/alsa.conf:"$root/stubs/sound/asound.conf" "${run[@]}" mono TrigLevelling.exe
