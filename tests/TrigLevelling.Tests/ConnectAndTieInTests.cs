@@ -20,17 +20,6 @@ namespace TrigLevelling.Tests
 
         private static string Text(MainForm main, string label) => ProgramMembers.Field<ToolStripStatusLabel>(main, label).Text;
 
-        private static void Pump(Func<bool> done)
-        {
-            var until = DateTime.Now.AddSeconds(30);
-            while (!done() && DateTime.Now < until)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(20);
-            }
-            Assert.True(done());
-        }
-
         /// <summary>MainForm in the output folder after New: New connects van 1, van 1's handler van 2.</summary>
         private static void WithProject(Action<MainForm> job)
         {
@@ -80,7 +69,7 @@ namespace TrigLevelling.Tests
             var map = ProgramMembers.Field<CefSharp.WinForms.ChromiumWebBrowser>(Application.OpenForms.OfType<Browser>().First(), "_browser");
             map.JavascriptObjectRepository.Invoke("cefCustomObject", "clicked", "HS 7", "7");
             answer.Dispose();
-            Pump(() => Text(main, "ToolLblStatusText") == "Search finished");
+            ProgramMembers.PumpUntil(() => Text(main, "ToolLblStatusText") == "Search finished");
         }
 
         [Fact]
@@ -95,7 +84,7 @@ namespace TrigLevelling.Tests
                 Constants.PressureSensor1 = Constants.PressureSensor2 = 0;
                 ProgramMembers.Field<TextBox>(main, "TbAvgTemp").Text = "15";
                 ProgramMembers.Field<Button>(main, "BtnConnectVans").PerformClick();
-                Pump(() => Text(main, "ToolLblStation2TiltText") == "OK");
+                ProgramMembers.PumpUntil(() => Text(main, "ToolLblStation2TiltText") == "OK");
 
                 Assert.Equal(new[] { "Connected", "Connected", "OK", "OK" }, new[] { "ToolLblStation1Text", "ToolLblStation2Text", "ToolLblStation1TiltText", "ToolLblStation2TiltText" }.Select(l => Text(main, l)));
                 Assert.Equal(1013.2, Constants.PressureSensor1);

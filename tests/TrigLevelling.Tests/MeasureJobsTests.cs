@@ -17,17 +17,6 @@ namespace TrigLevelling.Tests
     [Collection("Program working folder")]
     public class MeasureJobsTests
     {
-        private static void PumpUntil(Func<bool> done, int seconds = 60)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done() && watch.Elapsed.TotalSeconds < seconds)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(20);
-            }
-            Assert.True(done(), "timed out");
-        }
-
         private static string Status(MainForm main) => ProgramMembers.Field<ToolStripStatusLabel>(main, "ToolLblStatusText").Text;
 
         private static T Member<T>(MainForm main, string name) => ProgramMembers.Field<T>(main, name);
@@ -50,7 +39,7 @@ namespace TrigLevelling.Tests
                 var main = new MainForm();
                 ProgramMembers.Click(main, "MnItmNew_Click");
                 ProgramMembers.Click(main, "BtnConnectVans_Click");
-                PumpUntil(() => Member<ToolStripStatusLabel>(main, "ToolLblStation2Text").Text == "Connected");
+                ProgramMembers.PumpUntil(() => Member<ToolStripStatusLabel>(main, "ToolLblStation2Text").Text == "Connected");
                 TieIn(main, "P1", "RdBtnVan1");
                 return main;
             }
@@ -70,7 +59,7 @@ namespace TrigLevelling.Tests
             Pump(main, "Search finished");
         }
 
-        private static void Pump(MainForm main, params string[] statuses) => PumpUntil(() => statuses.Contains(Status(main)));
+        private static void Pump(MainForm main, params string[] statuses) => ProgramMembers.PumpUntil(() => statuses.Contains(Status(main)));
 
         private static string[] LogLines(Project project) =>
             File.ReadAllLines(Resources.ResultsLogFolder + Path.GetFileNameWithoutExtension(project.FileName) + ".txt");
@@ -130,7 +119,7 @@ namespace TrigLevelling.Tests
                     ProgramMembers.Click(main, "BtnMeasure_Click");
                     Assert.Equal("Measuring...", Status(main));
                     ProgramMembers.Click(main, "BtnStop_Click");
-                    PumpUntil(() => !Member<System.ComponentModel.BackgroundWorker>(main, "_bw").IsBusy);
+                    ProgramMembers.PumpUntil(() => !Member<System.ComponentModel.BackgroundWorker>(main, "_bw").IsBusy);
                     Application.DoEvents();
                     Assert.Equal("Measurement stopped", Status(main));
                     Assert.Empty(Rows(main));

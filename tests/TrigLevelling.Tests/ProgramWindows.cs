@@ -49,6 +49,18 @@ namespace TrigLevelling.Tests
 
         public static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, Flags).GetValue(owner);
 
+        /// <summary>Runs the message loop until the program's background job shows its result.</summary>
+        public static void PumpUntil(Func<bool> done, int seconds = 60)
+        {
+            var until = DateTime.Now.AddSeconds(seconds);
+            while (!done() && DateTime.Now < until)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            Xunit.Assert.True(done(), "timed out");
+        }
+
         /// <summary>Runs a control's event handler, as a click on it does.</summary>
         public static void Click(object owner, string handler) =>
             owner.GetType().GetMethod(handler, Flags).Invoke(owner, new object[] { null, EventArgs.Empty });
