@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -9,7 +10,7 @@ namespace TrigLevelling.Tests
     /// <summary>
     /// Answers the program's modal dialogs from a timer that ticks inside their message loop:
     /// a StartPrompt or FinishPrompt gets the given fields and OK, any other modal form (a
-    /// message box) is closed and its caption kept.
+    /// message box) is closed and its caption kept. A file dialog is left to FileDialogAnswer.
     /// </summary>
     internal sealed class DialogAnswers : IDisposable
     {
@@ -23,7 +24,7 @@ namespace TrigLevelling.Tests
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                 {
-                    if (!form.Visible || !form.Modal || !_answered.Add(form)) continue;
+                    if (!form.Visible || !form.Modal || FileDialogAnswer.IsFileDialog(form) || !_answered.Add(form)) continue;
                     if (form is StartPrompt || form is FinishPrompt)
                     {
                         foreach (var field in fields) form.Controls.Find(field.Control, true)[0].Text = field.Text;
@@ -67,8 +68,9 @@ namespace TrigLevelling.Tests
     }
 
     /// <summary>
-    /// Answers the program's next file dialog (under Mono a modal form) with a path and Open.
-    /// Start it before a DialogAnswers: its timer then ticks first.
+    /// Answers the program's file dialog (under Mono a modal form) with a path and Open, after going
+    /// to the path's folder: Mono's dialog opens no typed path while it shows its Desktop, where it
+    /// starts when the program's initial folder and its own last folder (~/.mono/mwf_config) are missing.
     /// </summary>
     internal sealed class FileDialogAnswer : IDisposable
     {
@@ -78,15 +80,20 @@ namespace TrigLevelling.Tests
         {
             _timer.Tick += (sender, e) =>
             {
-                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal && f.Controls.OfType<ComboBox>().Any());
+                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal && IsFileDialog(f));
                 if (form == null) return;
-                _timer.Stop();
-                form.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                var name = form.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                name.Text = Path.GetDirectoryName(path);
+                form.AcceptButton.PerformClick();
+                name.Text = path;
                 form.AcceptButton.PerformClick();
             };
             _timer.Start();
         }
 
         public void Dispose() => _timer.Dispose();
+
+        /// <summary>Mono's file dialog is a modal form with the file name's combo box.</summary>
+        public static bool IsFileDialog(Form form) => form.Controls.OfType<ComboBox>().Any();
     }
 }
