@@ -16,6 +16,7 @@ namespace TrigLevelling
             this.MnItmDisconnectVans = new ToolStripMenuItem("Disconnect vans", null, this.BtnDisconnectVans_Click);
             this.toolStripMenuItem1 = new ToolStripSeparator();
             this.MnItmStop = new ToolStripMenuItem("Stop", null, this.MnItmStop_Click);
+            this.MnItmStop.Visible = false;
             this.MnItmDeleteLastHead = new ToolStripMenuItem("Delete last journal", null, this.MnItmDeleteLastHead_Click);
             this.MnItmDeleteLastSetup = new ToolStripMenuItem("Delete last setup", null, this.MnItmDeleteLastSetup_Click);
             this.MnItmPrint = new ToolStripMenuItem("Print  (Ctrl+P)", null, this.MnItmPrint_Click);
@@ -146,8 +147,10 @@ namespace TrigLevelling
             SetButton(this.BtnTieIn, "Tie In", 3, this.BtnTieIn_Click);
             SetButton(this.BtnMeasure, "Measure", 4, this.BtnMeasure_Click);
             SetButton(this.BtnTransfer, "Transfer", 5, this.BtnTransfer_Click);
+            this.BtnTransfer.Enabled = false;
             SetButton(this.BtnSave, "Save", 6, this.BtnSave_Click);
             SetButton(this.BtnStop, "Stop", 7, this.BtnStop_Click);
+            this.BtnStop.Visible = false;
             this.panel12.SetBounds(10, 350, 190, 30);
             this.label1.SetBounds(0, 6, 105, 20);
             this.label1.Text = "Rounds";

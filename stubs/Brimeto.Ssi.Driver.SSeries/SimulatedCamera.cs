@@ -28,6 +28,7 @@ namespace Brimeto.Ssi.Driver.SSeries
         private static byte[] _blankFrame;
         private readonly SimulatedSensor _sensor;
         private int _zoomStep = 1;
+        private ManualResetEvent _stopped;
 
         public SimulatedCamera(SimulatedSensor sensor)
         {
@@ -50,13 +51,15 @@ namespace Brimeto.Ssi.Driver.SSeries
             if (VideoStreamingState != StreamingState.Active)
             {
                 VideoStreamingState = StreamingState.Active;
-                new Thread(Stream) { IsBackground = true, Name = "Video" }.Start();
+                var stopped = _stopped = new ManualResetEvent(false);
+                new Thread(() => Stream(stopped)) { IsBackground = true, Name = "Video" }.Start();
             }
         }
 
         public void StopVideo()
         {
             VideoStreamingState = StreamingState.Stopped;
+            _stopped?.Set();
         }
 
         public IAsyncResult BeginChangeVideo(IEnumerable<IVideoCaptureParameter> parameters, AsyncCallback callback, object state)
@@ -72,12 +75,12 @@ namespace Brimeto.Ssi.Driver.SSeries
             }
         }
 
-        private void Stream()
+        /// <summary>Like a camera's stream, the first frame comes a frame interval after the start; none after the stop.</summary>
+        private void Stream(WaitHandle stopped)
         {
-            while (VideoStreamingState == StreamingState.Active)
+            while (!stopped.WaitOne(FrameInterval))
             {
                 VideoUpdate?.Invoke(this, new VideoStreamingUpdateEventArgs(Capture()));
-                Thread.Sleep(FrameInterval);
             }
         }
 

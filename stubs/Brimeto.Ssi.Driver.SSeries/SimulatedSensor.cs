@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
+using System.Threading;
 using Brimeto.Ssi.Connection;
 using Brimeto.Ssi.Interfaces;
 using Brimeto.Ssi.Interfaces.Servo;
@@ -23,6 +24,8 @@ namespace Brimeto.Ssi.Driver.SSeries
         private const double TwoPi = 2 * Math.PI;
         // Largest pointing error at which the distance meter still hits the prism [rad].
         private const double BeamWidth = 0.0005;
+        // Time the instrument takes for a measurement and for a face change [ms].
+        private const int MeasuringTime = 200;
 
         private readonly SimulatedCamera _camera;
         private Geometry _geometry;
@@ -118,6 +121,7 @@ namespace Brimeto.Ssi.Driver.SSeries
         public void ChangeFace()
         {
             CheckConnected();
+            Thread.Sleep(MeasuringTime);
             TurnTo(HorizontalAngle + Math.PI, TwoPi - VerticalAngle);
         }
 
@@ -226,6 +230,7 @@ namespace Brimeto.Ssi.Driver.SSeries
         public IObservationContainer Measure(MeasurementSettings settings)
         {
             CheckConnected();
+            Thread.Sleep(MeasuringTime);
             var observations = new Observations();
             observations.Add(new AngleObservation { Angles = new SphericalAngles(HorizontalAngle, VerticalAngle) });
             if (settings.MeasurementType != MeasurementType.Angle)

@@ -119,11 +119,12 @@ namespace TrigLevelling.Tests
                     ProgramMembers.Click(main, "BtnMeasure_Click");
                     Assert.Equal("Measuring...", Status(main));
                     ProgramMembers.Click(main, "BtnStop_Click");
+                    Assert.Empty(Rows(main));
+                    Assert.Equal("-", Member<Label>(main, "LblDistRound").Text);
+                    // The pass under way runs to its end before the worker stops.
                     ProgramMembers.PumpUntil(() => !Member<System.ComponentModel.BackgroundWorker>(main, "_bw").IsBusy);
                     Application.DoEvents();
                     Assert.Equal("Measurement stopped", Status(main));
-                    Assert.Empty(Rows(main));
-                    Assert.Equal("-", Member<Label>(main, "LblDistRound").Text);
                 }
                 finally
                 {
