@@ -39,7 +39,7 @@ namespace TrigLevelling.Tests
             Directory.Delete(_folder, true);
         }
 
-        private void UseSettings(bool precision)
+        private void UseSettings(bool precision, params (string Key, string Value)[] more)
         {
             var values = new Dictionary<string, string>
             {
@@ -51,6 +51,7 @@ namespace TrigLevelling.Tests
                 ["DistanceCheckConstant"] = "1.0", ["DistanceCheckConstantPrec"] = "0.5",
                 ["usePrecision"] = precision ? "Checked" : "Unchecked",
             };
+            foreach (var (key, value) in more) values[key] = value;
             File.WriteAllLines(Resources.IniFilePath, File.ReadAllLines(_shipped)
                 .Select(l => values.TryGetValue(l.Split('=')[0], out var v) ? l.Split('=')[0] + "=" + v : l));
             Init.SetVariables(false);
@@ -79,6 +80,10 @@ namespace TrigLevelling.Tests
             Assert.Equal(new[] { 1.25, -3.75, -1.25 }, list.Take(3).Select(m => Math.Round(m.HeightDiffAvgDev, 9)));
             Assert.True(list[3].SumRow);
             Assert.Equal(8.65, list[3].HeightDiffAvg, 9);
+
+            // Level sights: both vans are below the other's target, −0.3 and −0.1, and the
+            // average keeps their sign.
+            Assert.Equal(-0.2, new Project("rules.txt").MeasureListUpdate(null, Zeniths(100), Zeniths(100), 10, 10)[0].HeightDiffAvg, 9);
         }
 
         [Fact]
@@ -96,6 +101,12 @@ namespace TrigLevelling.Tests
             Assert.Equal(new[] { 7.5, 2.5, -2.5 }, list.Take(3).Select(m => Math.Round(m.HeightDiffAvgDev, 9)));
             Assert.True(list[3].SumRow);
             Assert.Equal(2.0, list[3].HeightDiffAvg, 9);
+
+            // From van 1 the grid takes van 1's tie-in prism (prnr3), as the data file does:
+            // 10.5 − 0.5.
+            UseSettings(false, ("prnr3", "0.5"));
+            Assert.Equal(10.0, new Project("rules.txt").MeasureListConnectionUpdate(null, Constants.Sensor1,
+                Zeniths(0), 10, 0.5, 0)[0].HeightDiffVan1, 9);
         }
 
         [Theory]
@@ -130,6 +141,31 @@ namespace TrigLevelling.Tests
             Assert.Equal(20.0, controls.RoundControlVan1, 9);
             Assert.Equal(20.0, controls.RoundControlVan2, 9);
             Assert.Equal(7.7, controls.RoundsControlValue, 9);
+        }
+
+        [Fact]
+        public void PrintObservationsToFile_WritesVan2WithItsOwnPrism_AndTheControlsAngleChecks_AndAMeanForAnUnsavedObservation()
+        {
+            UseSettings(false, ("prnr2", "0.5"));
+            var project = new Project("rules.txt");
+            AngleFaces van1 = Zeniths(50, 50), van2 = Zeniths(100, 120);
+            project.CalculateMeasurementDistance(10, 10);
+            project.InitializePrintObservation(van1, 10, van2, 10);
+            var rows = project.MeasureListUpdate(Rows(true, true), van1, van2, 10, 10);
+            project.CalulateControls(rows);
+            List<double?> Checks() => project.MeasureListUpdate(rows, van1, van2, 10, 10).Take(2).Select(m => m.AngleCheck).ToList();
+            var checks = Checks();
+
+            // Not saved (Printed is false): written with no round counted.
+            project.PrintObservationsToFile(rows);
+
+            var lines = File.ReadAllLines("rules.txt");
+            // The mean of 10 and 10.5, as on the screen.
+            Assert.Contains($"Mean corrected distance (m) {project.CurrentDist:F4}", lines);
+            Assert.Contains($"Mean rounds height difference (m): {0:F5}", lines);
+            // Each van's angles are corrected with its own face readings, as in the controls.
+            Assert.All(checks, c => Assert.NotNull(c));
+            Assert.Equal(checks, Checks());
         }
 
         [Fact]

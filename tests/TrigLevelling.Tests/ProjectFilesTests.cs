@@ -73,7 +73,7 @@ namespace TrigLevelling.Tests
         {
             using (new DialogAnswers(("TbJournal", journal), ("TbSigtbarhed", "god")))
             {
-                project.Finalize("12");
+                project.Finalize("12.4");
             }
         }
 
@@ -125,6 +125,9 @@ namespace TrigLevelling.Tests
                 Assert.Contains("End point: P2", lines);
                 Assert.Contains("Journal page: AB1234-1", lines);
                 Assert.StartsWith("# P1 P2 ", lines.Last());
+                // The time and the distance are separate fields; the temperature is whole degrees.
+                Assert.Contains("300.00", lines.Last().Split(' '));
+                Assert.Contains("12.0", lines.Last().Split(' '));
             }
             Assert.True(project.IsFinalized());
             // No earlier page matches the first journal page.

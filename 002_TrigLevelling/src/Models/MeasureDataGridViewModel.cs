@@ -78,9 +78,12 @@ namespace TrigLevelling.Models
         public MeasureDataGridViewModel(double heightDiffVan1, double heightDiffVan2, bool enabled, double angleCheck = 0) : this(heightDiffVan1, enabled)
         {
             this.HeightDiffVan2 = (double)heightDiffVan2;
-            // Averages magnitudes, for example 1.203 and -1.201 give 1.202; the sign of either van
-            // is dropped.
+            // Averages magnitudes, for example 1.203 and -1.201 give 1.202. When both vans report
+            // a negative difference the average keeps that sign, for example -1.203 and -1.201
+            // give -1.202.
             this.HeightDiffAvg = (Math.Abs(this.HeightDiffVan1) + Math.Abs((double)this.HeightDiffVan2)) / 2;
+            if (this.HeightDiffVan1 < 0 && this.HeightDiffVan2 < 0)
+                this.HeightDiffAvg = -this.HeightDiffAvg;
             // The angle check is only shown in debug mode, and a zero value is treated as absent.
             if (Constants.DEBUG && angleCheck != 0)
                 this.AngleCheck = angleCheck;

@@ -595,9 +595,9 @@ namespace TrigLevelling.Models
 
             for (int i = 0; i < van1Angles.Face1.Count && i < van1Angles.Face2.Count; i++)
             {
-                // Sensor1 uses prism number 4 and any other sensor uses 3. This is the reverse of
-                // the serial mapping in PrintConnectionToFile.
-                double prnr = sensor == Constants.Sensor1 ? Init.Prnr4 : Init.Prnr3;
+                // Sensor1 uses prism number 3 and any other sensor uses 4, the same as the serial
+                // mapping in PrintConnectionToFile.
+                double prnr = sensor == Constants.Sensor1 ? Init.Prnr3 : Init.Prnr4;
 
                 double heightDifVan1 = MeasureRound.GetHeightDifference(targetHeight, van1Angles.Face1[i],
                     van1Angles.Face2[i],
@@ -973,7 +973,7 @@ namespace TrigLevelling.Models
                 {
                     MeasureRound round = PrintObservation.Rounds[i];
                     // With Printed false no round counts as enabled, so the height lists stay
-                    // empty and DeltaH below becomes 0/0.
+                    // empty and DeltaH below becomes 0.
                     bool enabledPrint = Printed;
                     if (measureList.Count > i)
                         enabledPrint = measureList[i].Enabled && Printed;
@@ -1017,9 +1017,9 @@ namespace TrigLevelling.Models
                     bool enabledPrint = Printed;
                     if (measureList.Count > i)
                         enabledPrint = measureList[i].Enabled && Printed;
-                    // Van 2's distance is corrected with prism number 1, the same prism
-                    // CalulateControls uses for van 1.
-                    correctedDistanceVan2New = GetCorrectedDistance(PrintObservation.DistanceVan2, _ppm, Init.Prnr1);
+                    // Van 2's distance is corrected with prism number 2, as in
+                    // CalculateMeasurementDistance.
+                    correctedDistanceVan2New = GetCorrectedDistance(PrintObservation.DistanceVan2, _ppm, Init.Prnr2);
                     double angleDifferenceVan2 = round.Van2.Face1 + round.Van2.Face2 - 400;
 
                     if (i == 0 || !firstVan2)
@@ -1040,7 +1040,7 @@ namespace TrigLevelling.Models
                     _sw.Write(PrintTextOutput(round.Van2.Face1, round.Van2.Face2, angleDifferenceVan2,
                         PrintObservation.DistanceVan2, correctedDistanceVan2New, heightDifVan2, i, enabledPrint));
 
-                    double horizontalDistance = GetHorizontalDistance(_correctedDistanceVan1, round.DistanceVan1, round.Van1.Face1, round.Van1.Face2, null);
+                    double horizontalDistance = GetHorizontalDistance(_correctedDistanceVan1, round.DistanceVan1, round.Van2.Face1, round.Van2.Face2, null);
                     double angleCorrection = round.GetAngleCorrection(correctedDistanceVan1,
                         horizontalDistance, round.Van2.Face1,
                         round.Van2.Face2, Init.TargetHeightVan2, Init.EarthCurvation);
@@ -1076,7 +1076,7 @@ namespace TrigLevelling.Models
                 MathLog_Log($"DistVan1\t\tVan 1 Corr Dist.\tPPM\t\t\t\tInit.Prnr1");
                 MathLog_Log($"{distanceVan1:0.000}\t\t\t\t{correctedDistanceVan1:0.000}\t\t\t\t\t\t\t{_ppm:0.000}\t\t\t\t\t{Init.Prnr1:0.000}");
                 MathLog_Log($"DistVan2\t\tVan 2 Corr Dist.\tPPM\t\t\t\tInit.Prnr2");
-                MathLog_Log($"{distanceVan2:0.000}\t\t\t\t{correctedDistanceVan2:0.000}\t\t\t\t\t\t\t{_ppm:0.000}\t\t\t\t\t{Init.Prnr1:0.000}");
+                MathLog_Log($"{distanceVan2:0.000}\t\t\t\t{correctedDistanceVan2:0.000}\t\t\t\t\t\t\t{_ppm:0.000}\t\t\t\t\t{Init.Prnr2:0.000}");
                 MathLog_Log($"Mean Dist = {journalPageDist:0.000}");
                 MathLog_Log($"CurrentDist\tControlVal\tControlCrit\tAccept");
                 MathLog_Log($"{journalPageDist:0.000}\t\t\t\t{PrintObservation.DistanceControlValueTotal:0.000}\t\t\t\t{_distCriteria:0.000}\t\t\t\t{accepted}");
@@ -1146,9 +1146,11 @@ namespace TrigLevelling.Models
                 _sw.WriteLine("Result");
                 // The mean magnitude over both vans, which assumes both lists have the same count.
                 // Example: van 1 sums to 0.0030 and van 2 to 0.0034 over 2 rounds, giving 0.0064 /
-                // 4 = 0.0016.
-                PrintObservation.DeltaH = (Math.Abs(heightsDifVan1.Sum()) +
-                                           Math.Abs(heightsDifVan2.Sum())) / (heightsDifVan1.Count * 2);
+                // 4 = 0.0016. With no enabled round it is 0, not a division by zero.
+                PrintObservation.DeltaH = heightsDifVan1.Count == 0
+                    ? 0
+                    : (Math.Abs(heightsDifVan1.Sum()) +
+                       Math.Abs(heightsDifVan2.Sum())) / (heightsDifVan1.Count * 2);
 
                 PrintObservation.DeltaH = ApplyHeightSign(PrintObservation.DeltaH, MainForm.Direction, MainForm.SignedFromVan, signVan1, signVan2);
 
@@ -1336,9 +1338,8 @@ namespace TrigLevelling.Models
                     double heightDiff = double.Parse(lines[0]);
                     double dist = double.Parse(lines[1]);
 
-                    // The date is the UTC date and the time is local, so they can disagree around
-                    // midnight.
-                    DateTime dt = DateTime.UtcNow.Date;
+                    // The date and the time are both local.
+                    DateTime dt = DateTime.Now.Date;
                     string dateString = dt.ToString("dd/MM/yyyy");
                     string nowTime = String.Format("{0:HH.mm tt}", DateTime.Now).Replace(":", ".");
                     string date = dateString.Replace("-", ".");
@@ -1348,6 +1349,8 @@ namespace TrigLevelling.Models
                     string heightString = heightVal.Replace(",", ".");
                     string distString = distValue.Replace(",", ".");
                     string journalString = _journal.Replace(",", ".");
+                    // A blank temperature counts as 0.
+                    double.TryParse(Temperature, out double temperatureValue);
 
                     writer.Write("");
                     writer.WriteLine("Observation result");
@@ -1363,9 +1366,9 @@ namespace TrigLevelling.Models
                     writer.WriteLine("");
                     // Fritekst er optional i tolerance filen, saa den skal kun tilfoejes hvis den oprindeligt var med
                     string fritekst = _fritekst.Length > 0 ? (" \"" + _fritekst + "\"") : "";
-                    // No space separates nowTime and distString. The "#" line is what IsFinalized
-                    // detects.
-                    writer.WriteLine("# " + lines[4] + " " + lines[5] + " " + date + " " + nowTime + distString + " " + heightString + " " + journalString + " " + string.Format("{0:F0}", Temperature) + ".0 " + lines[2] + " " + _skydaekketotal + " " + _skydaekkeforanstol + " " + _vindhastighed + " " + _sigtbarhed + fritekst);
+                    // nowTime ends in a space where the culture has no AM/PM designator, so it is
+                    // trimmed before the separator. The "#" line is what IsFinalized detects.
+                    writer.WriteLine("# " + lines[4] + " " + lines[5] + " " + date + " " + nowTime.Trim() + " " + distString + " " + heightString + " " + journalString + " " + string.Format("{0:F0}", temperatureValue) + ".0 " + lines[2] + " " + _skydaekketotal + " " + _skydaekkeforanstol + " " + _vindhastighed + " " + _sigtbarhed + fritekst);
 
                     writer.Close();
                     writer.Dispose();
@@ -1376,7 +1379,7 @@ namespace TrigLevelling.Models
                 {
                     double heightDiff = double.Parse(lines[0]);
                     double dist = double.Parse(lines[1]);
-                    DateTime dt = DateTime.UtcNow.Date;
+                    DateTime dt = DateTime.Now.Date;
                     string dateString = dt.ToString("dd/MM/yyyy");
                     string nowTime = String.Format("{0:HH.mm tt}", DateTime.Now).Replace(":", ".");
                     string date = dateString.Replace("-", ".");
@@ -1385,6 +1388,8 @@ namespace TrigLevelling.Models
                     string heightString = heightVal.Replace(",", ".");
                     string distString = distValue.Replace(",", ".");
                     string journalString = _journal.Replace(",", ".");
+                    // A blank temperature counts as 0.
+                    double.TryParse(Temperature, out double temperatureValue);
                     writer.WriteLine("");
                     writer.WriteLine("Observation result");
                     writer.WriteLine("Start point: " + lines[4]);
@@ -1399,7 +1404,7 @@ namespace TrigLevelling.Models
                     writer.WriteLine("");
                     // Fritekst er optional i tolerance filen, saa den skal kun tilfoejes hvis den oprindeligt var med
                     string fritekst = _fritekst.Length > 0 ? (" \"" + _fritekst + "\"") : "";
-                    writer.WriteLine("# " + lines[4] + " " + lines[5] + " " + date + " " + nowTime + distString + " " + heightString + " " + journalString + " " + string.Format("{0:F0}", Temperature) + ".0 " + lines[2] + " " + _skydaekketotal + " " + _skydaekkeforanstol + " " + _vindhastighed + " " + _sigtbarhed + fritekst);
+                    writer.WriteLine("# " + lines[4] + " " + lines[5] + " " + date + " " + nowTime.Trim() + " " + distString + " " + heightString + " " + journalString + " " + string.Format("{0:F0}", temperatureValue) + ".0 " + lines[2] + " " + _skydaekketotal + " " + _skydaekkeforanstol + " " + _vindhastighed + " " + _sigtbarhed + fritekst);
 
                     writer.Close();
                     writer.Dispose();
