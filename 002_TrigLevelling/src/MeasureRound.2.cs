@@ -51,7 +51,7 @@ namespace TrigLevelling
             double verticalAngle1Van1,
             double verticalAngle2Van1,
             double verticalAngle1Van2,
-            double verticalAngle2Van2)
+            double verticalAngle2Van2) : this()
         {
             this.distanceVan1 = distanceVan1;
             this.distanceVan2 = distanceVan2;

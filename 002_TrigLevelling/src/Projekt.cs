@@ -297,14 +297,11 @@ namespace TrigLevelling
 
                 #endregion
 
-                if (currentheightDifferencesVan1.Count > i && currentheightDifferencesVan2.Count > i)
-                {
-                    double roundDifference = MeasureRound.GetMS(
-                        currentheightDifferencesVan1[i],
-                        currentheightDifferencesVan2[i]
-                        );
-                    roundDifferences.Add(roundDifference);
-                }
+                double roundDifference = MeasureRound.GetMS(
+                    heightDifferenceVan1,
+                    heightDifferenceVan2
+                    );
+                roundDifferences.Add(roundDifference);
             }
 
             // Angle
@@ -396,9 +393,8 @@ namespace TrigLevelling
 
             try
             {
-                // OpenOrCreate does not truncate, so writing starts at the beginning of any
-                // existing file.
-                using (var fOut = new FileStream(Resources.LogMathPath, FileMode.OpenOrCreate, FileAccess.Write))
+                // Create truncates any existing file, so the log holds only this run.
+                using (var fOut = new FileStream(Resources.LogMathPath, FileMode.Create, FileAccess.Write))
                 using (var oStreamWriter = new StreamWriter(fOut))
                 {
                     oStreamWriter.WriteLine("Init Values:");
@@ -421,6 +417,8 @@ namespace TrigLevelling
                     oStreamWriter.WriteLine(string.Format("Corrected Dist Van2: {0}", correctedDistanceVan2));
                     oStreamWriter.WriteLine("\n\n");
 
+                    // The angle lists hold enabled rounds only.
+                    int enabled = 0;
                     for (int i = 0; i < printObservation.list.Count; i++)
                     {
                         MeasureRound round = printObservation.list[i];
@@ -447,11 +445,11 @@ namespace TrigLevelling
                         oStreamWriter.WriteLine(string.Format("Van2 - Angle2: {0}", round.verticalAngle2Van2));
                         oStreamWriter.WriteLine("");
 
-                        oStreamWriter.WriteLine(string.Format("Van1 - AngleDiff: {0}", angleDifferencesVan1[i]));
-                        oStreamWriter.WriteLine(string.Format("Van2 - AngleDiff: {0}", angleDifferencesVan2[i]));
+                        oStreamWriter.WriteLine(string.Format("Van1 - AngleDiff: {0}", angleDifferencesVan1[enabled]));
+                        oStreamWriter.WriteLine(string.Format("Van2 - AngleDiff: {0}", angleDifferencesVan2[enabled]));
                         oStreamWriter.WriteLine("");
 
-                        oStreamWriter.WriteLine(string.Format("AngleDiff: {0}", anglesDifferences[i]));
+                        oStreamWriter.WriteLine(string.Format("AngleDiff: {0}", anglesDifferences[enabled++]));
                         oStreamWriter.WriteLine("\n");
                     }
                 }
@@ -578,12 +576,12 @@ namespace TrigLevelling
                     // The last 8 characters of a "Journal page: ..." line are the journal id.
                     // Pages are matched on their first 6 characters and count as neighbours when
                     // their last digits differ by exactly 1. A journal typed with fewer than 6
-                    // characters makes Substring throw.
+                    // characters matches none.
                     var lastJournalIndex = ofsJournal[i]
                         .Substring(ofsJournal[i].Length - 8, 8);
 
 
-                    if (jStr.Substring(0, 6) == lastJournalIndex.Substring(0, 6))
+                    if (jStr.Length >= 6 && jStr.Substring(0, 6) == lastJournalIndex.Substring(0, 6))
                     {
                         var lastLJ = int.Parse(jStr.Substring(jStr.Length - 1, 1));
                         var lastJSTR =
@@ -641,6 +639,7 @@ namespace TrigLevelling
                     }
                 }
             }
+            fp.Dispose();
 
             string[] content = File.ReadAllLines(PrintFileName);
             int counter = content.Length;
@@ -1277,7 +1276,7 @@ namespace TrigLevelling
                         rawTheo2 = GetCorrectedDistance(
                             printObservation.distanceVan2,
                             ppm,
-                            Init.Prnr1);
+                            Init.Prnr2);
                         double angleWithoutIndex = round.verticalAngle1Van2 + round.verticalAngle2Van2 - 400;
 
                         if (i == 0 || !secondIndex)
@@ -1321,8 +1320,8 @@ namespace TrigLevelling
                         );
 
                         double horizontalDistanceVan2 =
-                            GetHorizontalDistance(correctedDistanceVan1, round.distanceVan1, round.verticalAngle1Van1,
-                                round.verticalAngle2Van1);
+                            GetHorizontalDistance(correctedDistanceVan1, round.distanceVan1, round.verticalAngle1Van2,
+                                round.verticalAngle2Van2);
 
                         double angleDifferenceVan2 = round.GetAngleCorrection(
                             rawTheo1,
@@ -1630,10 +1629,10 @@ namespace TrigLevelling
                     double deltap = Double.Parse(lines[0]);
                     double dis = double.Parse(lines[1]);
 
-                    // The date comes from UTC while the time comes from local time. In
+                    // The date and the time both come from local time. In
                     // "dd/MM/yyyy" the slash becomes the culture's date separator, which the
                     // Replace turns from "-" into ".".
-                    DateTime localDate = DateTime.UtcNow.Date;
+                    DateTime localDate = DateTime.Now.Date;
 
                     string date = localDate.ToString("dd/MM/yyyy");
                     string time =
@@ -1684,7 +1683,7 @@ namespace TrigLevelling
                                             " " +
                                             journalSend +
                                             " " +
-                                            String.Format("{0:F0}", temperature) + ".0 " +
+                                            String.Format("{0:F0}", double.Parse(temperature)) + ".0 " +
                                             lines[2] +
                                             " " +
                                             skydaekketotal +
@@ -1706,7 +1705,7 @@ namespace TrigLevelling
                     double deltap = Double.Parse(lines[0]);
                     double dis = double.Parse(lines[1]);
 
-                    DateTime localDate = DateTime.UtcNow.Date;
+                    DateTime localDate = DateTime.Now.Date;
 
                     string date = localDate.ToString("dd/MM/yyyy");
                     string time =
@@ -1750,7 +1749,7 @@ namespace TrigLevelling
                                             " " +
                                             journalSend +
                                             " " +
-                                            String.Format("{0:F0}", temperature) + ".0 " +
+                                            String.Format("{0:F0}", double.Parse(temperature)) + ".0 " +
                                             lines[2] +
                                             " " +
                                             skydaekketotal +
