@@ -160,6 +160,8 @@ namespace TrigLevelling
             this.HorizontalAngles = new AngleFaces();
             this.VerticalAngles = new AngleFaces();
             this.HeightDifference = new List<double>();
+            this.MeanHeightDifference = 0;
+            this.MinMaxHeightDifference = 0;
 
             //Open daialog window to select RAW file
             OpenFileDialog openFileDialog = new OpenFileDialog()
@@ -247,6 +249,9 @@ namespace TrigLevelling
                 catch (Exception)
                 {
                     MessageBox.Show("Error: Could not read file from disk.");
+                    // A file read only in part gives no angles, as a cancelled dialog does.
+                    this.VerticalAngles = new AngleFaces();
+                    this.Error = true;
                 }
             }
 
@@ -255,10 +260,10 @@ namespace TrigLevelling
 
 
             //Calulate height difference and required parameters for latter calculations
-            for (int i = 0; i < this.VerticalAngles.Face1.Count; i++)
+            for (int i = 0; i < this.VerticalAngles.Face1.Count && i < this.VerticalAngles.Face2.Count; i++)
             {
-                // Face1 and Face2 are paired by index; a Face2 list shorter than Face1 throws
-                // here. The prism constant is -0.040 m.
+                // Face1 and Face2 are paired by index, up to the shorter list. The prism constant
+                // is -0.040 m.
                 double h = MeasureRound.GetHeightDifference(this.TargetHeight, this.VerticalAngles.Face1[i], this.VerticalAngles.Face2[i], this.RawDistance, this.PPM, -40.0 / 1000);
                 // Backwards runs flip the sign in the mean only; the stored list keeps the raw
                 // sign.
@@ -270,9 +275,14 @@ namespace TrigLevelling
                 min = Math.Min(min, Math.Abs(h));
             }
 
+            // Without a pair of angles (a cancelled dialog, too) mean and spread stay at zero.
+            if (this.HeightDifference.Count == 0)
+            {
+                return;
+            }
+
             // Spread of magnitudes, for example 1.205 and 1.201 give 0.004.
             this.MinMaxHeightDifference = Math.Abs(max) - Math.Abs(min);
-            // With no vertical angles the count is zero, and the mean becomes NaN.
             this.MeanHeightDifference /= this.HeightDifference.Count;
         }
     }

@@ -53,6 +53,8 @@ namespace TrigLevelling
             rawVListFace1 = new List<double>();
             rawVListFace2 = new List<double>();
             heightDifference = new List<double>();
+            meanHeightDifference = 0;
+            minMaxHeightDifference = 0;
 
             OpenFileDialog open_file = new OpenFileDialog();
             open_file.Title = "Open Raw File";
@@ -140,17 +142,20 @@ namespace TrigLevelling
                 catch (Exception e)
                 {
                     MessageBox.Show("Error: Could not read file from disk.");
+                    // A file read only in part gives no angles, as a cancelled dialog does.
+                    rawVListFace1 = new List<double>();
+                    rawVListFace2 = new List<double>();
+                    Error = true;
                 }
             }
 
-            // Runs even when the dialog is cancelled or reading failed; then both lists are empty,
-            // and the mean divides zero by zero giving NaN.
+            // Runs even when the dialog is cancelled or reading failed; then both lists are empty.
             double minVal = 100000;
             double maxVal = 0;
-            for (int i = 0; i < rawVListFace1.Count; i++)
+            for (int i = 0; i < rawVListFace1.Count && i < rawVListFace2.Count; i++)
             {
-                // Face1 and Face2 vertical lists are read pairwise, so Face2 must hold at least as
-                // many entries as Face1. The prism constant is fixed at -0.04 m.
+                // Face1 and Face2 vertical lists are read pairwise, up to the shorter list. The
+                // prism constant is fixed at -0.04 m.
                 double val = MeasureRound.GetHeightDifference(targetHeight, rawVListFace1[i], rawVListFace2[i], rawDistance, ppm, -0.04);
                 // The sign flips only for direction 0 and only in the mean; heightDifference keeps
                 // the unflipped values.
@@ -159,6 +164,11 @@ namespace TrigLevelling
                 meanHeightDifference += v;
                 maxVal = Math.Max(maxVal, Math.Abs(val));
                 minVal = Math.Min(minVal, Math.Abs(val));
+            }
+            // Without a pair of angles mean and spread stay at zero.
+            if (heightDifference.Count == 0)
+            {
+                return;
             }
             // The spread is taken on absolute values, e.g. 1.203 and 1.198 give 0.005, so it
             // ignores the sign of each difference.

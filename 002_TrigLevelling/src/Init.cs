@@ -161,9 +161,7 @@ namespace TrigLevelling
 
             TbAngleErrorConstantPrec.Text = AngleErrorConstantPrec.ToString("0.0000", CultureInfo.InvariantCulture);
             TbAngleErrorConstant.Text = AngleErrorConstant.ToString("0.0000", CultureInfo.InvariantCulture);
-            // Formatted with the current culture, unlike the other doubles. Under a comma-decimal
-            // culture a fractional value would not round-trip through the invariant parse.
-            TbEarthCurvation.Text = EarthCurvation.ToString();
+            TbEarthCurvation.Text = EarthCurvation.ToString(CultureInfo.InvariantCulture);
             TbRefraction.Text = Refraction.ToString("0.00", CultureInfo.InvariantCulture);
             TbSearchAnglesHorizontal.Text = SearchAngleHorizontal.ToString("0.00", CultureInfo.InvariantCulture);
             TbSearchAnglesVertical.Text = SearchAngleVertical.ToString("0.00", CultureInfo.InvariantCulture);
@@ -266,7 +264,7 @@ namespace TrigLevelling
         /// </summary>
         public static void SetVariables(bool reset, string overwriten_fileName = null)
         {
-            // Any failure stops the load at that line and is swallowed. Keys read before it keep
+            // Any failure stops the load at that line and is reported. Keys read before it keep
             // their new values, and later keys keep whatever they held before. A missing file
             // leaves every value untouched.
             try
@@ -465,8 +463,11 @@ namespace TrigLevelling
                     }
                 }
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                _logger.Error("Settings file could not be read: " + ex.Message, ex);
+                MessageBox.Show("Error: Could not read the settings file.");
+            }
         }
         /// <summary>
         /// Writes the settings file from the text boxes, not from the static properties. Text is

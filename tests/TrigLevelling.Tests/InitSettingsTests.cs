@@ -61,6 +61,18 @@ namespace TrigLevelling.Tests
         }
 
         [Fact]
+        public void Init_ReportsASettingsFileItCannotRead()
+        {
+            File.WriteAllLines(Resources.IniFilePath, With(_shipped, "portVan2", "x"));
+
+            using (var answers = new DialogAnswers())
+            using (new Init())
+            {
+                Assert.Single(answers.Closed);
+            }
+        }
+
+        [Fact]
         public void Save_WritesEveryKeyBack_SoSetVariablesReadsTheSameValues()
         {
             Init.SetVariables(false);

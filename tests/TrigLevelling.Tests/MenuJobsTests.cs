@@ -114,6 +114,32 @@ namespace TrigLevelling.Tests
         }
 
         [Fact]
+        public void ImportRawFile_PairsTheFacesUpToTheShorterList_AndGivesNoMeanWithoutAPair()
+        {
+            Open(ResultFile());
+            var raw = Path.GetFullPath("h9-" + Guid.NewGuid().ToString("N") + ".raw");
+            var lines = new[] { "Point=FP17", "Date=2024-05-02", "6=1.500", "30=0", "9=100.000", "8=100.0000", "18=300.0000", "8=99.9000" };
+            File.WriteAllLines(raw, lines);
+            using (new FileDialogAnswer(raw))
+            {
+                ProgramMembers.Click(_main, "MnItmImportRawFile_Click");
+            }
+
+            // One round and the sum row.
+            Assert.Equal(2, (ProgramMembers.Field<DataGridView>(_main, "dataGridMeasurements").DataSource as System.Collections.Generic.List<MeasureDataGridViewModel>).Count);
+            Assert.Single(MainForm.TieIn.HeightDifference);
+
+            File.WriteAllLines(raw, lines.Where(l => l != "18=300.0000"));
+            using (new FileDialogAnswer(raw))
+            {
+                ProgramMembers.Click(_main, "MnItmImportRawFile_Click");
+            }
+
+            Assert.Equal(0, MainForm.TieIn.MeanHeightDifference);
+            Assert.Equal(0, MainForm.TieIn.MinMaxHeightDifference);
+        }
+
+        [Fact]
         public void CreateErrorReport_ZipsTheLogTheSettingsAndTheMathLog()
         {
             var logFile = Path.GetFullPath("h9-report.log");

@@ -1,6 +1,7 @@
 extern alias Provider;
 
 using System;
+using System.Linq;
 using Brimeto.Contracts.SpatialImaging;
 using Brimeto.Sil.Interfaces;
 using Provider::Brimeto.Sil.SpatialImageProvider;
@@ -131,6 +132,7 @@ namespace TrigLevelling.Tests
             Assert.Equal(input[5].ToString(), image.GetProperty<ExtrinsicEdmRelativeToTelescopeProperty>().ToString());
             Assert.Equal(input[6].ToString(), image.GetProperty<ICameraProperty>().ToString());
             Assert.Null(image.GetProperty<ISpatialImagingProperty>());
+            Assert.Equal(input.Select(p => p.GetType()), image.ListPropertyTypes);
         }
 
         [Fact]

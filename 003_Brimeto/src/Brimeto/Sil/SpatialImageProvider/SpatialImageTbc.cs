@@ -108,6 +108,7 @@ namespace Brimeto.Sil.SpatialImageProvider
             {
                 yield return typeof(Brimeto.Sil.Interfaces.IntrinsicProperty);
                 yield return typeof(Brimeto.Sil.Interfaces.IntrinsicDistortionProperty);
+                yield return typeof(Brimeto.Sil.Interfaces.ImageProperty);
                 yield return typeof(Brimeto.Sil.Interfaces.ExtrinsicCameraRelativeToTelescopeProperty);
                 yield return typeof(Brimeto.Sil.Interfaces.ExtrinsicTelescopeRelativeToInstrumentProperty);
                 yield return typeof(Brimeto.Sil.Interfaces.ExtrinsicEdmRelativeToTelescopeProperty);
