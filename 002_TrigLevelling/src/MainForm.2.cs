@@ -51,8 +51,8 @@ namespace TrigLevelling
                    || rounds > (decimal)_van2Angles.Face1.Count
                    || rounds > (decimal)_van2Angles.Face2.Count)
             {
-                // Cancellation is checked only here at the top of each pass, so a pass that has
-                // started runs to its end before the loop stops.
+                // Cancellation is checked here at the top of each pass and again before a reading
+                // is stored, so a pass that is stopped stores nothing after the stop.
                 if (_bw.CancellationPending) { return; }
 
                 // Van1  - UHF
@@ -79,6 +79,7 @@ namespace TrigLevelling
                                     ISsiMeasurement measurement1 = Constants.Sensor1.GetInterface<ISsiMeasurement>();
                                     MeasurementSettings settings1 = new MeasurementSettings(MeasurementType.Distance);
                                     IObservationContainer observation1 = measurement1.Measure(settings1);
+                                    if (_bw.CancellationPending) { return; }
 
                                     // The angle from this distance shot is counted as the first
                                     // face-1 round of van 1, and it also advances the loop
@@ -107,6 +108,7 @@ namespace TrigLevelling
                                     // The distance is stored only after the face change has
                                     // finished. If the measurement throws, the value stays 0 and
                                     // the shot is repeated on the next pass.
+                                    if (_bw.CancellationPending) { return; }
                                     _rawDistanceVan1 = dist1.SlopeDistance;
                                     _bw.ReportProgress(_van1Angles.Face1.Count);
                                 }
@@ -155,6 +157,7 @@ namespace TrigLevelling
                                                                    Constants.Sensor2.GetInterface<ISsiFace>().GetFace());
                                 }
 
+                                if (_bw.CancellationPending) { return; }
                                 IDistanceObservation dist2 = observation2.GetObservation<IDistanceObservation>();
                                 _van2Angles.Face1.Add(RadiansToGon(observation2.
                                                       GetObservation<IAngleObservation>().
@@ -209,6 +212,7 @@ namespace TrigLevelling
                                 _logger.Info(RadiansToGon(observation1.GetObservation<IAngleObservation>().Angles.VerticalAngle).ToString());
 
                                 InstrumentFace instrumentFace = Constants.Sensor1.GetInterface<ISsiFace>().GetFace();
+                                if (_bw.CancellationPending) { return; }
 
                                 if (Constants.Sensor1.GetInterface<ISsiFace>().GetFace() == InstrumentFace.FaceLeft)
                                 {
@@ -282,6 +286,7 @@ namespace TrigLevelling
                                 _logger.Info(RadiansToGon(observation2.GetObservation<IAngleObservation>().Angles.VerticalAngle).ToString());
 
                                 InstrumentFace instrumentFace = Constants.Sensor2.GetInterface<ISsiFace>().GetFace();
+                                if (_bw.CancellationPending) { return; }
 
                                 if (Constants.Sensor2.GetInterface<ISsiFace>().GetFace() == InstrumentFace.FaceLeft)
                                 {
@@ -653,6 +658,15 @@ namespace TrigLevelling
             player.PlaySync();
             DisplayDefaultCursor();
             SetStatus("Measurement stopped");
+            // The workers are cancelled before the angle data is cleared, and the measuring worker
+            // stores no reading once it is cancelled, so its pass under way cannot add to the new
+            // lists.
+            if (_bw != null)
+                _bw.CancelAsync();
+
+            if (_bwTieIn != null)
+                _bwTieIn.CancelAsync();
+
             // During a tie-in, only van 1 data is discarded and the van 2 angles and distance are
             // kept. A normal stop clears both vans.
             if (_isConnecting)
@@ -667,14 +681,6 @@ namespace TrigLevelling
                 _rawDistanceVan1 = 0;
                 _rawDistanceVan2 = 0;
             }
-
-            // The angle data is cleared before the workers are cancelled. A worker still inside a
-            // pass can therefore add to the new empty lists.
-            if (_bw != null)
-                _bw.CancelAsync();
-
-            if (_bwTieIn != null)
-                _bwTieIn.CancelAsync();
 
             DataGridClear();
             ResetRoundData();

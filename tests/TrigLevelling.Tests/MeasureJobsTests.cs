@@ -121,10 +121,12 @@ namespace TrigLevelling.Tests
                     ProgramMembers.Click(main, "BtnStop_Click");
                     Assert.Empty(Rows(main));
                     Assert.Equal("-", Member<Label>(main, "LblDistRound").Text);
-                    // The pass under way runs to its end before the worker stops.
+                    // The pass under way stores no reading after the stop.
                     ProgramMembers.PumpUntil(() => !Member<System.ComponentModel.BackgroundWorker>(main, "_bw").IsBusy);
                     Application.DoEvents();
                     Assert.Equal("Measurement stopped", Status(main));
+                    Assert.Empty(Rows(main));
+                    Assert.Equal(0, Member<double>(main, "_rawDistanceVan1"));
                 }
                 finally
                 {
