@@ -346,14 +346,15 @@ namespace TrigLevelling
             // Each echo waits at most 120 ms. With echoNum 3, the call returns false after at most
             // three failed sends, about 360 ms plus overhead.
             int timeout = 120;
-            Ping ping = new Ping();
-
-            for (int i = 0; i < echoNum; i++)
+            using (Ping ping = new Ping())
             {
-                // The first successful echo ends the loop, so later echoes are never sent.
-                if (ping.Send(host, timeout).Status is IPStatus.Success)
+                for (int i = 0; i < echoNum; i++)
                 {
-                    return true;
+                    // The first successful echo ends the loop, so later echoes are never sent.
+                    if (ping.Send(host, timeout).Status is IPStatus.Success)
+                    {
+                        return true;
+                    }
                 }
             }
             return false;
@@ -407,8 +408,8 @@ namespace TrigLevelling
                         Constants.Sensor2.ConnectionStateChanged += OnConnectionStateChangedVan2;
                         Constants.OnConnectionVan2 = true;
                     }
-                    // This subscribes on every Connected event with no guard, so each reconnect
-                    // adds another handler.
+                    // The handler is removed before it is added, so a reconnect keeps one handler.
+                    Constants.Sensor1.GetInterface<ISsiTilt>().TiltStateChanged -= OnTiltChangedVan1;
                     Constants.Sensor1.GetInterface<ISsiTilt>().TiltStateChanged += OnTiltChangedVan1;
                     SetTiltState(1, Constants.Sensor1.GetInterface<ISsiTilt>().GetTilt().State);
 
@@ -489,6 +490,7 @@ namespace TrigLevelling
                     Constants.PressureSensor2 = Constants.Sensor2.GetInterface<ISsiPressure>().GetPressure();
                     Constants.UpdatePpmSensor2(TbAvgTemp.Text);
 
+                    Constants.Sensor2.GetInterface<ISsiTilt>().TiltStateChanged -= OnTiltChangedVan2;
                     Constants.Sensor2.GetInterface<ISsiTilt>().TiltStateChanged += OnTiltChangedVan2;
                     SetTiltState(2, Constants.Sensor2.GetInterface<ISsiTilt>().GetTilt().State);
 
@@ -643,6 +645,10 @@ namespace TrigLevelling
             catch (Exception ex)
             {
                 _logger.Error("Measuring errror", ex);
+                DisplayDefaultCursor();
+                MessageBox.Show("An exception has occured, please try again");
+                StoppedUI();
+                SetStatus("Measuring failed");
             }
         }
 

@@ -468,7 +468,9 @@ namespace TrigLevelling
                     e.Graphics.DrawLine(pen, e.CellBounds.Left, e.CellBounds.Bottom - 1, e.CellBounds.Right - 1, e.CellBounds.Bottom - 1);
                     e.Graphics.DrawLine(pen, e.CellBounds.Right - 1, e.CellBounds.Top, e.CellBounds.Right - 1, e.CellBounds.Bottom);
                     e.Handled = true;
+                    pen3.Dispose(); pen4.Dispose(); pen5.Dispose(); pen6.Dispose(); pen7.Dispose();
                 }
+                pen.Dispose(); pen2.Dispose();
             }
             catch (Exception)
             {

@@ -608,14 +608,13 @@ namespace TrigLevelling
             IPrismAdvancedTarget prismTarget = (IPrismAdvancedTarget)targets.CreateTarget(TargetType.PrismAdvanced);
             prismTarget.WorkingMode = WorkingMode.Autolock;
             targets.SetTarget(prismTarget);
-            // This loop has no timeout and blocks the calling thread until the prism reports
-            // Locked, so the method only returns once the lock is reached and the result is then
-            // always true.
-            while (prismTarget.State != TargetState.Locked)
+            // Waits at most 30 seconds (150 polls of 200 ms) for the prism to report Locked; a
+            // prism that never comes into view gives false instead of holding the calling thread.
+            for (int i = 0; i < 150 && prismTarget.State != TargetState.Locked; i++)
             {
                 Thread.Sleep(200);
             }
-            _logger.Info("LOCKED");
+            _logger.Info(prismTarget.State == TargetState.Locked ? "LOCKED" : "Not locked");
             return prismTarget.State == TargetState.Locked;
         }
         private bool ChangeFace(ISensor sensor, InstrumentFace face)
