@@ -724,8 +724,7 @@ namespace TrigLevelling
                     }
 
                     // Only one connect runs per call. Sensor2 is connected here only if Sensor1
-                    // was already connected, and the rest is left to the connect button. The UHF
-                    // branch passes PortVan1.
+                    // was already connected, and the rest is left to the connect button.
                     if (Sensor1.ConnectionState != ConnectionState.Connected)
                     {
                         Connect(Sensor1, Init.PortVan1, Init.HostVan1);
@@ -734,7 +733,7 @@ namespace TrigLevelling
                     {
                         if (Init.UseUhf)
                         {
-                            Connect(Sensor2, Init.PortVan1, Init.HostUhf);
+                            Connect(Sensor2, Init.PortVan2, Init.HostUhf);
                         }
                         else
                         {

@@ -92,6 +92,18 @@ namespace TrigLevelling.Tests
                 // The simulated distance meter's constants: ppm = 286.34 - 80.65 p / (273.16 + t).
                 Assert.Equal(286.34 - 80.65 * 1013.2 / 288.16, Constants.PpmSensor1, 9);
                 Assert.Equal(286.34 - 80.65 * 1012.8 / 288.16, Constants.PpmSensor2, 9);
+
+                // New over UHF with van 1 still connected connects van 2 on van 2's port.
+                File.WriteAllLines("h7-uhf.txt", File.ReadAllLines("Init.txt").Select(l => l == "useUhf=Unchecked" ? "useUhf=Checked" : l));
+                Init.SetVariables(false, "h7-uhf.txt");
+                Constants.Sensor2.Disconnect();
+                using (new DialogAnswers(("TbFileName", "h7" + Guid.NewGuid().ToString("N").Substring(0, 8)), ("TbInitials1", "AB"), ("TbInitials2", "CD"), ("TbProjectName", "Line 7")))
+                {
+                    ProgramMembers.Click(main, "MnItmNew_Click");
+                }
+                Init.SetVariables(false, "Init.txt");
+                Assert.Equal("Connected", Text(main, "ToolLblStation2Text"));
+                Assert.Equal(1012.8, Constants.PressureSensor2);
             });
         }
 
