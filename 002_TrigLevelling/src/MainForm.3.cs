@@ -114,9 +114,9 @@ namespace TrigLevelling
 
                         var _faceChanged = false;
                         // Retries ChangeFace until it reports success, so the next pass always
-                        // measures on the opposite face. The loop has no limit, so a face change
-                        // that keeps failing holds the worker here.
-                        while (!_faceChanged)
+                        // measures on the opposite face. A face change that keeps failing holds
+                        // the worker here until the stop button cancels it.
+                        while (!_faceChanged && !_bwTieIn.CancellationPending)
                         {
                             _faceChanged = ChangeFace(sensor, sensor.GetInterface<ISsiFace>().GetFace());
                         }
@@ -720,6 +720,7 @@ namespace TrigLevelling
                     if (_connectFailed)
                     {
                         MessageBox.Show(_failMessage);
+                        _startPrompt.Dispose();
                         return;
                     }
 
@@ -746,8 +747,8 @@ namespace TrigLevelling
                     Focus();
                     BtnTieIn.Focus();
                 }
-                // The dialog is disposed only when the try block reaches this point. An exception
-                // skips it.
+                // The dialog is disposed when the try block reaches this point or the early return
+                // above. An exception skips it.
                 _startPrompt.Dispose();
             }
             catch (Exception ex)
