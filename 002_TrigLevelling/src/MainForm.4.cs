@@ -99,6 +99,7 @@ namespace TrigLevelling
                             {
                                 if (attempts > 1)
                                 {
+                                    keepGoing1 = true;
                                     SetStatus("Attempting search again... Attempt " + attempts);
                                 }
                                 else
@@ -200,13 +201,15 @@ namespace TrigLevelling
                             }
                             catch (Exception exception)
                             {
+                                keepGoing1 = false;
                                 _logger.Error(exception.Message, exception);
                                 StopMeasuring();
                             }
                         }
 
 
-                        // A failed search on either sensor aborts before Measuring starts.
+                        // A failed search on either sensor, or a pass that threw and was not
+                        // followed by a good one, aborts before Measuring starts.
                         // StopMeasuring has already been called in the catch block, so the UI is
                         // back in its stopped state.
                         if (keepGoing1 == false || keepGoing2 == false)
@@ -332,7 +335,7 @@ namespace TrigLevelling
                 SetStatus("Measuring...");
                 _bw = new BackgroundWorker {WorkerSupportsCancellation = true, WorkerReportsProgress = true};
                 // The flow runs on a worker thread, so any exception inside it is logged here and
-                // would otherwise be lost. RunWorkerCompleted still fires either way.
+                // passed on to RunWorkerCompleted, which fires either way.
                 _bw.DoWork += (bwSender, bwArg) =>
                 {
                     try
@@ -342,6 +345,7 @@ namespace TrigLevelling
                     catch (System.Exception ex)
                     {
                         _logger.Error(ex);
+                        throw;
                     }
                 };
 
@@ -350,10 +354,16 @@ namespace TrigLevelling
                 _bw.RunWorkerCompleted += (bwSender, bwArg) =>
                 {
                     // _stopPressed decides between the stopped UI and the normal finish with its
-                    // completion sound.
+                    // completion sound. A flow that threw ends as a failed measurement.
                     if (_stopPressed)
                     {
                         StoppedUI();
+                    }
+                    else if (bwArg.Error != null)
+                    {
+                        MessageBox.Show("An exception has occured, please try again");
+                        StoppedUI();
+                        SetStatus("Measuring failed");
                     }
                     else
                     {
@@ -836,11 +846,17 @@ namespace TrigLevelling
         {
             _logger.Info("Pressed - MnItmPrint");
             var readFile = new StreamReader(_project.FileName);
-            PrintDocument p = new PrintDocument();
-            p.DocumentName = _project.FileName;
-            p.PrintPage += (s, ev) => PrintLines(readFile, ev);
-            p.Print();
-            readFile.Close();
+            try
+            {
+                PrintDocument p = new PrintDocument();
+                p.DocumentName = _project.FileName;
+                p.PrintPage += (s, ev) => PrintLines(readFile, ev);
+                p.Print();
+            }
+            finally
+            {
+                readFile.Close();
+            }
         }
 
         /// <summary>
