@@ -30,7 +30,7 @@ namespace TrigLevelling.Tests
                     Assert.Equal(new[]
                     {
                         "setupGMGILayer('POINT(500200 6206100)','GM2', '2');",
-                        "setupGPSLayer('POINT(500100.25 6206000.5)','1234567890', '1');",
+                        "setupGPSLayer('POINT(500100.25 6206000.5)','G1', '1');",
                         "setupHSLayer('POINT(500100.25 6206000.5)','1234567890', '1', 1);",
                         "setupHSLayer('POINT(500200 6206100)','HS2', '2', 2);",
                         "setupHSLayerTabte('POINT(500300 6206200)','HS3', '3');"

@@ -31,7 +31,7 @@ namespace TrigLevelling.Tests
         public void EachLayerReadsItsOwnPoints()
         {
             var gps = _repository.GetGpsPoints().Single();
-            Assert.Equal(("1", "1234567890", 500100.25, 6206000.5), (gps.Id, gps.Name, gps.Easting, gps.Northing));
+            Assert.Equal(("1", "G1", 500100.25, 6206000.5), (gps.Id, gps.Name, gps.Easting, gps.Northing));
 
             var gmgi = _repository.GetGmgiPoints().Single();
             Assert.Equal(("2", "GM2", 500200.0, 6206100.0), (gmgi.Id, gmgi.Name, gmgi.Easting, gmgi.Northing));

@@ -28,7 +28,7 @@ namespace TrigLevelling.DAL
                 yield return new GeoPoint
                 {
                     Id = row["id"].ToString(),
-                    Name = row["hsnavn"].ToString(),
+                    Name = row["gpsnavn"].ToString(),
                     Easting = (double) row["easting"],
                     Northing = (double) row["northing"]
                 };
