@@ -184,8 +184,13 @@ namespace TrigLevelling
 
             // From here on the icon stops blinking, even if later fixes are invalid.
             _gpsfixed = true;
-            // Update GPS icon to show connected
-            _pictureBoxGpsState.Image = Resources.Icon_GPS_Signal_48;
+            // Update GPS icon to show connected. This runs on the UI thread, and shows the icon
+            // whichever way the last blink left it.
+            BeginInvoke(new Action(() =>
+            {
+                _pictureBoxGpsState.Image = Resources.Icon_GPS_Signal_48;
+                _pictureBoxGpsState.Visible = true;
+            }));
 
             var command = JavaScriptBuilder.SetCenterCommand(coordinates.Longitude, coordinates.Latitude);
 
@@ -327,6 +332,7 @@ namespace TrigLevelling
                 // Cancelling ends the tie-in, so later point clicks open no dialog until it is
                 // started again.
                 MainForm.TieInOpen = false;
+                connectForm.Dispose();
                 return;
             }
 
@@ -360,7 +366,8 @@ namespace TrigLevelling
             {
                 return;
             }
-            SetupGPS(dialog.Port);
+            // The dialog returns the full name ("COM4"), and SetupGPS prepends "COM" itself.
+            SetupGPS(dialog.Port.Replace("COM", string.Empty));
         }
 
         /// <summary>
@@ -461,11 +468,13 @@ namespace TrigLevelling
         /// </summary>
         public byte[] ShowImage(Stream stream)
         {
-            var image = Image.FromStream(stream);
-            var thumb = image.GetThumbnailImage(500, 500, null, IntPtr.Zero);
-            var ms = new MemoryStream();
-            thumb.Save(ms, ImageFormat.Gif);
-            return ms.ToArray();
+            using (var image = Image.FromStream(stream))
+            using (var thumb = image.GetThumbnailImage(500, 500, null, IntPtr.Zero))
+            using (var ms = new MemoryStream())
+            {
+                thumb.Save(ms, ImageFormat.Gif);
+                return ms.ToArray();
+            }
         }
 
         /// <summary>
@@ -481,9 +490,12 @@ namespace TrigLevelling
 
             try
             {
-                // The previous sketch is cleared first, so a point without a sketch does not show
-                // the last one.
+                // The previous sketch and description are cleared first, so a point without them
+                // does not show the last one. The old sketch is disposed, which releases its file.
+                var previousSketch = _pictureBoxSketch.Image;
                 _pictureBoxSketch.Image = null;
+                previousSketch?.Dispose();
+                _lblDescription.Text = string.Empty;
 
                 // A non-numeric id throws here and ends in the catch, which shows the not-levelled
                 // text.

@@ -40,6 +40,11 @@ namespace TrigLevelling.Tests
 
                     Assert.Equal("Punkt: 1234567890 G1  Højde: " + 12.345 + " (DVR90)",
                         browser.Controls.OfType<TextBox>().Single().Text);
+
+                    // A point the database lacks clears the last point's description.
+                    chromium.JavascriptObjectRepository.Invoke("cefCustomObject", "clicked", "HS9", "99");
+                    Assert.Equal(("Højde: Ikke koteret", ""),
+                        (browser.Controls.OfType<TextBox>().Single().Text, browser.Controls.OfType<Label>().Single().Text));
                 }
             }
             finally

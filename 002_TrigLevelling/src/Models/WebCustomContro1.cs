@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Diagnostics;
+using System.Threading;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
@@ -10,15 +11,20 @@ namespace TrigLevelling.Models
     [ToolboxData("<{0}:WebCustomContro1 runat=server></{0}:WebCustomContro1>")]
     public class WebCustomContro1 : WebControl
     {
+        private static int _pageOpened;
+
         [Bindable(true)]
         [Category("Appearance")]
         [DefaultValue("")]
         [Localizable(true)] 
         public WebCustomContro1()
         {
-            // Opens index.html from the application folder with its default handler each time an
-            // instance is created.
-            Process.Start(string.Format("{0}\\index.html", Application.StartupPath));
+            // Opens index.html from the application folder with its default handler the first time
+            // an instance is created, so page requests do not start a process each.
+            if (Interlocked.Exchange(ref _pageOpened, 1) == 0)
+            {
+                Process.Start(string.Format("{0}\\index.html", Application.StartupPath));
+            }
         }
 
         public string Text
