@@ -168,7 +168,9 @@ namespace TrigLevelling
                     DrawPoints(img);
                 }
 
+                var previous = _pictureBox.Image;
                 _pictureBox.Image = img;
+                previous?.Dispose();
             }
         }
 
@@ -191,7 +193,7 @@ namespace TrigLevelling
 
         private void DrawPoints(Image img)
         {
-            var graphics = Graphics.FromImage(img);
+            using var graphics = Graphics.FromImage(img);
 
             double hoz = 0;
             double ver = 0;
@@ -218,7 +220,7 @@ namespace TrigLevelling
 
         private void DrawCrosshair(Image img)
         {
-            var graphics = Graphics.FromImage(img);
+            using var graphics = Graphics.FromImage(img);
 
             double y, x;
             // With a known distance the beam position is worked out for that range; without one
@@ -262,7 +264,9 @@ namespace TrigLevelling
                 _cameraFeature.StopVideo();
             }
 
+            var previous = _pictureBox.Image;
             _pictureBox.Image = null;
+            previous?.Dispose();
         }
 
         private void PictureBoxOnMouseClick(object sender, MouseEventArgs e)
@@ -387,11 +391,14 @@ namespace TrigLevelling
             {
                 _components.Dispose();
             }
+            // The track bar is disabled before the base call disposes it. It is missing when the
+            // constructor failed before InitializeComponent.
+            if (disposing && _trackBarDigitalZoom != null)
+            {
+                DisableZoomBars();
+            }
             base.Dispose(disposing);
 
-            // This runs after base disposal and touches the track bar, which the base call may
-            // already have disposed.
-            DisableZoomBars();
             _videoFeaturedCamera = null;
             _cameraFeature = null;
             _vision = null;

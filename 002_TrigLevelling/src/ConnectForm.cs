@@ -132,9 +132,10 @@ namespace TrigLevelling
                 if (_sensor != null && _sensor.ConnectionState == ConnectionState.Connected)
                     AddCameraUI(_sensor);
             }
-            catch
+            catch (Exception ex)
             {
                 RemoveCameraUI(_sensor);
+                MessageBox.Show(ex.Message, "Error");
             }
 
             TbPointID.Focus();
@@ -163,6 +164,7 @@ namespace TrigLevelling
 
             if (vision == null)
                 throw new ApplicationException("No Sensor vision found");
+            _cameraInteractionControl?.Dispose();
             _cameraInteractionControl = new CameraInteractionControl(vision, _points);
             _cameraInteractionControl.Dock = DockStyle.Fill;
 
@@ -217,10 +219,9 @@ namespace TrigLevelling
         {
             // The servo is only fetched in AddCameraUI, so turn-to requests come only from the
             // camera control created there.
-            var param = (ITurnToParameterAngle)_servo.CreateTurnToParameter(TurnToParameterType.Angle);
-
             try
             {
+                var param = (ITurnToParameterAngle)_servo.CreateTurnToParameter(TurnToParameterType.Angle);
                 param.Angles = new SphericalAngles(horizontalAngle, verticalAngle);
                 _servo.BeginTurnTo(param, OnTurnToCompleted);
             }
@@ -262,6 +263,8 @@ namespace TrigLevelling
                     {
                         MessageBox.Show("Camera couldn't turn off","Error");
                     }
+                    _cameraInteractionControl?.Dispose();
+                    _cameraInteractionControl = null;
                    
                 }
 
@@ -396,6 +399,8 @@ namespace TrigLevelling
             else
             {
                 MessageBox.Show("You cannot change van while camera is active", "Error");
+                // The check goes back to the van whose camera is shown.
+                (_sensor == Constants.Sensor1 ? RdBtnVan1 : RdBtnVan2).Checked = true;
             }
            
             TbPointID.Focus();

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Brimeto.Ssi.Interfaces.TotalStation;
+using Brimeto.Ssi.Interfaces.Vision;
 using TrigLevelling.Models;
 using TrigLevelling.Properties;
 using Xunit;
@@ -122,6 +123,13 @@ namespace TrigLevelling.Tests
 
                     ProgramMembers.Click(form, "PicBoxAddUI_Click");
                     cameraShown = form.Controls.Find("panelDevice1", true)[0].Controls.OfType<CameraInteractionControl>().Single().IsSetup();
+                    // Van 2 is refused while van 1's camera is shown; its message box is closed.
+                    using (var refusal = new Timer { Interval = 50 })
+                    {
+                        refusal.Tick += (sender, e) => Application.OpenForms.OfType<Form>().Where(f => f.Visible && f.Modal && f != form).ToList().ForEach(f => f.Close());
+                        refusal.Start();
+                        ((RadioButton)form.Controls.Find("RdBtnVan2", true)[0]).PerformClick();
+                    }
                     ProgramMembers.Click(form, "BtnChangeFace_Click");
                     faceAfterChange = Constants.Sensor1.GetInterface<ISsiFace>().GetFace();
                 });
@@ -130,6 +138,7 @@ namespace TrigLevelling.Tests
                 Assert.Equal(8, moreHeights.Length);
                 Assert.Equal("HS 7", pointId);
                 Assert.True(cameraShown);
+                Assert.Equal(1, MainForm.SignedFromVan);
                 Assert.Equal(InstrumentFace.FaceTwo, faceAfterChange);
 
                 Assert.Equal("HS7", MainForm.TieIn.Fixpoint);
@@ -155,6 +164,21 @@ namespace TrigLevelling.Tests
                 {
                     grid.DrawToBitmap(picture, new System.Drawing.Rectangle(0, 0, grid.Width, grid.Height));
                     Assert.Contains(Enumerable.Range(cell.Left, cell.Width), x => Enumerable.Range(cell.Top, cell.Height).Any(y => picture.GetPixel(x, y).R < 100));
+                }
+            });
+        }
+
+        [Fact]
+        public void CameraView_OfAVanNotConnected_ReportsIt_AndDisposes()
+        {
+            WithProject(main =>
+            {
+                ProgramMembers.Field<ToolStripMenuItem>(main, "MnItmDisconnectVans").PerformClick();
+                using (var answers = new DialogAnswers())
+                using (var view = new CameraInteractionControl(Constants.Sensor1.GetInterface<ISsiVision>(), new System.Collections.Generic.List<SurveyPoint>()))
+                {
+                    Assert.Equal(new[] { "Error" }, answers.Closed);
+                    Assert.False(view.IsSetup());
                 }
             });
         }
