@@ -65,8 +65,8 @@ namespace TrigLevelling
             // count toward the target.
             while (_van1Angles.Face1.Count - _oldRounds < _roundCount || _van1Angles.Face2.Count - _oldRounds < _roundCount)
             {
-                // A cancel from the stop button ends the loop between rounds. Any round already in
-                // progress finishes first.
+                // A cancel from the stop button ends the loop between rounds, and a reading taken
+                // after it is not stored.
                 if (_bwTieIn.CancellationPending)
                 {
                     break;
@@ -87,6 +87,7 @@ namespace TrigLevelling
                     {
                         _settings = new MeasurementSettings(MeasurementType.DistanceAngles);
                         _observations = _measure.Measure(_settings);
+                        if (_bwTieIn.CancellationPending) { break; }
                         var vDistance = _observations.GetObservation<IDistanceObservation>();
                         _rawDistanceVan1 = vDistance.SlopeDistance;
                     }
@@ -95,6 +96,7 @@ namespace TrigLevelling
                         _observations = _measure.Measure(_settings);
                     }
 
+                    if (_bwTieIn.CancellationPending) { break; }
                     if (_observations != null)
                     {
                         var angles = _observations.GetObservation<IAngleObservation>();
@@ -759,8 +761,8 @@ namespace TrigLevelling
 
         private void StopPressed()
         {
-            // Both background workers get a cancel request. The loops check it between rounds, so
-            // a round already running finishes before the worker stops.
+            // Both background workers get a cancel request. The loops check it between rounds and
+            // before a reading is stored, so a reading taken after the stop is dropped.
             _stopPressed = true;
 
             if (_bw != null)

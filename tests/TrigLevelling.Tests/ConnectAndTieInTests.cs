@@ -50,9 +50,10 @@ namespace TrigLevelling.Tests
 
         /// <summary>
         /// Tie In, then the map page's click on a point; the dialog gets van 1, "2 m. - van1" and
-        /// the measure button, after the given look at it. Returns once the tie-in has finished.
+        /// the measure button, after the given look at it. Returns once the tie-in has finished,
+        /// or at once when untilFinished is false.
         /// </summary>
-        private static void TieInFromMap(MainForm main, Action<ConnectForm> inDialog = null)
+        private static void TieInFromMap(MainForm main, Action<ConnectForm> inDialog = null, bool untilFinished = true)
         {
             ProgramMembers.Click(main, "BtnTieIn_Click");
             var answer = new Timer { Interval = 50 };
@@ -70,7 +71,7 @@ namespace TrigLevelling.Tests
             var map = ProgramMembers.Field<CefSharp.WinForms.ChromiumWebBrowser>(Application.OpenForms.OfType<Browser>().First(), "_browser");
             map.JavascriptObjectRepository.Invoke("cefCustomObject", "clicked", "HS 7", "7");
             answer.Dispose();
-            ProgramMembers.PumpUntil(() => Text(main, "ToolLblStatusText") == "Search finished");
+            if (untilFinished) ProgramMembers.PumpUntil(() => Text(main, "ToolLblStatusText") == "Search finished");
         }
 
         [Fact]
@@ -177,6 +178,23 @@ namespace TrigLevelling.Tests
                     grid.DrawToBitmap(picture, new System.Drawing.Rectangle(0, 0, grid.Width, grid.Height));
                     Assert.Contains(Enumerable.Range(cell.Left, cell.Width), x => Enumerable.Range(cell.Top, cell.Height).Any(y => picture.GetPixel(x, y).R < 100));
                 }
+            });
+        }
+
+        [Fact]
+        public void Stop_DuringATieInReading_StoresNoReadingTakenAfterIt()
+        {
+            WithProject(main =>
+            {
+                TieInFromMap(main, untilFinished: false);
+                ProgramMembers.PumpUntil(() => ProgramMembers.Field<System.ComponentModel.BackgroundWorker>(main, "_bwTieIn")?.IsBusy == true);
+                // The simulated instrument takes 0.2 s a reading: Stop comes while the first is taken.
+                System.Threading.Thread.Sleep(100);
+                ProgramMembers.Click(main, "BtnStop_Click");
+                ProgramMembers.PumpUntil(() => !ProgramMembers.Field<System.ComponentModel.BackgroundWorker>(main, "_bwTieIn").IsBusy);
+
+                Assert.Empty(ProgramMembers.Field<AngleFaces>(main, "_van1Angles").Face1);
+                Assert.Equal(0.0, ProgramMembers.Field<double>(main, "_rawDistanceVan1"));
             });
         }
 
