@@ -8,8 +8,8 @@ using System.Web.UI.WebControls;
 namespace TrigLevelling.Models
 {
     [DefaultProperty("Text")]
-    [ToolboxData("<{0}:WebCustomContro1 runat=server></{0}:WebCustomContro1>")]
-    public class WebCustomContro1 : WebControl
+    [ToolboxData("<{0}:WebCustomControl runat=server></{0}:WebCustomControl>")]
+    public class WebCustomControl : WebControl
     {
         private static int _pageOpened;
 
@@ -17,7 +17,7 @@ namespace TrigLevelling.Models
         [Category("Appearance")]
         [DefaultValue("")]
         [Localizable(true)] 
-        public WebCustomContro1()
+        public WebCustomControl()
         {
             // Opens index.html from the application folder with its default handler the first time
             // an instance is created, so page requests do not start a process each.
