@@ -55,7 +55,7 @@ namespace Brimeto.Sil.SpatialImageProvider
             Brimeto.Vce.Geometry.BiVector3D rotation = new Brimeto.Vce.Geometry.BiVector3D(telescopeRelativeToInstrument.RotationX, telescopeRelativeToInstrument.RotationY, telescopeRelativeToInstrument.RotationZ);
 
             // Calibration
-            Brimeto.Vce.Geometry.OpticLens.LensType type = MapIntputLensType(distortion.Lens);
+            Brimeto.Vce.Geometry.OpticLens.LensType type = MapInputLensType(distortion.Lens);
             // The symmetric coefficients sit at indices 3, 5, 7 and 9, and the other slots are
             // zero. GetProperty reads the same indices back, so both places must change together.
             Brimeto.Vce.Geometry.OpticLens lens = new Brimeto.Vce.Geometry.OpticLens(type,
@@ -311,18 +311,18 @@ namespace Brimeto.Sil.SpatialImageProvider
                 Brimeto.Vce.Geometry.Vector3D position = this._image.Camera.LensPosition();
                 // The position is read back from the camera's LensPosition, not from the stored
                 // offset field.
-                return (T)(object)new Brimeto.Sil.Interfaces.ExtrinsicCameraRelativeToTelescopeProperty(position.X, this._image.Camera.LensPosition().Y, this._image.Camera.LensPosition().Z, this._image.Camera.BiVectorAngle.X, this._image.Camera.BiVectorAngle.Y, this._image.Camera.BiVectorAngle.Z);
+                return (T)(object)new Brimeto.Sil.Interfaces.ExtrinsicCameraRelativeToTelescopeProperty(position.X, position.Y, position.Z, this._image.Camera.BiVectorAngle.X, this._image.Camera.BiVectorAngle.Y, this._image.Camera.BiVectorAngle.Z);
             }
             else if (typeof(T) == typeof(Brimeto.Sil.Interfaces.ExtrinsicTelescopeRelativeToInstrumentProperty) || typeof(T) == typeof(Brimeto.Contracts.SpatialImaging.IExtrinsicTelescopeRelativeToInstrumentProperty))
             {
                 Brimeto.Vce.Geometry.Vector3D translation = this._image.TelescopePosition;
                 // The rotation is read from the image orientation.
-                return (T)(object)new Brimeto.Sil.Interfaces.ExtrinsicTelescopeRelativeToInstrumentProperty(translation.X, this._image.TelescopePosition.Y, this._image.TelescopePosition.Z, this._image.Orientation.X, this._image.Orientation.Y, this._image.Orientation.Z);
+                return (T)(object)new Brimeto.Sil.Interfaces.ExtrinsicTelescopeRelativeToInstrumentProperty(translation.X, translation.Y, translation.Z, this._image.Orientation.X, this._image.Orientation.Y, this._image.Orientation.Z);
             }
             else if (typeof(T) == typeof(Brimeto.Sil.Interfaces.ExtrinsicEdmRelativeToTelescopeProperty) || typeof(T) == typeof(Brimeto.Contracts.SpatialImaging.IExtrinsicEdmRelativeToTelescopeProperty))
             {
                 Brimeto.Vce.Geometry.Vector3D translation = this._edmTranslation;
-                return (T)(object)new Brimeto.Sil.Interfaces.ExtrinsicEdmRelativeToTelescopeProperty(translation.X, this._edmTranslation.Y, this._edmTranslation.Z, this._edmRotation.X, this._edmRotation.Y, this._edmRotation.Z);
+                return (T)(object)new Brimeto.Sil.Interfaces.ExtrinsicEdmRelativeToTelescopeProperty(translation.X, translation.Y, translation.Z, this._edmRotation.X, this._edmRotation.Y, this._edmRotation.Z);
             }
             else if (typeof(T) == typeof(Brimeto.Sil.Interfaces.CameraProperty) || typeof(T) == typeof(Brimeto.Contracts.SpatialImaging.ICameraProperty))
             {
@@ -334,7 +334,7 @@ namespace Brimeto.Sil.SpatialImageProvider
         /// <summary>
         /// Only quadratic radial and isotropic fisheye lenses are accepted. Any other value throws.
         /// </summary>
-        private static Brimeto.Vce.Geometry.OpticLens.LensType MapIntputLensType(Brimeto.Contracts.SpatialImaging.LensType type)
+        private static Brimeto.Vce.Geometry.OpticLens.LensType MapInputLensType(Brimeto.Contracts.SpatialImaging.LensType type)
         {
             switch (type)
             {
