@@ -357,7 +357,7 @@ namespace TrigLevelling
             {
                 MnItmExit.PerformClick();
             }
-            else if (keyData == (Keys.RButton | Keys.MButton | Keys.Back | Keys.Space | Keys.Control))
+            else if (keyData == (Keys.Control | Keys.Delete))
             {
                 MnItmStop.PerformClick();
             }
