@@ -46,10 +46,10 @@ namespace TrigLevelling
             // To get double number of rounds
             // Face 1 is: Left from North
             // Face 2 is: Right from North
-            while (rounds > (decimal)_van1Angles.Face1.Count
-                   || rounds > (decimal)_van1Angles.Face2.Count
-                   || rounds > (decimal)_van2Angles.Face1.Count
-                   || rounds > (decimal)_van2Angles.Face2.Count)
+            while (rounds > _van1Angles.Face1.Count
+                   || rounds > _van1Angles.Face2.Count
+                   || rounds > _van2Angles.Face1.Count
+                   || rounds > _van2Angles.Face2.Count)
             {
                 // Cancellation is checked here at the top of each pass and again before a reading
                 // is stored, so a pass that is stopped stores nothing after the stop.

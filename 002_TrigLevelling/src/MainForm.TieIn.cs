@@ -76,7 +76,7 @@ namespace TrigLevelling
                 {
                     _bwTieIn.ReportProgress(0);
                     LockTarget(sensor.GetInterface<ISsiTargets>());
-                    var _observations = (IObservationContainer)null;
+                    IObservationContainer _observations = null;
                     var _measure = sensor.GetInterface<ISsiMeasurement>();
                     var _settings = new MeasurementSettings(MeasurementType.Angle);
 
