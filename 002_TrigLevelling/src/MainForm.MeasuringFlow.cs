@@ -33,8 +33,8 @@ namespace TrigLevelling
         private void FlowFromVan1Autolock()
         {
             decimal rounds = NumUpDownRounds.Value;
-            bool uhfGon = false;
-            bool lanGon = true;
+            bool van2Turn = false;
+            bool van1Turn = true;
 
             // if measuring more rounds with the plus button
             if (_isAdding)
@@ -185,17 +185,17 @@ namespace TrigLevelling
                     }
                 }
 
-                // The alternating phase runs only when both distances are known. uhfGon and lanGon
-                // act as handover flags: van 1 measures while lanGon is true, and van 2 measures
-                // while uhfGon is true. This keeps the two vans taking turns.
+                // The alternating phase runs only when both distances are known. van2Turn and van1Turn
+                // act as handover flags: van 1 measures while van1Turn is true, and van 2 measures
+                // while van2Turn is true. This keeps the two vans taking turns.
                 if (_rawDistanceVan1 > 0 && _rawDistanceVan2 > 0)
                 {
                     // Van1 - LAN
-                    if (lanGon && LockTarget(Constants.Sensor1.GetInterface<ISsiTargets>()))
+                    if (van1Turn && LockTarget(Constants.Sensor1.GetInterface<ISsiTargets>()))
                     {
                         // This is cleared before measuring, so any failure in van 1 leaves van 2
                         // skipped for this pass.
-                        uhfGon = false;
+                        van2Turn = false;
 
                         try
                         {
@@ -228,7 +228,7 @@ namespace TrigLevelling
                                 _bw.ReportProgress(_van1Angles.Face1.Count);
 
                                 // Van 2 may measure only after van 1 has succeeded.
-                                uhfGon = true;
+                                van2Turn = true;
                             }
                             else
                             {
@@ -242,19 +242,19 @@ namespace TrigLevelling
                             _logger.Error("Distance InvalidMeasurementException: ", ex);
                             MessageBox.Show(ex.Message);
                             DisplayDefaultCursor();
-                            uhfGon = false;
+                            van2Turn = false;
                         }
                         catch (Exception ex)
                         {
                             _logger.Error("Distance uncaught exception: ", ex);
-                            uhfGon = false;
+                            van2Turn = false;
                         }
                         // Unlock happens on every path, including the error paths, before any face
                         // change.
                         UnlockTarget(Constants.Sensor1.GetInterface<ISsiTargets>());
 
                         // .. towards -266 gon
-                        if (uhfGon)
+                        if (van2Turn)
                         {
                             bool changeFaceResult1 = false;
                             // Turns face for the next round only when the measurement succeeded.
@@ -269,11 +269,11 @@ namespace TrigLevelling
                     _bw.ReportProgress(_van1Angles.Face1.Count);
 
                     // Van2 - LAN
-                    if (uhfGon && LockTarget(Constants.Sensor2.GetInterface<ISsiTargets>()))
+                    if (van2Turn && LockTarget(Constants.Sensor2.GetInterface<ISsiTargets>()))
                     {
                         // Van 1 stays blocked until van 2 finishes successfully, which holds the
                         // turns in strict order.
-                        lanGon = false;
+                        van1Turn = false;
                         try
                         {
                             if (_van2Angles.Face1.Count() >= _van2Angles.Face2.Count())
@@ -304,7 +304,7 @@ namespace TrigLevelling
                                 _bw.ReportProgress(_van1Angles.Face1.Count);
 
                                 // Handing the turn back to van 1 finishes one alternation.
-                                lanGon = true;
+                                van1Turn = true;
                             }
                             else
                             {
@@ -314,18 +314,18 @@ namespace TrigLevelling
                         catch (InvalidMeasurementException exception)
                         {
                             _logger.Error("measure InvalidMeasurementException exception: ", exception);
-                            lanGon = false;
+                            van1Turn = false;
                             MessageBox.Show(exception.Message);
                         }
                         catch (Exception ex)
                         {
                             _logger.Error("measure uncaught exception: ", ex);
-                            lanGon = false;
+                            van1Turn = false;
                         }
                         UnlockTarget(Constants.Sensor2.GetInterface<ISsiTargets>());
 
                         // .. towards -266 gon
-                        if (lanGon)
+                        if (van1Turn)
                         {
                             bool changeFaceResult2 = false;
                             while (!changeFaceResult2)
