@@ -725,7 +725,7 @@ namespace TrigLevelling
         /// Action is taken depending on which instrument was searched.
         /// </summary>
         /// <param name="sensor">The searched instrument.</param>
-        private void OnSearchedCompleted(ISensor sensor)
+        private void OnSearchCompleted(ISensor sensor)
         {
             _logger.Info("Search completed");
 

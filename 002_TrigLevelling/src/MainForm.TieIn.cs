@@ -256,7 +256,7 @@ namespace TrigLevelling
             {
                 _logger.Info("Searching...");
 
-                // The search runs asynchronously. OnSearchedCompleted is called from the callback
+                // The search runs asynchronously. OnSearchCompleted is called from the callback
                 // only after EndSearch succeeds. A busy sensor in the callback is just logged, so
                 // no completion follows and the caller gets no signal.
                 _searchSensor.BeginSearch(_parameters, searchResult =>
@@ -264,7 +264,7 @@ namespace TrigLevelling
                     try
                     {
                         _searchSensor.EndSearch(searchResult);
-                        OnSearchedCompleted(sensor);
+                        OnSearchCompleted(sensor);
                     }
                     catch (SensorBusyException ex)
                     {
