@@ -351,23 +351,23 @@ namespace TrigLevelling
                 // Face2 reading. For example, 3 readings on face 2 shows round 4. When adding
                 // rounds, the earlier tie-in rounds are subtracted, so the count starts again at
                 // 1.
-                int _face = _van1Angles == null ? 1 : _van1Angles.Face2.Count + 1;
+                int _round = _van1Angles == null ? 1 : _van1Angles.Face2.Count + 1;
                 int _total = Init.TieInNumberOfRounds;
 
                 if (_isAdding)
                 {
-                    _face -= _previousTieInRounds;
+                    _round -= _previousTieInRounds;
                     _total = decimal.ToInt32(NumUpDownAddRounds.Value);
                 }
 
-                SetStatus("Tie In Round " + _face.ToString() + " of " + _total.ToString());
+                SetStatus("Tie In Round " + _round.ToString() + " of " + _total.ToString());
 
                 if (_van1Angles != null && _van1Angles.Face1.Count > 0 && _van1Angles.Face2.Count > 0)
                 {
                     // The tie-in distance is calculated once, when the first complete round is
-                    // done and _face has reached 2. In add mode, _face is already reduced, so this
+                    // done and _round has reached 2. In add mode, _round is already reduced, so this
                     // runs again after the first added round.
-                    if (_face == 2)
+                    if (_round == 2)
                     {
                         _project.CalculateTieInDistance(_rawDistanceVan1, PpmSensor1);
                     }
