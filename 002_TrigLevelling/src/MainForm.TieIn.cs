@@ -143,9 +143,9 @@ namespace TrigLevelling
             // logged, so the collected angles are kept.
             try
             {
-                var _TS = sensor.GetInterface<ISsiTargets>();
-                var _target = (IDirectReflexTarget)_TS.CreateTarget(TargetType.DirectReflex);
-                _TS.SetTarget(_target);
+                var _targets = sensor.GetInterface<ISsiTargets>();
+                var _target = (IDirectReflexTarget)_targets.CreateTarget(TargetType.DirectReflex);
+                _targets.SetTarget(_target);
             }
             catch (Exception ex)
             {
@@ -198,10 +198,10 @@ namespace TrigLevelling
                             // If the current target is not an ActiveTrack 360 target, the 'as'
                             // cast gives null. The assignment then throws, and that error is only
                             // logged.
-                            IBrimetoActiveTrack360Target _t = targetSensor.GetTarget() as IBrimetoActiveTrack360Target;
-                            _t.TargetId = targetID;
-                            _t.WorkingMode = mode;
-                            targetSensor.SetTarget(_t);
+                            IBrimetoActiveTrack360Target _activeTrackTarget = targetSensor.GetTarget() as IBrimetoActiveTrack360Target;
+                            _activeTrackTarget.TargetId = targetID;
+                            _activeTrackTarget.WorkingMode = mode;
+                            targetSensor.SetTarget(_activeTrackTarget);
                         }
                         catch (Exception ex)
                         {
