@@ -428,11 +428,11 @@ namespace TrigLevelling
 
             // Spaces are removed from the control point name and a null name becomes an empty
             // string, so Fixpoint is never null.
-            string ControlPoint = connect.ControlPoint == null ? "" : connect.ControlPoint.Replace(" ", string.Empty);
+            string controlPoint = connect.ControlPoint == null ? "" : connect.ControlPoint.Replace(" ", string.Empty);
             TieIn = new Connection
             {
                 TargetHeight = connect.TargetHeight,
-                Fixpoint = ControlPoint
+                Fixpoint = controlPoint
             };
             // Target height and target ID are also kept in fields so that later steps of the
             // measurement can read them after the connect form is gone.
@@ -579,23 +579,23 @@ namespace TrigLevelling
         }
 
         
-        private void UnlockTarget(ISsiTargets target)
+        private void UnlockTarget(ISsiTargets targets)
         {
             try
             {
                 _logger.Info("Unlocking target");
                 // Setting a direct reflex target replaces the prism target and so releases the
                 // lock.
-                IDirectReflexTarget directReflexTarget = (IDirectReflexTarget)target.CreateTarget(TargetType.DirectReflex);
-                target.SetTarget(directReflexTarget);
+                IDirectReflexTarget directReflexTarget = (IDirectReflexTarget)targets.CreateTarget(TargetType.DirectReflex);
+                targets.SetTarget(directReflexTarget);
             }
             catch (SensorBusyException)
             {
                 // A busy sensor gets one retry after a 2 second pause. An exception from the retry
                 // is not caught by the handlers below and goes to the caller.
                 Thread.Sleep(2000);
-                IDirectReflexTarget directReflexTarget = (IDirectReflexTarget)target.CreateTarget(TargetType.DirectReflex);
-                target.SetTarget(directReflexTarget);
+                IDirectReflexTarget directReflexTarget = (IDirectReflexTarget)targets.CreateTarget(TargetType.DirectReflex);
+                targets.SetTarget(directReflexTarget);
             }
             catch (Exception ex)
             {
