@@ -76,7 +76,7 @@ namespace TrigLevelling
                 {
                     _bwTieIn.ReportProgress(0);
                     LockTarget(sensor.GetInterface<ISsiTargets>());
-                    var _observations = (IObservationContainer)null;
+                    IObservationContainer _observations = null;
                     var _measure = sensor.GetInterface<ISsiMeasurement>();
                     var _settings = new MeasurementSettings(MeasurementType.Angle);
 
@@ -143,9 +143,9 @@ namespace TrigLevelling
             // logged, so the collected angles are kept.
             try
             {
-                var _TS = sensor.GetInterface<ISsiTargets>();
-                var _target = (IDirectReflexTarget)_TS.CreateTarget(TargetType.DirectReflex);
-                _TS.SetTarget(_target);
+                var _targets = sensor.GetInterface<ISsiTargets>();
+                var _target = (IDirectReflexTarget)_targets.CreateTarget(TargetType.DirectReflex);
+                _targets.SetTarget(_target);
             }
             catch (Exception ex)
             {
@@ -198,10 +198,10 @@ namespace TrigLevelling
                             // If the current target is not an ActiveTrack 360 target, the 'as'
                             // cast gives null. The assignment then throws, and that error is only
                             // logged.
-                            IBrimetoActiveTrack360Target _t = targetSensor.GetTarget() as IBrimetoActiveTrack360Target;
-                            _t.TargetId = targetID;
-                            _t.WorkingMode = mode;
-                            targetSensor.SetTarget(_t);
+                            IBrimetoActiveTrack360Target _activeTrackTarget = targetSensor.GetTarget() as IBrimetoActiveTrack360Target;
+                            _activeTrackTarget.TargetId = targetID;
+                            _activeTrackTarget.WorkingMode = mode;
+                            targetSensor.SetTarget(_activeTrackTarget);
                         }
                         catch (Exception ex)
                         {
@@ -256,7 +256,7 @@ namespace TrigLevelling
             {
                 _logger.Info("Searching...");
 
-                // The search runs asynchronously. OnSearchedCompleted is called from the callback
+                // The search runs asynchronously. OnSearchCompleted is called from the callback
                 // only after EndSearch succeeds. A busy sensor in the callback is just logged, so
                 // no completion follows and the caller gets no signal.
                 _searchSensor.BeginSearch(_parameters, searchResult =>
@@ -264,7 +264,7 @@ namespace TrigLevelling
                     try
                     {
                         _searchSensor.EndSearch(searchResult);
-                        OnSearchedCompleted(sensor);
+                        OnSearchCompleted(sensor);
                     }
                     catch (SensorBusyException ex)
                     {
@@ -351,23 +351,23 @@ namespace TrigLevelling
                 // Face2 reading. For example, 3 readings on face 2 shows round 4. When adding
                 // rounds, the earlier tie-in rounds are subtracted, so the count starts again at
                 // 1.
-                int _face = _van1Angles == null ? 1 : _van1Angles.Face2.Count + 1;
+                int _round = _van1Angles == null ? 1 : _van1Angles.Face2.Count + 1;
                 int _total = Init.TieInNumberOfRounds;
 
                 if (_isAdding)
                 {
-                    _face -= _previousTieInRounds;
+                    _round -= _previousTieInRounds;
                     _total = decimal.ToInt32(NumUpDownAddRounds.Value);
                 }
 
-                SetStatus("Tie In Round " + _face.ToString() + " of " + _total.ToString());
+                SetStatus("Tie In Round " + _round.ToString() + " of " + _total.ToString());
 
                 if (_van1Angles != null && _van1Angles.Face1.Count > 0 && _van1Angles.Face2.Count > 0)
                 {
                     // The tie-in distance is calculated once, when the first complete round is
-                    // done and _face has reached 2. In add mode, _face is already reduced, so this
+                    // done and _round has reached 2. In add mode, _round is already reduced, so this
                     // runs again after the first added round.
-                    if (_face == 2)
+                    if (_round == 2)
                     {
                         _project.CalculateTieInDistance(_rawDistanceVan1, PpmSensor1);
                     }
