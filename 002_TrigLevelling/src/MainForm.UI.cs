@@ -15,36 +15,36 @@ namespace TrigLevelling
         private void UpdateUI()
         {
             _logger.Info("Update UI");
-            bool flag = _project == null;
-            bool flag2 = HasTieIn > 0;
-            bool flag3 = !flag && string.IsNullOrWhiteSpace(_project.FileName);
-            bool flag4 = _van1Angles == null;
-            bool flag5 = _van1Angles == null;
-            bool flag6 = _measureList == null;
+            bool noProject = _project == null;
+            bool hasTieIn = HasTieIn > 0;
+            bool noFileName = !noProject && string.IsNullOrWhiteSpace(_project.FileName);
+            bool noVan1Face1 = _van1Angles == null;
+            bool noVan1Face2 = _van1Angles == null;
+            bool noMeasureList = _measureList == null;
             // Only enabled rows count as active measures. A null list counts as zero.
-            int num = flag6 ? 0 : _measureList.Count((MeasureDataGridViewModel e) => e.Enabled);
-            bool flag7 = num > 2;
-            bool flag8 = num > 0;
-            _logger.Info("- IsProjectNull?: " + flag);
-            _logger.Info("- IsTieInAbove0?: " + flag2);
-            _logger.Info("- IsFileNameNull?: " + flag3);
-            _logger.Info("- IsVan1Face1Null?: " + flag4);
-            _logger.Info("- IsVan1Face2Null?: " + flag5);
-            _logger.Info("- IsMeasureListNull?: " + flag6);
-            _logger.Info("- IsMeasureListAbove2?: " + flag7);
-            _logger.Info("- IsMeasureListAbove0?: " + flag8);
-            _logger.Info("- ActiveMeasures: " + num);
-            MnItmDeleteLastHead.Enabled = !flag;
+            int activeMeasures = noMeasureList ? 0 : _measureList.Count(e => e.Enabled);
+            bool moreThanTwoActiveMeasures = activeMeasures > 2;
+            bool anyActiveMeasures = activeMeasures > 0;
+            _logger.Info("- IsProjectNull?: " + noProject);
+            _logger.Info("- IsTieInAbove0?: " + hasTieIn);
+            _logger.Info("- IsFileNameNull?: " + noFileName);
+            _logger.Info("- IsVan1Face1Null?: " + noVan1Face1);
+            _logger.Info("- IsVan1Face2Null?: " + noVan1Face2);
+            _logger.Info("- IsMeasureListNull?: " + noMeasureList);
+            _logger.Info("- IsMeasureListAbove2?: " + moreThanTwoActiveMeasures);
+            _logger.Info("- IsMeasureListAbove0?: " + anyActiveMeasures);
+            _logger.Info("- ActiveMeasures: " + activeMeasures);
+            MnItmDeleteLastHead.Enabled = !noProject;
             // Deleting the last setup is offered only when the project reports earlier setups.
-            MnItmDeleteLastSetup.Enabled = !flag && _project.AnyPreviousSetups;
-            MnItmPrint.Enabled = !flag && !flag3;
-            BtnTieIn.Enabled = !flag;
+            MnItmDeleteLastSetup.Enabled = !noProject && _project.AnyPreviousSetups;
+            MnItmPrint.Enabled = !noProject && !noFileName;
+            BtnTieIn.Enabled = !noProject;
             // Measuring is allowed only after at least one tie-in.
-            BtnMeasure.Enabled = !flag && flag2;
+            BtnMeasure.Enabled = !noProject && hasTieIn;
             UpdateConnectionButtons();
             // Save needs a project and a measurement list. While connecting it also needs round
             // angles and more than two active measures; otherwise one active measure is enough.
-            BtnSave.Enabled = (!flag && ((_isConnecting && !flag4 && !flag5) || !_isConnecting) && !flag6 && ((_isConnecting && flag7) || (!_isConnecting && flag8)));
+            BtnSave.Enabled = (!noProject && ((_isConnecting && !noVan1Face1 && !noVan1Face2) || !_isConnecting) && !noMeasureList && ((_isConnecting && moreThanTwoActiveMeasures) || (!_isConnecting && anyActiveMeasures)));
         }
 
         private void PrepareUI()
