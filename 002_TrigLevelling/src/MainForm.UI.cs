@@ -72,10 +72,10 @@ namespace TrigLevelling
                 {
                     // The distance check passes when the total control value does not exceed the
                     // criterion. An equal value is accepted.
-                    bool flag = Project.PrintObservation.DistanceControlValueTotal <= Project.PrintObservation.DistanceControlCriteria;
+                    bool distanceAccepted = Project.PrintObservation.DistanceControlValueTotal <= Project.PrintObservation.DistanceControlCriteria;
                     _project.MathLog_Log("LblDistLabel\tCurrentDist\tControlVal\tControlCrit\tAccept");
-                    _project.MathLog_Log($"-----------\t\t{_project.CurrentDist:0.000}\t\t\t\t{Project.PrintObservation.DistanceControlValueTotal:0.000}\t\t\t\t{Project.PrintObservation.DistanceControlCriteria:0.000}\t\t\t\t{flag}");
-                    if (flag)
+                    _project.MathLog_Log($"-----------\t\t{_project.CurrentDist:0.000}\t\t\t\t{Project.PrintObservation.DistanceControlValueTotal:0.000}\t\t\t\t{Project.PrintObservation.DistanceControlCriteria:0.000}\t\t\t\t{distanceAccepted}");
+                    if (distanceAccepted)
                     {
                         LblDistChk.Text = "OK";
                         SetLblGreen(LblDistChk);
@@ -135,11 +135,11 @@ namespace TrigLevelling
         {
             try
             {
-                string[] array = File.ReadAllLines(_project.FileName);
+                string[] resultLines = File.ReadAllLines(_project.FileName);
                 // An empty results file leaves the previous result line in place.
-                if (array.Length != 0)
+                if (resultLines.Length != 0)
                 {
-                    LblResultLine.Text = array.Last();
+                    LblResultLine.Text = resultLines.Last();
                 }
             }
             catch (Exception exception)
@@ -151,20 +151,20 @@ namespace TrigLevelling
                 // The per-project log holds the height on line one, the distance on line two and
                 // the setup count on line three. A missing file or a bad line is logged and leaves
                 // the boxes unchanged.
-                string[] array2 = File.ReadAllLines(Properties.Resources.ResultsLogFolder + Path.GetFileNameWithoutExtension(_project.FileName) + ".txt");
-                double num = double.Parse(array2[0]);
-                double num2 = double.Parse(array2[1]);
-                int num3 = int.Parse(array2[2]);
-                LblHeight.Text = $"{num:F5}";
-                LblDist.Text = $"{num2:F2}";
-                LblSetups.Text = $"{num3}";
+                string[] logLines = File.ReadAllLines(Properties.Resources.ResultsLogFolder + Path.GetFileNameWithoutExtension(_project.FileName) + ".txt");
+                double height = double.Parse(logLines[0]);
+                double distance = double.Parse(logLines[1]);
+                int setups = int.Parse(logLines[2]);
+                LblHeight.Text = $"{height:F5}";
+                LblDist.Text = $"{distance:F2}";
+                LblSetups.Text = $"{setups}";
                 SetLblGreen(LblHeight);
                 SetLblGreen(LblDist);
                 SetLblGreen(LblSetups);
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                _logger.Error("Failed to update statusboxes : " + exception2.Message, exception2);
+                _logger.Error("Failed to update statusboxes : " + exception.Message, exception);
             }
         }
 
@@ -176,12 +176,12 @@ namespace TrigLevelling
                 // This is the distance of the face 1 angle from the nearer of 100 and 300, the two
                 // horizontal readings. Below 10 shows green, below 15 shows amber, and anything
                 // else shows red.
-                double num = Math.Min(Math.Abs(100.0 - _van1Angles.Face1[0]), Math.Abs(300.0 - _van1Angles.Face1[0]));
-                if (num < 10.0)
+                double offsetFromHorizontal = Math.Min(Math.Abs(100.0 - _van1Angles.Face1[0]), Math.Abs(300.0 - _van1Angles.Face1[0]));
+                if (offsetFromHorizontal < 10.0)
                 {
                     SetLblGreen(LblAngleRound);
                 }
-                else if (num < 15.0)
+                else if (offsetFromHorizontal < 15.0)
                 {
                     LblAngleRound.ForeColor = _mid;
                 }
