@@ -319,9 +319,9 @@ namespace TrigLevelling
                 // Header rows have a negative index and are left with default styling.
                 if (e.RowIndex >= 0 && _measureList != null)
                 {
-                    Color color = dataGridMeasurements.RowsDefaultCellStyle.ForeColor;
-                    Color color2 = dataGridMeasurements.RowsDefaultCellStyle.BackColor;
-                    Color color3 = Color.FromArgb(102, 102, 102);
+                    Color foreColor = dataGridMeasurements.RowsDefaultCellStyle.ForeColor;
+                    Color backColor = dataGridMeasurements.RowsDefaultCellStyle.BackColor;
+                    Color disabledColor = Color.FromArgb(102, 102, 102);
                     MeasureDataGridViewModel measureDataGridViewModel = _measureList[e.RowIndex];
                     if (measureDataGridViewModel == null)
                     {
@@ -335,32 +335,32 @@ namespace TrigLevelling
                     {
                         if (measureDataGridViewModel.Enabled && !measureDataGridViewModel.HeightDiffTolerable)
                         {
-                            color = _red;
+                            foreColor = _red;
                         }
                         else if (!measureDataGridViewModel.Enabled && measureDataGridViewModel.HeightDiffTolerable)
                         {
-                            color = color3;
+                            foreColor = disabledColor;
                         }
                         else if (!measureDataGridViewModel.Enabled && !measureDataGridViewModel.HeightDiffTolerable)
                         {
-                            color = Color.FromArgb(58, 148, 59, 65);
+                            foreColor = Color.FromArgb(58, 148, 59, 65);
                         }
                     }
                     else if (!measureDataGridViewModel.Enabled)
                     {
-                        color = color3;
+                        foreColor = disabledColor;
                     }
                     // Disabled non-sum rows get a light background across every column.
                     if (!measureDataGridViewModel.Enabled && !measureDataGridViewModel.SumRow)
                     {
-                        color2 = Color.FromArgb(240, 240, 240);
+                        backColor = Color.FromArgb(240, 240, 240);
                     }
                     if (!measureDataGridViewModel.SumRow && e.ColumnIndex == dataGridMeasurements.Columns["AngleCheck"].Index)
                     {
                         e.CellStyle.Format = "0.0000";
                     }
-                    e.CellStyle.ForeColor = color;
-                    e.CellStyle.BackColor = color2;
+                    e.CellStyle.ForeColor = foreColor;
+                    e.CellStyle.BackColor = backColor;
                 }
             }
             catch (Exception)
