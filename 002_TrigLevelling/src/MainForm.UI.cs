@@ -381,8 +381,8 @@ namespace TrigLevelling
             {
                 Color gridColor = dataGridMeasurements.GridColor;
                 Color backgroundColor = dataGridMeasurements.BackgroundColor;
-                Pen pen = new Pen(gridColor);
-                Pen pen2 = new Pen(backgroundColor);
+                Pen gridLinePen = new Pen(gridColor);
+                Pen backgroundPen = new Pen(backgroundColor);
                 MeasureDataGridViewModel measureDataGridViewModel = _measureList[e.RowIndex];
                 if (measureDataGridViewModel.SumRow)
                 {
@@ -390,87 +390,84 @@ namespace TrigLevelling
                     // with the grid background, so only that total is drawn.
                     if (e.ColumnIndex != dataGridMeasurements.Columns["HeightDiffAvg"].Index)
                     {
-                        e.Graphics.FillRectangle(pen2.Brush, e.CellBounds.Left, e.CellBounds.Top, e.CellBounds.Width, e.CellBounds.Height);
+                        e.Graphics.FillRectangle(backgroundPen.Brush, e.CellBounds.Left, e.CellBounds.Top, e.CellBounds.Width, e.CellBounds.Height);
                         e.Handled = true;
                     }
                 }
                 else if (e.ColumnIndex == dataGridMeasurements.Columns["scatterPlot"].Index)
                 {
-                    Color gray = Color.FromArgb(159, 159, 159);
-                    Color color2 = Color.FromArgb(179, 0, 0);
-                    Color color3 = Color.FromArgb(0, 115, 169);
-                    Color forestGreen = Color.FromArgb(226, 244, 230);
+                    Color outOfToleranceDotColor = Color.FromArgb(179, 0, 0);
+                    Color dotColor = Color.FromArgb(0, 115, 169);
+                    Color paleGreen = Color.FromArgb(226, 244, 230);
                     Color mistyRose = Color.FromArgb(244, 214, 217);
-                    Color firebrick = Color.FromArgb(176, 0, 0);
-                    Color arrowGreen = Color.FromArgb(31, 169, 29);
-                    Pen pen3 = new Pen(color3);
-                    Pen pen4 = new Pen(forestGreen);
-                    Pen pen5 = new Pen(mistyRose);
-                    Pen pen6 = new Pen(firebrick);
-                    Pen pen7 = new Pen(arrowGreen);
+                    Pen dotPen = new Pen(dotColor);
+                    Pen bandPen = new Pen(paleGreen);
+                    Pen outerZonePen = new Pen(mistyRose);
+                    Pen bandEdgePen = new Pen(_red);
+                    Pen centreLinePen = new Pen(_green);
                     if (measureDataGridViewModel != null && !measureDataGridViewModel.SumRow)
                     {
                         int dotSize = 12;
-                        double num = e.CellBounds.Left - 1 + e.CellBounds.Width / 2;
-                        double num2 = (Init.UsePrecision ? Init.HeightDevCheckConstantPrec : Init.HeightDevCheckConstant);
+                        double centreX = e.CellBounds.Left - 1 + e.CellBounds.Width / 2;
+                        double tolerance = (Init.UsePrecision ? Init.HeightDevCheckConstantPrec : Init.HeightDevCheckConstant);
                         // The deviation is expressed as a percentage of the height tolerance,
                         // which is the precision constant when precision mode is on. Example: a
                         // deviation of -0.5 against a tolerance of 2.0 gives 25.
-                        double num3 = Math.Abs(measureDataGridViewModel.HeightDiffAvgDev / num2 * 100.0);
+                        double deviationPercent = Math.Abs(measureDataGridViewModel.HeightDiffAvgDev / tolerance * 100.0);
                         // A quarter of the cell width on each side of the centre marks the
                         // tolerance band, so a deviation equal to the tolerance lands exactly on a
                         // red boundary line.
-                        double num4 = e.CellBounds.Width / 4;
+                        double bandHalfWidth = e.CellBounds.Width / 4;
                         // The dot moves left of the centre for a negative deviation and right for
                         // a positive one. Example: cell width 200 gives a band of 50 px, and 25
                         // percent puts the dot 12.5 px from the centre.
-                        double num5 = ((measureDataGridViewModel.HeightDiffAvgDev == 0.0) ? num : ((measureDataGridViewModel.HeightDiffAvgDev < 0.0) ? (num - num4 / 100.0 * num3) : (num + num4 / 100.0 * num3)));
+                        double dotX = ((measureDataGridViewModel.HeightDiffAvgDev == 0.0) ? centreX : ((measureDataGridViewModel.HeightDiffAvgDev < 0.0) ? (centreX - bandHalfWidth / 100.0 * deviationPercent) : (centreX + bandHalfWidth / 100.0 * deviationPercent)));
                         // Out-of-tolerance dots turn red and are only clamped to the cell edges,
                         // leaving half the dot size of margin, so they stay visible outside the
                         // band.
                         if (!measureDataGridViewModel.HeightDevTolerable)
                         {
-                            pen3.Color = color2;
-                            if (num5 > (double)e.CellBounds.Right - (double)dotSize / 2.0)
+                            dotPen.Color = outOfToleranceDotColor;
+                            if (dotX > e.CellBounds.Right - dotSize / 2.0)
                             {
-                                num5 = (double)e.CellBounds.Right - (double)dotSize / 2.0;
+                                dotX = e.CellBounds.Right - dotSize / 2.0;
                             }
-                            else if (num5 < (double)e.CellBounds.Left + (double)dotSize / 2.0)
+                            else if (dotX < e.CellBounds.Left + dotSize / 2.0)
                             {
-                                num5 = (double)e.CellBounds.Left + (double)dotSize / 2.0;
+                                dotX = e.CellBounds.Left + dotSize / 2.0;
                             }
                         }
-                        else if (num5 > num + num4 + (double)dotSize / 2.0)
+                        else if (dotX > centreX + bandHalfWidth + dotSize / 2.0)
                         {
-                            num5 = num + num4 - (double)dotSize / 2.0;
+                            dotX = centreX + bandHalfWidth - dotSize / 2.0;
                         }
-                        else if (num5 < num - num4 - (double)dotSize / 2.0)
+                        else if (dotX < centreX - bandHalfWidth - dotSize / 2.0)
                         {
-                            num5 = num - num4 + (double)dotSize / 2.0;
+                            dotX = centreX - bandHalfWidth + dotSize / 2.0;
                         }
                         if (!measureDataGridViewModel.Enabled)
                         {
-                            pen3.Color = gray;
+                            dotPen.Color = _gray;
                         }
                         // The cell is drawn as a rose outer zone, a green band of twice the
                         // quarter width, a green centre line and red band edges. The dot is drawn
                         // last so it sits on top.
-                        e.Graphics.FillRectangle(pen5.Brush, e.CellBounds.Left, e.CellBounds.Top, (int)(e.CellBounds.Width / 2 - num4), e.CellBounds.Height);
-                        e.Graphics.FillRectangle(pen4.Brush, (int)(num - num4), e.CellBounds.Top, (int)(2.0 * num4), e.CellBounds.Height);
-                        e.Graphics.FillRectangle(pen5.Brush, (int)(num + num4), e.CellBounds.Top, e.CellBounds.Right - (int)(e.CellBounds.Width / 2 + num4), e.CellBounds.Height);
-                        e.Graphics.DrawLine(pen7, (int)num, e.CellBounds.Top, (int)num, e.CellBounds.Bottom);
-                        e.Graphics.DrawLine(pen6, (int)(num - num4), e.CellBounds.Top, (int)(num - num4), e.CellBounds.Bottom);
-                        e.Graphics.DrawLine(pen6, (int)(num + num4), e.CellBounds.Top, (int)(num + num4), e.CellBounds.Bottom);
-                        e.Graphics.FillEllipse(pen3.Brush, (int)(num5 - (double)dotSize / 2.0), e.CellBounds.Top + e.CellBounds.Height / 2 - dotSize / 2, dotSize, dotSize);
+                        e.Graphics.FillRectangle(outerZonePen.Brush, e.CellBounds.Left, e.CellBounds.Top, (int)(e.CellBounds.Width / 2 - bandHalfWidth), e.CellBounds.Height);
+                        e.Graphics.FillRectangle(bandPen.Brush, (int)(centreX - bandHalfWidth), e.CellBounds.Top, (int)(2.0 * bandHalfWidth), e.CellBounds.Height);
+                        e.Graphics.FillRectangle(outerZonePen.Brush, (int)(centreX + bandHalfWidth), e.CellBounds.Top, e.CellBounds.Right - (int)(e.CellBounds.Width / 2 + bandHalfWidth), e.CellBounds.Height);
+                        e.Graphics.DrawLine(centreLinePen, (int)centreX, e.CellBounds.Top, (int)centreX, e.CellBounds.Bottom);
+                        e.Graphics.DrawLine(bandEdgePen, (int)(centreX - bandHalfWidth), e.CellBounds.Top, (int)(centreX - bandHalfWidth), e.CellBounds.Bottom);
+                        e.Graphics.DrawLine(bandEdgePen, (int)(centreX + bandHalfWidth), e.CellBounds.Top, (int)(centreX + bandHalfWidth), e.CellBounds.Bottom);
+                        e.Graphics.FillEllipse(dotPen.Brush, (int)(dotX - dotSize / 2.0), e.CellBounds.Top + e.CellBounds.Height / 2 - dotSize / 2, dotSize, dotSize);
                     }
                     // The bottom and right grid lines are drawn by hand because the cell is marked
                     // as handled and the default painting is skipped.
-                    e.Graphics.DrawLine(pen, e.CellBounds.Left, e.CellBounds.Bottom - 1, e.CellBounds.Right - 1, e.CellBounds.Bottom - 1);
-                    e.Graphics.DrawLine(pen, e.CellBounds.Right - 1, e.CellBounds.Top, e.CellBounds.Right - 1, e.CellBounds.Bottom);
+                    e.Graphics.DrawLine(gridLinePen, e.CellBounds.Left, e.CellBounds.Bottom - 1, e.CellBounds.Right - 1, e.CellBounds.Bottom - 1);
+                    e.Graphics.DrawLine(gridLinePen, e.CellBounds.Right - 1, e.CellBounds.Top, e.CellBounds.Right - 1, e.CellBounds.Bottom);
                     e.Handled = true;
-                    pen3.Dispose(); pen4.Dispose(); pen5.Dispose(); pen6.Dispose(); pen7.Dispose();
+                    dotPen.Dispose(); bandPen.Dispose(); outerZonePen.Dispose(); bandEdgePen.Dispose(); centreLinePen.Dispose();
                 }
-                pen.Dispose(); pen2.Dispose();
+                gridLinePen.Dispose(); backgroundPen.Dispose();
             }
             catch (Exception)
             {
