@@ -767,8 +767,8 @@ namespace TrigLevelling
         private void MnItmAbout_Click(object sender, EventArgs e)
         {
             _logger.Info("Pressed - MnItmAbout");
-            AboutBox dk = new AboutBox();
-            dk.Show();
+            AboutBox aboutBox = new AboutBox();
+            aboutBox.Show();
         }
 
         private void MnItmCreateErrorReport_Click(object sender, EventArgs e)
