@@ -915,24 +915,24 @@ namespace TrigLevelling
 
         private void UpdateConnectionButtons()
         {
-            var test = false;
+            var sensorsConnecting = false;
             // This is true when either sensor is connected or connecting, but it is only evaluated
             // when both sensor objects exist.
             if (Constants.Sensor1 != null &&
                 Constants.Sensor2 != null)
-                test = Constants.Sensor1 != null &&
+                sensorsConnecting = Constants.Sensor1 != null &&
                        (Constants.Sensor1.ConnectionState == ConnectionState.Connected ||
                         Constants.Sensor1.ConnectionState == ConnectionState.Connecting) ||
                        Constants.Sensor2 != null && (Constants.Sensor2.ConnectionState == ConnectionState.Connected ||
                                                      Constants.Sensor2.ConnectionState ==
                                                      ConnectionState.Connecting);
-            _logger.Info("- IsSensorsConnecting?: " + test);
+            _logger.Info("- IsSensorsConnecting?: " + sensorsConnecting);
 
             // Connect button is enabled if project is not null and the Vans are not connecting
-            BtnConnectVans.Enabled = _project != null && !test;
+            BtnConnectVans.Enabled = _project != null && !sensorsConnecting;
 
             // Disconnect button is enabled if any of the Vans are connecting
-            BtnDisconnectVans.Enabled = test;
+            BtnDisconnectVans.Enabled = sensorsConnecting;
         }
     }
 }
