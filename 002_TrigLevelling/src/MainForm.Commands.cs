@@ -522,21 +522,21 @@ namespace TrigLevelling
                 var filename = Path.GetFileNameWithoutExtension(fdlg.FileName);
                 // The companion log file has the same base name in the results log folder and is
                 // read by fixed line positions.
-                string rowFile = Resources.ResultsLogFolder + filename + ".txt";
-                if (File.Exists(rowFile))
+                string logFile = Resources.ResultsLogFolder + filename + ".txt";
+                if (File.Exists(logFile))
                 {
-                    var rowData = File.ReadAllLines(rowFile);
+                    var logLines = File.ReadAllLines(logFile);
                     // In the log file, line 7 holds the van, line 6 the direction, and line 4 the
                     // tie-in count. Any index past the end of the file throws.
-                    SignedFromVan = int.Parse(rowData[7]);
+                    SignedFromVan = int.Parse(logLines[7]);
                     int directionNum;
                     // The direction may be stored either as a number or as the enum name. 0 maps
                     // to Backwards and anything else maps to Forward.
-                    var direction = int.TryParse(rowData[6], out directionNum)
+                    var direction = int.TryParse(logLines[6], out directionNum)
                         ? directionNum
-                        : (int)Enum.Parse(typeof(Direction), rowData[6]);
+                        : (int)Enum.Parse(typeof(Direction), logLines[6]);
                     Direction = direction == 0 ? Direction.Backwards : Direction.Forwards;
-                    HasTieIn = rowData[4].ToString() == "0" ? 0 : 1;
+                    HasTieIn = logLines[4] == "0" ? 0 : 1;
                     // A finalized project has no tie-in left to continue, so HasTieIn is forced
                     // back to 0.
                     if (_project.IsFinalized())
