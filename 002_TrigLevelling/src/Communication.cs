@@ -267,10 +267,10 @@ namespace TrigLevelling
                 double h = MeasureRound.GetHeightDifference(this.TargetHeight, this.VerticalAngles.Face1[i], this.VerticalAngles.Face2[i], this.RawDistance, this.PPM, -40.0 / 1000);
                 // Backwards runs flip the sign in the mean only; the stored list keeps the raw
                 // sign.
-                double val = direction == Direction.Backwards ? -h : h;
+                double directedHeight = direction == Direction.Backwards ? -h : h;
 
                 this.HeightDifference.Add(h);
-                this.MeanHeightDifference += val;
+                this.MeanHeightDifference += directedHeight;
                 max = Math.Max(max, Math.Abs(h));
                 min = Math.Min(min, Math.Abs(h));
             }
