@@ -522,21 +522,21 @@ namespace TrigLevelling
                 var filename = Path.GetFileNameWithoutExtension(fdlg.FileName);
                 // The companion log file has the same base name in the results log folder and is
                 // read by fixed line positions.
-                string rowFile = Resources.ResultsLogFolder + filename + ".txt";
-                if (File.Exists(rowFile))
+                string logFile = Resources.ResultsLogFolder + filename + ".txt";
+                if (File.Exists(logFile))
                 {
-                    var rowData = File.ReadAllLines(rowFile);
+                    var logLines = File.ReadAllLines(logFile);
                     // In the log file, line 7 holds the van, line 6 the direction, and line 4 the
                     // tie-in count. Any index past the end of the file throws.
-                    SignedFromVan = int.Parse(rowData[7]);
+                    SignedFromVan = int.Parse(logLines[7]);
                     int directionNum;
                     // The direction may be stored either as a number or as the enum name. 0 maps
                     // to Backwards and anything else maps to Forward.
-                    var direction = int.TryParse(rowData[6], out directionNum)
+                    var direction = int.TryParse(logLines[6], out directionNum)
                         ? directionNum
-                        : (int)Enum.Parse(typeof(Direction), rowData[6]);
+                        : (int)Enum.Parse(typeof(Direction), logLines[6]);
                     Direction = direction == 0 ? Direction.Backwards : Direction.Forwards;
-                    HasTieIn = rowData[4].ToString() == "0" ? 0 : 1;
+                    HasTieIn = logLines[4] == "0" ? 0 : 1;
                     // A finalized project has no tie-in left to continue, so HasTieIn is forced
                     // back to 0.
                     if (_project.IsFinalized())
@@ -767,8 +767,8 @@ namespace TrigLevelling
         private void MnItmAbout_Click(object sender, EventArgs e)
         {
             _logger.Info("Pressed - MnItmAbout");
-            AboutBox dk = new AboutBox();
-            dk.Show();
+            AboutBox aboutBox = new AboutBox();
+            aboutBox.Show();
         }
 
         private void MnItmCreateErrorReport_Click(object sender, EventArgs e)
@@ -915,24 +915,24 @@ namespace TrigLevelling
 
         private void UpdateConnectionButtons()
         {
-            var test = false;
+            var sensorsConnecting = false;
             // This is true when either sensor is connected or connecting, but it is only evaluated
             // when both sensor objects exist.
             if (Constants.Sensor1 != null &&
                 Constants.Sensor2 != null)
-                test = Constants.Sensor1 != null &&
+                sensorsConnecting = Constants.Sensor1 != null &&
                        (Constants.Sensor1.ConnectionState == ConnectionState.Connected ||
                         Constants.Sensor1.ConnectionState == ConnectionState.Connecting) ||
                        Constants.Sensor2 != null && (Constants.Sensor2.ConnectionState == ConnectionState.Connected ||
                                                      Constants.Sensor2.ConnectionState ==
                                                      ConnectionState.Connecting);
-            _logger.Info("- IsSensorsConnecting?: " + test);
+            _logger.Info("- IsSensorsConnecting?: " + sensorsConnecting);
 
             // Connect button is enabled if project is not null and the Vans are not connecting
-            BtnConnectVans.Enabled = _project != null && !test;
+            BtnConnectVans.Enabled = _project != null && !sensorsConnecting;
 
             // Disconnect button is enabled if any of the Vans are connecting
-            BtnDisconnectVans.Enabled = test;
+            BtnDisconnectVans.Enabled = sensorsConnecting;
         }
     }
 }

@@ -15,36 +15,36 @@ namespace TrigLevelling
         private void UpdateUI()
         {
             _logger.Info("Update UI");
-            bool flag = _project == null;
-            bool flag2 = HasTieIn > 0;
-            bool flag3 = !flag && string.IsNullOrWhiteSpace(_project.FileName);
-            bool flag4 = _van1Angles == null;
-            bool flag5 = _van1Angles == null;
-            bool flag6 = _measureList == null;
+            bool noProject = _project == null;
+            bool hasTieIn = HasTieIn > 0;
+            bool noFileName = !noProject && string.IsNullOrWhiteSpace(_project.FileName);
+            bool noVan1Face1 = _van1Angles == null;
+            bool noVan1Face2 = _van1Angles == null;
+            bool noMeasureList = _measureList == null;
             // Only enabled rows count as active measures. A null list counts as zero.
-            int num = flag6 ? 0 : _measureList.Count((MeasureDataGridViewModel e) => e.Enabled);
-            bool flag7 = num > 2;
-            bool flag8 = num > 0;
-            _logger.Info("- IsProjectNull?: " + flag);
-            _logger.Info("- IsTieInAbove0?: " + flag2);
-            _logger.Info("- IsFileNameNull?: " + flag3);
-            _logger.Info("- IsVan1Face1Null?: " + flag4);
-            _logger.Info("- IsVan1Face2Null?: " + flag5);
-            _logger.Info("- IsMeasureListNull?: " + flag6);
-            _logger.Info("- IsMeasureListAbove2?: " + flag7);
-            _logger.Info("- IsMeasureListAbove0?: " + flag8);
-            _logger.Info("- ActiveMeasures: " + num);
-            MnItmDeleteLastHead.Enabled = !flag;
+            int activeMeasures = noMeasureList ? 0 : _measureList.Count(e => e.Enabled);
+            bool moreThanTwoActiveMeasures = activeMeasures > 2;
+            bool anyActiveMeasures = activeMeasures > 0;
+            _logger.Info("- IsProjectNull?: " + noProject);
+            _logger.Info("- IsTieInAbove0?: " + hasTieIn);
+            _logger.Info("- IsFileNameNull?: " + noFileName);
+            _logger.Info("- IsVan1Face1Null?: " + noVan1Face1);
+            _logger.Info("- IsVan1Face2Null?: " + noVan1Face2);
+            _logger.Info("- IsMeasureListNull?: " + noMeasureList);
+            _logger.Info("- IsMeasureListAbove2?: " + moreThanTwoActiveMeasures);
+            _logger.Info("- IsMeasureListAbove0?: " + anyActiveMeasures);
+            _logger.Info("- ActiveMeasures: " + activeMeasures);
+            MnItmDeleteLastHead.Enabled = !noProject;
             // Deleting the last setup is offered only when the project reports earlier setups.
-            MnItmDeleteLastSetup.Enabled = !flag && _project.AnyPreviousSetups;
-            MnItmPrint.Enabled = !flag && !flag3;
-            BtnTieIn.Enabled = !flag;
+            MnItmDeleteLastSetup.Enabled = !noProject && _project.AnyPreviousSetups;
+            MnItmPrint.Enabled = !noProject && !noFileName;
+            BtnTieIn.Enabled = !noProject;
             // Measuring is allowed only after at least one tie-in.
-            BtnMeasure.Enabled = !flag && flag2;
+            BtnMeasure.Enabled = !noProject && hasTieIn;
             UpdateConnectionButtons();
             // Save needs a project and a measurement list. While connecting it also needs round
             // angles and more than two active measures; otherwise one active measure is enough.
-            BtnSave.Enabled = (!flag && ((_isConnecting && !flag4 && !flag5) || !_isConnecting) && !flag6 && ((_isConnecting && flag7) || (!_isConnecting && flag8)));
+            BtnSave.Enabled = (!noProject && ((_isConnecting && !noVan1Face1 && !noVan1Face2) || !_isConnecting) && !noMeasureList && ((_isConnecting && moreThanTwoActiveMeasures) || (!_isConnecting && anyActiveMeasures)));
         }
 
         private void PrepareUI()
@@ -72,10 +72,10 @@ namespace TrigLevelling
                 {
                     // The distance check passes when the total control value does not exceed the
                     // criterion. An equal value is accepted.
-                    bool flag = Project.PrintObservation.DistanceControlValueTotal <= Project.PrintObservation.DistanceControlCriteria;
+                    bool distanceAccepted = Project.PrintObservation.DistanceControlValueTotal <= Project.PrintObservation.DistanceControlCriteria;
                     _project.MathLog_Log("LblDistLabel\tCurrentDist\tControlVal\tControlCrit\tAccept");
-                    _project.MathLog_Log($"-----------\t\t{_project.CurrentDist:0.000}\t\t\t\t{Project.PrintObservation.DistanceControlValueTotal:0.000}\t\t\t\t{Project.PrintObservation.DistanceControlCriteria:0.000}\t\t\t\t{flag}");
-                    if (flag)
+                    _project.MathLog_Log($"-----------\t\t{_project.CurrentDist:0.000}\t\t\t\t{Project.PrintObservation.DistanceControlValueTotal:0.000}\t\t\t\t{Project.PrintObservation.DistanceControlCriteria:0.000}\t\t\t\t{distanceAccepted}");
+                    if (distanceAccepted)
                     {
                         LblDistChk.Text = "OK";
                         SetLblGreen(LblDistChk);
@@ -135,11 +135,11 @@ namespace TrigLevelling
         {
             try
             {
-                string[] array = File.ReadAllLines(_project.FileName);
+                string[] resultLines = File.ReadAllLines(_project.FileName);
                 // An empty results file leaves the previous result line in place.
-                if (array.Length != 0)
+                if (resultLines.Length != 0)
                 {
-                    LblResultLine.Text = array.Last();
+                    LblResultLine.Text = resultLines.Last();
                 }
             }
             catch (Exception exception)
@@ -151,20 +151,20 @@ namespace TrigLevelling
                 // The per-project log holds the height on line one, the distance on line two and
                 // the setup count on line three. A missing file or a bad line is logged and leaves
                 // the boxes unchanged.
-                string[] array2 = File.ReadAllLines(Properties.Resources.ResultsLogFolder + Path.GetFileNameWithoutExtension(_project.FileName) + ".txt");
-                double num = double.Parse(array2[0]);
-                double num2 = double.Parse(array2[1]);
-                int num3 = int.Parse(array2[2]);
-                LblHeight.Text = $"{num:F5}";
-                LblDist.Text = $"{num2:F2}";
-                LblSetups.Text = $"{num3}";
+                string[] logLines = File.ReadAllLines(Properties.Resources.ResultsLogFolder + Path.GetFileNameWithoutExtension(_project.FileName) + ".txt");
+                double height = double.Parse(logLines[0]);
+                double distance = double.Parse(logLines[1]);
+                int setups = int.Parse(logLines[2]);
+                LblHeight.Text = $"{height:F5}";
+                LblDist.Text = $"{distance:F2}";
+                LblSetups.Text = $"{setups}";
                 SetLblGreen(LblHeight);
                 SetLblGreen(LblDist);
                 SetLblGreen(LblSetups);
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                _logger.Error("Failed to update statusboxes : " + exception2.Message, exception2);
+                _logger.Error("Failed to update statusboxes : " + exception.Message, exception);
             }
         }
 
@@ -176,12 +176,12 @@ namespace TrigLevelling
                 // This is the distance of the face 1 angle from the nearer of 100 and 300, the two
                 // horizontal readings. Below 10 shows green, below 15 shows amber, and anything
                 // else shows red.
-                double num = Math.Min(Math.Abs(100.0 - _van1Angles.Face1[0]), Math.Abs(300.0 - _van1Angles.Face1[0]));
-                if (num < 10.0)
+                double offsetFromHorizontal = Math.Min(Math.Abs(100.0 - _van1Angles.Face1[0]), Math.Abs(300.0 - _van1Angles.Face1[0]));
+                if (offsetFromHorizontal < 10.0)
                 {
                     SetLblGreen(LblAngleRound);
                 }
-                else if (num < 15.0)
+                else if (offsetFromHorizontal < 15.0)
                 {
                     LblAngleRound.ForeColor = _mid;
                 }
@@ -319,9 +319,9 @@ namespace TrigLevelling
                 // Header rows have a negative index and are left with default styling.
                 if (e.RowIndex >= 0 && _measureList != null)
                 {
-                    Color color = dataGridMeasurements.RowsDefaultCellStyle.ForeColor;
-                    Color color2 = dataGridMeasurements.RowsDefaultCellStyle.BackColor;
-                    Color color3 = Color.FromArgb(102, 102, 102);
+                    Color foreColor = dataGridMeasurements.RowsDefaultCellStyle.ForeColor;
+                    Color backColor = dataGridMeasurements.RowsDefaultCellStyle.BackColor;
+                    Color disabledColor = Color.FromArgb(102, 102, 102);
                     MeasureDataGridViewModel measureDataGridViewModel = _measureList[e.RowIndex];
                     if (measureDataGridViewModel == null)
                     {
@@ -335,32 +335,32 @@ namespace TrigLevelling
                     {
                         if (measureDataGridViewModel.Enabled && !measureDataGridViewModel.HeightDiffTolerable)
                         {
-                            color = _red;
+                            foreColor = _red;
                         }
                         else if (!measureDataGridViewModel.Enabled && measureDataGridViewModel.HeightDiffTolerable)
                         {
-                            color = color3;
+                            foreColor = disabledColor;
                         }
                         else if (!measureDataGridViewModel.Enabled && !measureDataGridViewModel.HeightDiffTolerable)
                         {
-                            color = Color.FromArgb(58, 148, 59, 65);
+                            foreColor = Color.FromArgb(58, 148, 59, 65);
                         }
                     }
                     else if (!measureDataGridViewModel.Enabled)
                     {
-                        color = color3;
+                        foreColor = disabledColor;
                     }
                     // Disabled non-sum rows get a light background across every column.
                     if (!measureDataGridViewModel.Enabled && !measureDataGridViewModel.SumRow)
                     {
-                        color2 = Color.FromArgb(240, 240, 240);
+                        backColor = Color.FromArgb(240, 240, 240);
                     }
                     if (!measureDataGridViewModel.SumRow && e.ColumnIndex == dataGridMeasurements.Columns["AngleCheck"].Index)
                     {
                         e.CellStyle.Format = "0.0000";
                     }
-                    e.CellStyle.ForeColor = color;
-                    e.CellStyle.BackColor = color2;
+                    e.CellStyle.ForeColor = foreColor;
+                    e.CellStyle.BackColor = backColor;
                 }
             }
             catch (Exception)
@@ -381,8 +381,8 @@ namespace TrigLevelling
             {
                 Color gridColor = dataGridMeasurements.GridColor;
                 Color backgroundColor = dataGridMeasurements.BackgroundColor;
-                Pen pen = new Pen(gridColor);
-                Pen pen2 = new Pen(backgroundColor);
+                Pen gridLinePen = new Pen(gridColor);
+                Pen backgroundPen = new Pen(backgroundColor);
                 MeasureDataGridViewModel measureDataGridViewModel = _measureList[e.RowIndex];
                 if (measureDataGridViewModel.SumRow)
                 {
@@ -390,87 +390,84 @@ namespace TrigLevelling
                     // with the grid background, so only that total is drawn.
                     if (e.ColumnIndex != dataGridMeasurements.Columns["HeightDiffAvg"].Index)
                     {
-                        e.Graphics.FillRectangle(pen2.Brush, e.CellBounds.Left, e.CellBounds.Top, e.CellBounds.Width, e.CellBounds.Height);
+                        e.Graphics.FillRectangle(backgroundPen.Brush, e.CellBounds.Left, e.CellBounds.Top, e.CellBounds.Width, e.CellBounds.Height);
                         e.Handled = true;
                     }
                 }
                 else if (e.ColumnIndex == dataGridMeasurements.Columns["scatterPlot"].Index)
                 {
-                    Color gray = Color.FromArgb(159, 159, 159);
-                    Color color2 = Color.FromArgb(179, 0, 0);
-                    Color color3 = Color.FromArgb(0, 115, 169);
-                    Color forestGreen = Color.FromArgb(226, 244, 230);
+                    Color outOfToleranceDotColor = Color.FromArgb(179, 0, 0);
+                    Color dotColor = Color.FromArgb(0, 115, 169);
+                    Color paleGreen = Color.FromArgb(226, 244, 230);
                     Color mistyRose = Color.FromArgb(244, 214, 217);
-                    Color firebrick = Color.FromArgb(176, 0, 0);
-                    Color arrowGreen = Color.FromArgb(31, 169, 29);
-                    Pen pen3 = new Pen(color3);
-                    Pen pen4 = new Pen(forestGreen);
-                    Pen pen5 = new Pen(mistyRose);
-                    Pen pen6 = new Pen(firebrick);
-                    Pen pen7 = new Pen(arrowGreen);
+                    Pen dotPen = new Pen(dotColor);
+                    Pen bandPen = new Pen(paleGreen);
+                    Pen outerZonePen = new Pen(mistyRose);
+                    Pen bandEdgePen = new Pen(_red);
+                    Pen centreLinePen = new Pen(_green);
                     if (measureDataGridViewModel != null && !measureDataGridViewModel.SumRow)
                     {
                         int dotSize = 12;
-                        double num = e.CellBounds.Left - 1 + e.CellBounds.Width / 2;
-                        double num2 = (Init.UsePrecision ? Init.HeightDevCheckConstantPrec : Init.HeightDevCheckConstant);
+                        double centreX = e.CellBounds.Left - 1 + e.CellBounds.Width / 2;
+                        double tolerance = (Init.UsePrecision ? Init.HeightDevCheckConstantPrec : Init.HeightDevCheckConstant);
                         // The deviation is expressed as a percentage of the height tolerance,
                         // which is the precision constant when precision mode is on. Example: a
                         // deviation of -0.5 against a tolerance of 2.0 gives 25.
-                        double num3 = Math.Abs(measureDataGridViewModel.HeightDiffAvgDev / num2 * 100.0);
+                        double deviationPercent = Math.Abs(measureDataGridViewModel.HeightDiffAvgDev / tolerance * 100.0);
                         // A quarter of the cell width on each side of the centre marks the
                         // tolerance band, so a deviation equal to the tolerance lands exactly on a
                         // red boundary line.
-                        double num4 = e.CellBounds.Width / 4;
+                        double bandHalfWidth = e.CellBounds.Width / 4;
                         // The dot moves left of the centre for a negative deviation and right for
                         // a positive one. Example: cell width 200 gives a band of 50 px, and 25
                         // percent puts the dot 12.5 px from the centre.
-                        double num5 = ((measureDataGridViewModel.HeightDiffAvgDev == 0.0) ? num : ((measureDataGridViewModel.HeightDiffAvgDev < 0.0) ? (num - num4 / 100.0 * num3) : (num + num4 / 100.0 * num3)));
+                        double dotX = ((measureDataGridViewModel.HeightDiffAvgDev == 0.0) ? centreX : ((measureDataGridViewModel.HeightDiffAvgDev < 0.0) ? (centreX - bandHalfWidth / 100.0 * deviationPercent) : (centreX + bandHalfWidth / 100.0 * deviationPercent)));
                         // Out-of-tolerance dots turn red and are only clamped to the cell edges,
                         // leaving half the dot size of margin, so they stay visible outside the
                         // band.
                         if (!measureDataGridViewModel.HeightDevTolerable)
                         {
-                            pen3.Color = color2;
-                            if (num5 > (double)e.CellBounds.Right - (double)dotSize / 2.0)
+                            dotPen.Color = outOfToleranceDotColor;
+                            if (dotX > e.CellBounds.Right - dotSize / 2.0)
                             {
-                                num5 = (double)e.CellBounds.Right - (double)dotSize / 2.0;
+                                dotX = e.CellBounds.Right - dotSize / 2.0;
                             }
-                            else if (num5 < (double)e.CellBounds.Left + (double)dotSize / 2.0)
+                            else if (dotX < e.CellBounds.Left + dotSize / 2.0)
                             {
-                                num5 = (double)e.CellBounds.Left + (double)dotSize / 2.0;
+                                dotX = e.CellBounds.Left + dotSize / 2.0;
                             }
                         }
-                        else if (num5 > num + num4 + (double)dotSize / 2.0)
+                        else if (dotX > centreX + bandHalfWidth + dotSize / 2.0)
                         {
-                            num5 = num + num4 - (double)dotSize / 2.0;
+                            dotX = centreX + bandHalfWidth - dotSize / 2.0;
                         }
-                        else if (num5 < num - num4 - (double)dotSize / 2.0)
+                        else if (dotX < centreX - bandHalfWidth - dotSize / 2.0)
                         {
-                            num5 = num - num4 + (double)dotSize / 2.0;
+                            dotX = centreX - bandHalfWidth + dotSize / 2.0;
                         }
                         if (!measureDataGridViewModel.Enabled)
                         {
-                            pen3.Color = gray;
+                            dotPen.Color = _gray;
                         }
                         // The cell is drawn as a rose outer zone, a green band of twice the
                         // quarter width, a green centre line and red band edges. The dot is drawn
                         // last so it sits on top.
-                        e.Graphics.FillRectangle(pen5.Brush, e.CellBounds.Left, e.CellBounds.Top, (int)(e.CellBounds.Width / 2 - num4), e.CellBounds.Height);
-                        e.Graphics.FillRectangle(pen4.Brush, (int)(num - num4), e.CellBounds.Top, (int)(2.0 * num4), e.CellBounds.Height);
-                        e.Graphics.FillRectangle(pen5.Brush, (int)(num + num4), e.CellBounds.Top, e.CellBounds.Right - (int)(e.CellBounds.Width / 2 + num4), e.CellBounds.Height);
-                        e.Graphics.DrawLine(pen7, (int)num, e.CellBounds.Top, (int)num, e.CellBounds.Bottom);
-                        e.Graphics.DrawLine(pen6, (int)(num - num4), e.CellBounds.Top, (int)(num - num4), e.CellBounds.Bottom);
-                        e.Graphics.DrawLine(pen6, (int)(num + num4), e.CellBounds.Top, (int)(num + num4), e.CellBounds.Bottom);
-                        e.Graphics.FillEllipse(pen3.Brush, (int)(num5 - (double)dotSize / 2.0), e.CellBounds.Top + e.CellBounds.Height / 2 - dotSize / 2, dotSize, dotSize);
+                        e.Graphics.FillRectangle(outerZonePen.Brush, e.CellBounds.Left, e.CellBounds.Top, (int)(e.CellBounds.Width / 2 - bandHalfWidth), e.CellBounds.Height);
+                        e.Graphics.FillRectangle(bandPen.Brush, (int)(centreX - bandHalfWidth), e.CellBounds.Top, (int)(2.0 * bandHalfWidth), e.CellBounds.Height);
+                        e.Graphics.FillRectangle(outerZonePen.Brush, (int)(centreX + bandHalfWidth), e.CellBounds.Top, e.CellBounds.Right - (int)(e.CellBounds.Width / 2 + bandHalfWidth), e.CellBounds.Height);
+                        e.Graphics.DrawLine(centreLinePen, (int)centreX, e.CellBounds.Top, (int)centreX, e.CellBounds.Bottom);
+                        e.Graphics.DrawLine(bandEdgePen, (int)(centreX - bandHalfWidth), e.CellBounds.Top, (int)(centreX - bandHalfWidth), e.CellBounds.Bottom);
+                        e.Graphics.DrawLine(bandEdgePen, (int)(centreX + bandHalfWidth), e.CellBounds.Top, (int)(centreX + bandHalfWidth), e.CellBounds.Bottom);
+                        e.Graphics.FillEllipse(dotPen.Brush, (int)(dotX - dotSize / 2.0), e.CellBounds.Top + e.CellBounds.Height / 2 - dotSize / 2, dotSize, dotSize);
                     }
                     // The bottom and right grid lines are drawn by hand because the cell is marked
                     // as handled and the default painting is skipped.
-                    e.Graphics.DrawLine(pen, e.CellBounds.Left, e.CellBounds.Bottom - 1, e.CellBounds.Right - 1, e.CellBounds.Bottom - 1);
-                    e.Graphics.DrawLine(pen, e.CellBounds.Right - 1, e.CellBounds.Top, e.CellBounds.Right - 1, e.CellBounds.Bottom);
+                    e.Graphics.DrawLine(gridLinePen, e.CellBounds.Left, e.CellBounds.Bottom - 1, e.CellBounds.Right - 1, e.CellBounds.Bottom - 1);
+                    e.Graphics.DrawLine(gridLinePen, e.CellBounds.Right - 1, e.CellBounds.Top, e.CellBounds.Right - 1, e.CellBounds.Bottom);
                     e.Handled = true;
-                    pen3.Dispose(); pen4.Dispose(); pen5.Dispose(); pen6.Dispose(); pen7.Dispose();
+                    dotPen.Dispose(); bandPen.Dispose(); outerZonePen.Dispose(); bandEdgePen.Dispose(); centreLinePen.Dispose();
                 }
-                pen.Dispose(); pen2.Dispose();
+                gridLinePen.Dispose(); backgroundPen.Dispose();
             }
             catch (Exception)
             {
