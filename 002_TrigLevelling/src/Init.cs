@@ -51,7 +51,7 @@ namespace TrigLevelling
         public static double HeightDevCheckConstantPrec { get => _heightDevCheckConstantPrec / 2d; }
         private static double _heightDevCheckConstant = 0d;
         /// <summary>
-        /// Same halving as the precision variant: a stored 0.04 is returned as 0.02. ShowVaribles
+        /// Same halving as the precision variant: a stored 0.04 is returned as 0.02. ShowVariables
         /// displays the backing field, so saving writes the full value back and it is not halved
         /// again.
         /// </summary>
@@ -100,9 +100,9 @@ namespace TrigLevelling
         public Init(bool reset = false)
         {
             InitializeComponent();
-            ShowVaribles(reset);
+            ShowVariables(reset);
         }
-        void ShowVaribles(bool reset = false)
+        void ShowVariables(bool reset = false)
         {
             // The file is read again each time the fields are filled, so the form shows the saved
             // file (the original one on reset) rather than earlier in-memory changes.
@@ -558,14 +558,14 @@ namespace TrigLevelling
         #endregion
         #region EVENTS
         /// <summary>
-        /// Save writes the file first, then re-reads it through ShowVaribles. The fields then show
+        /// Save writes the file first, then re-reads it through ShowVariables. The fields then show
         /// the values as parsed, in the fixed formats.
         /// </summary>
         private void BtnSave_Click(object sender, EventArgs e)
         {
             _logger.Info("Pressed - BtnSave");
             SaveInit();
-            ShowVaribles();
+            ShowVariables();
         }
         #endregion
 
