@@ -276,9 +276,9 @@ namespace TrigLevelling
                 fileName = overwriten_fileName ?? fileName;
                 var lines = System.IO.File.ReadAllLines(fileName);
 
-                string[] text2;
+                string[] firstKeyValue;
 
-                text2 = Regex.Split(lines[0], "=");
+                firstKeyValue = Regex.Split(lines[0], "=");
                 for (int i = 0; i < lines.Length; i++)
                 {
                     // A value containing '=' is split further, and only the part before the second
