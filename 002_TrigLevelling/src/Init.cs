@@ -224,10 +224,10 @@ namespace TrigLevelling
         /// other line and its order. If no such line exists, the file is rewritten unchanged and
         /// only the in-memory value changes.
         /// </summary>
-        public static void SetAppriori(string value, string overwriten_fileName = null)
+        public static void SetAppriori(string value, string overwrittenFileName = null)
         {
             // An explicit file name overrides the default settings file.
-            var fileName = overwriten_fileName ?? Resources.IniFilePath;
+            var fileName = overwrittenFileName ?? Resources.IniFilePath;
 
             // Parsing happens before the file is opened, so a malformed value throws while the
             // file is still intact.
@@ -262,7 +262,7 @@ namespace TrigLevelling
         /// Loads the statics from the settings file. When reset is true, the original file is used
         /// instead. An explicit file name overrides both choices.
         /// </summary>
-        public static void SetVariables(bool reset, string overwriten_fileName = null)
+        public static void SetVariables(bool reset, string overwrittenFileName = null)
         {
             // Any failure stops the load at that line and is reported. Keys read before it keep
             // their new values, and later keys keep whatever they held before. A missing file
@@ -273,7 +273,7 @@ namespace TrigLevelling
                 // working file.
                 var fileName = reset ? Resources.IniOriginalFilePath : Resources.IniFilePath;
                 // An explicit file name overrides both choices.
-                fileName = overwriten_fileName ?? fileName;
+                fileName = overwrittenFileName ?? fileName;
                 var lines = System.IO.File.ReadAllLines(fileName);
 
                 string[] firstKeyValue;
@@ -474,9 +474,9 @@ namespace TrigLevelling
         /// saved exactly as typed, so a value SetVariables cannot parse makes the next load stop at
         /// that line. FileMode.Create creates or overwrites the file.
         /// </summary>
-        public void SaveInit(string overwriten_fileName = null)
+        public void SaveInit(string overwrittenFileName = null)
         {
-            using (var fileStream = new System.IO.FileStream(overwriten_fileName ?? Resources.IniFilePath, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+            using (var fileStream = new System.IO.FileStream(overwrittenFileName ?? Resources.IniFilePath, System.IO.FileMode.Create, System.IO.FileAccess.Write))
             {
                 using (var writer = new StreamWriter(fileStream))
                 {
