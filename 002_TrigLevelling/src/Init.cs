@@ -116,7 +116,7 @@ namespace TrigLevelling
             TbPrnr1.Text = Prnr1.ToString("0.0000", CultureInfo.InvariantCulture);
             TbPrnr3.Text = Prnr3.ToString("0.0000", CultureInfo.InvariantCulture);
             TbPortTermometer.Text = PortTermometer.ToString();
-            TbHostVan1.Text = HostVan1.ToString();
+            TbHostVan1.Text = HostVan1;
             TbPsh1.Text = Psh1.ToString("0.0000", CultureInfo.InvariantCulture);
             TbPsh2.Text = Psh2.ToString("0.0000", CultureInfo.InvariantCulture);
             TbPsh3.Text = Psh3.ToString("0.0000", CultureInfo.InvariantCulture);
@@ -128,8 +128,8 @@ namespace TrigLevelling
             TbTargetHeightVan2.Text = TargetHeightVan2.ToString("0.0000", CultureInfo.InvariantCulture);
             TbPrnr2.Text = Prnr2.ToString("0.0000", CultureInfo.InvariantCulture);
             TbPrnr4.Text = Prnr4.ToString("0.0000", CultureInfo.InvariantCulture);
-            TbHostUhf.Text = HostUhf.ToString();
-            TbHostLan.Text = HostLan.ToString();
+            TbHostUhf.Text = HostUhf;
+            TbHostLan.Text = HostLan;
             TbPsh4.Text = Psh4.ToString("0.0000", CultureInfo.InvariantCulture);
             TbPsh5.Text = Psh5.ToString("0.0000", CultureInfo.InvariantCulture);
             TbPsh6.Text = Psh6.ToString("0.0000", CultureInfo.InvariantCulture);
