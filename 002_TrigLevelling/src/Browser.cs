@@ -303,11 +303,11 @@ namespace TrigLevelling
         /// This can be called from page script on a non-UI thread, so it re-posts itself to the UI
         /// thread.
         /// </summary>
-        public void UpdatePoint(string text, string id)
+        public void UpdatePoint(string name, string id)
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new Action<string, string>(UpdatePoint), text, id);
+                BeginInvoke(new Action<string, string>(UpdatePoint), name, id);
                 return;
             }
 
@@ -325,7 +325,7 @@ namespace TrigLevelling
                 return;
             }
 
-            var connectForm = new ConnectForm(text);
+            var connectForm = new ConnectForm(name);
             var dialogResult = connectForm.ShowDialog();
             if (dialogResult == DialogResult.Cancel)
             {
