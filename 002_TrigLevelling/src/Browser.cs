@@ -336,7 +336,6 @@ namespace TrigLevelling
                 return;
             }
 
-            var vanID = connectForm.VanID;
             var mainForm = Application.OpenForms.OfType<MainForm>().FirstOrDefault();
             if (mainForm != null)
             {
