@@ -42,7 +42,7 @@ namespace TrigLevelling
         private readonly CefCustomObject _cefObj;
         private SerialPort _port;
         private bool _gpsfixed;
-        private int _logSuccesfulDataCount;
+        private int _logSuccessfulDataCount;
 
         public Browser()
         {
@@ -196,10 +196,10 @@ namespace TrigLevelling
 
             // Only the first 10 good fixes are logged, which keeps the log from growing on every
             // update.
-            if (_logSuccesfulDataCount < 10)
+            if (_logSuccessfulDataCount < 10)
             {
                 _logger.Info($"GPS Coordinates - Lat: {coordinates.Latitude}, Lon: {coordinates.Longitude}");
-                _logSuccesfulDataCount++;
+                _logSuccessfulDataCount++;
             }
 
             _browser.ExecuteScriptAsync(command);
