@@ -73,7 +73,7 @@ namespace TrigLevelling
             _browser.Dock = DockStyle.Fill;
             _panel1.Controls.Add(_browser);
 
-            KeyDown += Tb_KeyDown;
+            KeyDown += Browser_KeyDown;
 
             // This runs after every frame load, so all four layers are sent to the page again each
             // time it loads.
@@ -205,7 +205,7 @@ namespace TrigLevelling
             _browser.ExecuteScriptAsync(command);
         }
 
-        private void Tb_KeyDown(object sender, KeyEventArgs e)
+        private void Browser_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Add)
             {
