@@ -525,7 +525,7 @@ namespace TrigLevelling
             }
         }
 
-        private void ChHsLayer_CheckedChanged(object sender, EventArgs e)
+        private void CbHsLayer_CheckedChanged(object sender, EventArgs e)
         {
             _logger.Info("Pressed - _cbHsLayer");
             ReloadLayers();
@@ -595,7 +595,7 @@ namespace TrigLevelling
             this._cbHsLayer.TabIndex = 0;
             this._cbHsLayer.Text = "HS";
             this._cbHsLayer.UseVisualStyleBackColor = true;
-            this._cbHsLayer.CheckedChanged += new System.EventHandler(this.ChHsLayer_CheckedChanged);
+            this._cbHsLayer.CheckedChanged += new System.EventHandler(this.CbHsLayer_CheckedChanged);
             // 
             // _panel1
             // 
