@@ -20,10 +20,10 @@ namespace TrigLevelling.DAL
         {
             // Only points with a GPS name that are not marked tabtgaaet are returned; rows are
             // read lazily when the sequence is enumerated.
-            System.Data.DataTable reader = _database.GetDataTable(
+            System.Data.DataTable table = _database.GetDataTable(
                     "SELECT id, hsnavn, gpsnavn, northing, easting FROM main WHERE gpsnavn != '' AND tabtgaaet = 0");
 
-            foreach (System.Data.DataRow row in reader.Rows)
+            foreach (System.Data.DataRow row in table.Rows)
             {
                 yield return new GeoPoint
                 {
@@ -38,10 +38,10 @@ namespace TrigLevelling.DAL
         public IEnumerable<GeoPoint> GetGmgiPoints()
         {
             // Same filter as the GPS query, but keyed on and named by gmginavn.
-            System.Data.DataTable reader = _database.GetDataTable(
+            System.Data.DataTable table = _database.GetDataTable(
                 "SELECT id, hsnavn, gmginavn, northing, easting FROM main WHERE gmginavn != '' AND tabtgaaet = 0");
 
-            foreach (System.Data.DataRow row in reader.Rows)
+            foreach (System.Data.DataRow row in table.Rows)
             {
                 yield return new GeoPoint
                 {
@@ -55,10 +55,10 @@ namespace TrigLevelling.DAL
 
         public IEnumerable<HsPoint> GetHsPoints()
         {
-            System.Data.DataTable reader = _database.GetDataTable(
+            System.Data.DataTable table = _database.GetDataTable(
                 "SELECT id, hsnavn, northing, easting, kvalitet FROM main WHERE tabtgaaet = 0");
 
-            foreach (System.Data.DataRow row in reader.Rows)
+            foreach (System.Data.DataRow row in table.Rows)
             {
                 yield return new HsPoint
                 {
@@ -74,10 +74,10 @@ namespace TrigLevelling.DAL
         public IEnumerable<HsPoint> GetHsLostPoints()
         {
             // Returns only points that have tabtgaaet set and kvalitet equal to 1.
-            System.Data.DataTable reader = _database.GetDataTable(
+            System.Data.DataTable table = _database.GetDataTable(
                 "SELECT id, hsnavn, gmginavn, gpsnavn, northing, easting, kvalitet FROM main WHERE tabtgaaet = 1 AND kvalitet = 1");
 
-            foreach (System.Data.DataRow row in reader.Rows)
+            foreach (System.Data.DataRow row in table.Rows)
             {
                 yield return new HsPoint
                 {
