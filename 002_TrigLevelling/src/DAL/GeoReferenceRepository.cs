@@ -97,9 +97,9 @@ namespace TrigLevelling.DAL
         public PointDescription GetPointDescription(long id)
         {
             // The id is a long, so interpolating it yields only a number in the SQL.
-            string coordinatesString = $"SELECT main.hsnavn, main.gpsnavn, main.gmginavn FROM main WHERE main.id = {id}";
+            string namesString = $"SELECT main.hsnavn, main.gpsnavn, main.gmginavn FROM main WHERE main.id = {id}";
 
-            System.Data.DataTable names = _database.GetDataTable(coordinatesString);
+            System.Data.DataTable names = _database.GetDataTable(namesString);
 
             if (names.Rows.Count == 0)
             {
