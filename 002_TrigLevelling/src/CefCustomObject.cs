@@ -7,13 +7,13 @@ namespace TrigLevelling
     internal class CefCustomObject
     {
         private readonly ChromiumWebBrowser _browser;
-        private readonly Browser _connectForm;
+        private readonly Browser _mapForm;
 
 
-        public CefCustomObject(ChromiumWebBrowser browser, Browser connectForm)
+        public CefCustomObject(ChromiumWebBrowser browser, Browser mapForm)
         {
             _browser = browser;
-            _connectForm = connectForm;
+            _mapForm = mapForm;
         }
 
         /// <summary>
@@ -21,8 +21,8 @@ namespace TrigLevelling
         /// </summary>
         public void Clicked(string name, string id)
         {
-            _connectForm.GetDescription(id);
-            _connectForm.UpdatePoint(name, id);
+            _mapForm.GetDescription(id);
+            _mapForm.UpdatePoint(name, id);
         }
     }
 }
