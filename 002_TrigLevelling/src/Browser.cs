@@ -42,7 +42,7 @@ namespace TrigLevelling
         private readonly CefCustomObject _cefObj;
         private SerialPort _port;
         private bool _gpsfixed;
-        private int _logSuccesfulDataCount;
+        private int _logSuccessfulDataCount;
 
         public Browser()
         {
@@ -73,7 +73,7 @@ namespace TrigLevelling
             _browser.Dock = DockStyle.Fill;
             _panel1.Controls.Add(_browser);
 
-            KeyDown += Tb_KeyDown;
+            KeyDown += Browser_KeyDown;
 
             // This runs after every frame load, so all four layers are sent to the page again each
             // time it loads.
@@ -196,16 +196,16 @@ namespace TrigLevelling
 
             // Only the first 10 good fixes are logged, which keeps the log from growing on every
             // update.
-            if (_logSuccesfulDataCount < 10)
+            if (_logSuccessfulDataCount < 10)
             {
                 _logger.Info($"GPS Coordinates - Lat: {coordinates.Latitude}, Lon: {coordinates.Longitude}");
-                _logSuccesfulDataCount++;
+                _logSuccessfulDataCount++;
             }
 
             _browser.ExecuteScriptAsync(command);
         }
 
-        private void Tb_KeyDown(object sender, KeyEventArgs e)
+        private void Browser_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Add)
             {
@@ -303,11 +303,11 @@ namespace TrigLevelling
         /// This can be called from page script on a non-UI thread, so it re-posts itself to the UI
         /// thread.
         /// </summary>
-        public void UpdatePoint(string text, string id)
+        public void UpdatePoint(string name, string id)
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new Action<string, string>(UpdatePoint), text, id);
+                BeginInvoke(new Action<string, string>(UpdatePoint), name, id);
                 return;
             }
 
@@ -325,7 +325,7 @@ namespace TrigLevelling
                 return;
             }
 
-            var connectForm = new ConnectForm(text);
+            var connectForm = new ConnectForm(name);
             var dialogResult = connectForm.ShowDialog();
             if (dialogResult == DialogResult.Cancel)
             {
@@ -336,7 +336,6 @@ namespace TrigLevelling
                 return;
             }
 
-            var vanID = connectForm.VanID;
             var mainForm = Application.OpenForms.OfType<MainForm>().FirstOrDefault();
             if (mainForm != null)
             {
@@ -526,7 +525,7 @@ namespace TrigLevelling
             }
         }
 
-        private void ChHsLayer_CheckedChanged(object sender, EventArgs e)
+        private void CbHsLayer_CheckedChanged(object sender, EventArgs e)
         {
             _logger.Info("Pressed - _cbHsLayer");
             ReloadLayers();
@@ -596,7 +595,7 @@ namespace TrigLevelling
             this._cbHsLayer.TabIndex = 0;
             this._cbHsLayer.Text = "HS";
             this._cbHsLayer.UseVisualStyleBackColor = true;
-            this._cbHsLayer.CheckedChanged += new System.EventHandler(this.ChHsLayer_CheckedChanged);
+            this._cbHsLayer.CheckedChanged += new System.EventHandler(this.CbHsLayer_CheckedChanged);
             // 
             // _panel1
             // 

@@ -51,7 +51,7 @@ namespace TrigLevelling
         public static double HeightDevCheckConstantPrec { get => _heightDevCheckConstantPrec / 2d; }
         private static double _heightDevCheckConstant = 0d;
         /// <summary>
-        /// Same halving as the precision variant: a stored 0.04 is returned as 0.02. ShowVaribles
+        /// Same halving as the precision variant: a stored 0.04 is returned as 0.02. ShowVariables
         /// displays the backing field, so saving writes the full value back and it is not halved
         /// again.
         /// </summary>
@@ -100,9 +100,9 @@ namespace TrigLevelling
         public Init(bool reset = false)
         {
             InitializeComponent();
-            ShowVaribles(reset);
+            ShowVariables(reset);
         }
-        void ShowVaribles(bool reset = false)
+        void ShowVariables(bool reset = false)
         {
             // The file is read again each time the fields are filled, so the form shows the saved
             // file (the original one on reset) rather than earlier in-memory changes.
@@ -116,7 +116,7 @@ namespace TrigLevelling
             TbPrnr1.Text = Prnr1.ToString("0.0000", CultureInfo.InvariantCulture);
             TbPrnr3.Text = Prnr3.ToString("0.0000", CultureInfo.InvariantCulture);
             TbPortTermometer.Text = PortTermometer.ToString();
-            TbHostVan1.Text = HostVan1.ToString();
+            TbHostVan1.Text = HostVan1;
             TbPsh1.Text = Psh1.ToString("0.0000", CultureInfo.InvariantCulture);
             TbPsh2.Text = Psh2.ToString("0.0000", CultureInfo.InvariantCulture);
             TbPsh3.Text = Psh3.ToString("0.0000", CultureInfo.InvariantCulture);
@@ -128,8 +128,8 @@ namespace TrigLevelling
             TbTargetHeightVan2.Text = TargetHeightVan2.ToString("0.0000", CultureInfo.InvariantCulture);
             TbPrnr2.Text = Prnr2.ToString("0.0000", CultureInfo.InvariantCulture);
             TbPrnr4.Text = Prnr4.ToString("0.0000", CultureInfo.InvariantCulture);
-            TbHostUhf.Text = HostUhf.ToString();
-            TbHostLan.Text = HostLan.ToString();
+            TbHostUhf.Text = HostUhf;
+            TbHostLan.Text = HostLan;
             TbPsh4.Text = Psh4.ToString("0.0000", CultureInfo.InvariantCulture);
             TbPsh5.Text = Psh5.ToString("0.0000", CultureInfo.InvariantCulture);
             TbPsh6.Text = Psh6.ToString("0.0000", CultureInfo.InvariantCulture);
@@ -224,10 +224,10 @@ namespace TrigLevelling
         /// other line and its order. If no such line exists, the file is rewritten unchanged and
         /// only the in-memory value changes.
         /// </summary>
-        public static void SetAppriori(string value, string overwriten_fileName = null)
+        public static void SetAppriori(string value, string overwrittenFileName = null)
         {
             // An explicit file name overrides the default settings file.
-            var fileName = overwriten_fileName ?? Resources.IniFilePath;
+            var fileName = overwrittenFileName ?? Resources.IniFilePath;
 
             // Parsing happens before the file is opened, so a malformed value throws while the
             // file is still intact.
@@ -262,7 +262,7 @@ namespace TrigLevelling
         /// Loads the statics from the settings file. When reset is true, the original file is used
         /// instead. An explicit file name overrides both choices.
         /// </summary>
-        public static void SetVariables(bool reset, string overwriten_fileName = null)
+        public static void SetVariables(bool reset, string overwrittenFileName = null)
         {
             // Any failure stops the load at that line and is reported. Keys read before it keep
             // their new values, and later keys keep whatever they held before. A missing file
@@ -273,12 +273,12 @@ namespace TrigLevelling
                 // working file.
                 var fileName = reset ? Resources.IniOriginalFilePath : Resources.IniFilePath;
                 // An explicit file name overrides both choices.
-                fileName = overwriten_fileName ?? fileName;
+                fileName = overwrittenFileName ?? fileName;
                 var lines = System.IO.File.ReadAllLines(fileName);
 
-                string[] text2;
+                string[] firstKeyValue;
 
-                text2 = Regex.Split(lines[0], "=");
+                firstKeyValue = Regex.Split(lines[0], "=");
                 for (int i = 0; i < lines.Length; i++)
                 {
                     // A value containing '=' is split further, and only the part before the second
@@ -474,9 +474,9 @@ namespace TrigLevelling
         /// saved exactly as typed, so a value SetVariables cannot parse makes the next load stop at
         /// that line. FileMode.Create creates or overwrites the file.
         /// </summary>
-        public void SaveInit(string overwriten_fileName = null)
+        public void SaveInit(string overwrittenFileName = null)
         {
-            using (var fileStream = new System.IO.FileStream(overwriten_fileName ?? Resources.IniFilePath, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+            using (var fileStream = new System.IO.FileStream(overwrittenFileName ?? Resources.IniFilePath, System.IO.FileMode.Create, System.IO.FileAccess.Write))
             {
                 using (var writer = new StreamWriter(fileStream))
                 {
@@ -558,14 +558,14 @@ namespace TrigLevelling
         #endregion
         #region EVENTS
         /// <summary>
-        /// Save writes the file first, then re-reads it through ShowVaribles. The fields then show
+        /// Save writes the file first, then re-reads it through ShowVariables. The fields then show
         /// the values as parsed, in the fixed formats.
         /// </summary>
         private void BtnSave_Click(object sender, EventArgs e)
         {
             _logger.Info("Pressed - BtnSave");
             SaveInit();
-            ShowVaribles();
+            ShowVariables();
         }
         #endregion
 
