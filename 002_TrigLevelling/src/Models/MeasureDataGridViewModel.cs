@@ -77,7 +77,7 @@ namespace TrigLevelling.Models
 
         public MeasureDataGridViewModel(double heightDiffVan1, double heightDiffVan2, bool enabled, double angleCheck = 0) : this(heightDiffVan1, enabled)
         {
-            this.HeightDiffVan2 = (double)heightDiffVan2;
+            this.HeightDiffVan2 = heightDiffVan2;
             // Averages magnitudes, for example 1.203 and -1.201 give 1.202. When both vans report
             // a negative difference the average keeps that sign, for example -1.203 and -1.201
             // give -1.202.
