@@ -71,10 +71,10 @@ namespace TrigLevelling
 
             // Index to select once the list is bound. It stays 0 only when no van entries were
             // added. With van 1 the keys are 0, 1, 2, 7, 3, so index 1 is key 1, "2 m. - van1".
-            var x = 0;
+            var selectedIndex = 0;
             if (vanID == 1 || all)
             {
-                x = 1;
+                selectedIndex = 1;
                 _vanHeights.Add(0, @"1 m. - van1");
                 _vanHeights.Add(1, @"2 m. - van1");
                 _vanHeights.Add(2, @"3 m. - van1");
@@ -83,7 +83,7 @@ namespace TrigLevelling
 
             if (vanID == 2 || all)
             {
-                x = 1;
+                selectedIndex = 1;
                 _vanHeights.Add(4, @"1 m. - van2");
                 _vanHeights.Add(5, @"2 m. - van2");
                 _vanHeights.Add(6, @"3 m. - van2");
@@ -112,7 +112,7 @@ namespace TrigLevelling
             // Binding the new source can raise SelectedIndexChanged before SelectedIndex is set,
             // so the height handler runs during this call.
             ComboBoxTargetHVan1.DataSource = new BindingSource(_vanHeights, null);
-            ComboBoxTargetHVan1.SelectedIndex = x;
+            ComboBoxTargetHVan1.SelectedIndex = selectedIndex;
             TbPointID.Focus();
         }
 
