@@ -287,8 +287,8 @@ namespace TrigLevelling
         {
             _logger.Info("Pressed - BtnRemoveCamera");
             if (Init.UseUhf) return;
-            var camReomved = RemoveCameraUI(_sensor);
-            if (camReomved)
+            var cameraRemoved = RemoveCameraUI(_sensor);
+            if (cameraRemoved)
             {
                 TbPointID.Focus();
             }
@@ -310,9 +310,9 @@ namespace TrigLevelling
                 return;
             }
             //if camera is active close camera 
-            var camerRemoved = RemoveCameraUI(_sensor);
+            var cameraRemoved = RemoveCameraUI(_sensor);
 
-            if (camerRemoved)
+            if (cameraRemoved)
             {
                 if (RdBtnVan1.Checked)
                 {
