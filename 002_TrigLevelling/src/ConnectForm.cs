@@ -159,8 +159,8 @@ namespace TrigLevelling
             if (sensor == null)        
                 throw new ApplicationException("No Sensor found");
 
-            _servo = ((ISsiInterfaceProvider)sensor).GetInterface<ISsiServo>(); // only needed if aiming on camera image is possible 
-            vision = ((ISsiInterfaceProvider)sensor).GetInterface<ISsiVision>();
+            _servo = sensor.GetInterface<ISsiServo>(); // only needed if aiming on camera image is possible 
+            vision = sensor.GetInterface<ISsiVision>();
 
             if (vision == null)
                 throw new ApplicationException("No Sensor vision found");
@@ -358,7 +358,7 @@ namespace TrigLevelling
             {
                 try
                 {
-                    var face = ((ISsiInterfaceProvider)_sensor).GetInterface<ISsiFace>();
+                    var face = _sensor.GetInterface<ISsiFace>();
                     face.ChangeFace();
                 }
                 catch
