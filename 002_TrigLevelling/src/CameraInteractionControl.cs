@@ -273,7 +273,6 @@ namespace TrigLevelling
         {
             if (_calibration != null)
             {
-                var img = _calibration as ISpatialImage;
                 // The click is turned into fractions of the box; this matches the image because
                 // the box stretches the frame to fill it.
                 var x = e.X / (double)_pictureBox.Width;
@@ -284,7 +283,7 @@ namespace TrigLevelling
 
                 double horzAngle;
                 double vertAngle;
-                img.PixelToAngles(x, y, range, out horzAngle, out vertAngle);
+                _calibration.PixelToAngles(x, y, range, out horzAngle, out vertAngle);
 
                 if (InteractionMode == CameraInteractionMode.TurnTo)
                 {
