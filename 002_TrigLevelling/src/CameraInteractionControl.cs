@@ -336,15 +336,15 @@ namespace TrigLevelling
                 // The zoom bar stays disabled unless the camera supports digital zoom.
                 if (_cameraFeature.ListSupportedCaptureParameterTypes().Contains(CaptureParameterType.VideoDigitalZoom))
                 {
-                    var p = (ICaptureParameterVideoDigitalZoom)_cameraFeature
+                    var zoomParam = (ICaptureParameterVideoDigitalZoom)_cameraFeature
                             .CreateCaptureParameter(CaptureParameterType.VideoDigitalZoom);
 
                     _trackBarDigitalZoom.Enabled = true;
                     _trackBarDigitalZoom.Minimum = 1;
                     // The track bar range 1 to NumberOfSteps and its start value are taken from a
                     // fresh zoom parameter.
-                    _trackBarDigitalZoom.Maximum = p.NumberOfSteps;
-                    _trackBarDigitalZoom.Value = p.ZoomStep;
+                    _trackBarDigitalZoom.Maximum = zoomParam.NumberOfSteps;
+                    _trackBarDigitalZoom.Value = zoomParam.ZoomStep;
                     _trackBarDigitalZoom.SmallChange = 1;
                 }
             }
