@@ -186,8 +186,8 @@ namespace TrigLevelling
 
             // Intrinsics and camera-to-telescope placement are required arguments; the other
             // properties are passed as optional extras.
-            return SpatialImageFactory.CreateSpatialImage((IIntrinsicProperty)intr,
-                (IExtrinsicCameraRelativeToTelescopeProperty)camRelTel,
+            return SpatialImageFactory.CreateSpatialImage(intr,
+                camRelTel,
                 new IOptionalSpatialImagingProperty[] { distortion, intrImg, telRelIns, edmRelTel, camSpecs });
         }
 
