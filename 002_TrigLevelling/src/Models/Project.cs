@@ -94,14 +94,14 @@ namespace TrigLevelling.Models
             PrintFileName = printFileName;
         }
 
-        public Project(string initials1, string initials2, string dato, string projectName, string filname, string printfilname, string description)
+        public Project(string initials1, string initials2, string dato, string projectName, string fileName, string printFileName, string description)
         {
             _initials1 = initials1;
             _initials2 = initials2;
             _dato = dato;
             _projectName = projectName;
-            FileName = filname;
-            PrintFileName = printfilname;
+            FileName = fileName;
+            PrintFileName = printFileName;
             _description = description;
         }
 
@@ -738,14 +738,14 @@ namespace TrigLevelling.Models
         /// Creates or truncates both the data file and the print file and writes the same header to
         /// each. Any earlier content is lost.
         /// </summary>
-        public void PrintToFile(string filname, string printfilename)
+        public void PrintToFile(string fileName, string printfilename)
         {
-            using (FileStream stream = new FileStream(filname, FileMode.Create, FileAccess.Write))
+            using (FileStream stream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
             using (_sw = new StreamWriter(stream))
 
             {
                 _sw.WriteLine("Created in TrigLevelling by DranoZa A/S\n" + $"Version :{Assembly.GetExecutingAssembly().GetName().Version}\n\n" +
-                              "Program: " + _projectName + "\nFilename: " + filname + "\nDescription : " +
+                              "Program: " + _projectName + "\nFilename: " + fileName + "\nDescription : " +
                               _description + "\nDate : " + _dato + "\nInitials : " + _initials1 + " " +
                               _initials2 + "\n\n" +
                               $"Serial van1 : {Init.SerialVan1} prnr1 : {Init.Prnr1} prnr3 : {Init.Prnr3} TargetHeight : {Init.TargetHeightVan1} Psh1 : {Init.Psh1} Psh2 : {Init.Psh2} Psh3 : {Init.Psh3} \n" +
@@ -760,7 +760,7 @@ namespace TrigLevelling.Models
             using (_sw = new StreamWriter(stream))
             {
                 _sw.WriteLine("Created in TrigLevelling by DranoZa A/S\n" + $"Version :{Assembly.GetExecutingAssembly().GetName().Version}\n\n" +
-                              "Program: " + _projectName + "\nFilename: " + filname + "\nDescription : " + _description +
+                              "Program: " + _projectName + "\nFilename: " + fileName + "\nDescription : " + _description +
                               "\nDate : " + _dato + "\nInitials : " + _initials1 + " " + _initials2 + "\n\n" +
                               $"Serial van1 : {Init.SerialVan1} prnr1 : {Init.Prnr1} prnr3 : {Init.Prnr3} TargetHeight : {Init.TargetHeightVan1} Psh1 : {Init.Psh1} Psh2 : {Init.Psh2} Psh3 : {Init.Psh3} \n" +
                               $"Serial van2 : {Init.SerialVan2} prnr2 : {Init.Prnr2} prnr4 : {Init.Prnr4} TargetHeight : {Init.TargetHeightVan2} Psh4 : {Init.Psh4} Psh5 : {Init.Psh5} Psh6 : {Init.Psh6} \n\n\n" +
