@@ -90,8 +90,7 @@ namespace TrigLevelling.Models
         {
             FileName = filename;
             var fileNameWithoutExt = Path.GetFileNameWithoutExtension(FileName);
-            string printFileName = Resources.ResultsFolder + fileNameWithoutExt + "_print.txt";
-            PrintFileName = printFileName;
+            PrintFileName = Resources.ResultsFolder + fileNameWithoutExt + "_print.txt";
         }
 
         public Project(string initials1, string initials2, string dato, string projectName, string fileName, string printFileName, string description)
