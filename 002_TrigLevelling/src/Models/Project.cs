@@ -801,7 +801,7 @@ namespace TrigLevelling.Models
 
             double minHeight = 100000.0;
 
-            double rHeight = 0;
+            double maxHeight = 0;
             double heightDifMean = 0;
             // The correction uses the project ppm even though connection.PPM is set just above.
             double corrDist = GetCorrectedDistance(connection.RawDistance, _ppm, runPrnr);
@@ -820,26 +820,26 @@ namespace TrigLevelling.Models
                 writer.Write(HeaderText(false));
                 for (int i = 0; i < measureList.Count; i++)
                 {
-                    double angleCorrection = MeasureRound.GetHeightDifference(connection.TargetHeight,
+                    double heightDifference = MeasureRound.GetHeightDifference(connection.TargetHeight,
                         connection.VerticalAngles.Face1[i],
                         connection.VerticalAngles.Face2[i], connection.RawDistance, connection.PPM, runPrnr);
 
                     writer.Write(PrintTextOutput(connection.VerticalAngles.Face1[i], connection.VerticalAngles.Face2[i], 0,
                         connection.RawDistance, corrDist,
-                        angleCorrection, 0, measureList[i].Enabled));
+                        heightDifference, 0, measureList[i].Enabled));
 
                     if (measureList[i].Enabled)
                     {
                         // Heights are added to connection.HeightDifference here and again in the
                         // print-file loop. The list ends up with each value twice, and the mean
                         // stays the same.
-                        connection.HeightDifference.Add(angleCorrection);
-                        rHeight = Math.Max(rHeight, Math.Abs(angleCorrection));
-                        minHeight = Math.Min(minHeight, Math.Abs(angleCorrection));
+                        connection.HeightDifference.Add(heightDifference);
+                        maxHeight = Math.Max(maxHeight, Math.Abs(heightDifference));
+                        minHeight = Math.Min(minHeight, Math.Abs(heightDifference));
                     }
                 }
 
-                connection.MinMaxHeightDifference = Math.Abs(rHeight) - Math.Abs(minHeight);
+                connection.MinMaxHeightDifference = Math.Abs(maxHeight) - Math.Abs(minHeight);
                 // With no enabled rounds this is 0/0 and gives NaN.
                 connection.MeanHeightDifference = connection.HeightDifference.ToArray().Sum() / connection.HeightDifference.Count;
 
@@ -886,19 +886,19 @@ namespace TrigLevelling.Models
 
                 for (int i = 0; i < measureList.Count; i++)
                 {
-                    double angleCorrection = MeasureRound.GetHeightDifference(connection.TargetHeight,
+                    double heightDifference = MeasureRound.GetHeightDifference(connection.TargetHeight,
                         connection.VerticalAngles.Face1[i],
                         connection.VerticalAngles.Face2[i], connection.RawDistance, connection.PPM, runPrnr);
 
                     writer.Write(PrintTextOutput(connection.VerticalAngles.Face1[i], connection.VerticalAngles.Face2[i], 0,
-                        connection.RawDistance, corrDist, angleCorrection,
+                        connection.RawDistance, corrDist, heightDifference,
                         0, measureList[i].Enabled));
 
                     if (measureList[i].Enabled)
                     {
-                        connection.HeightDifference.Add(angleCorrection);
-                        rHeight = Math.Max(rHeight, Math.Abs(angleCorrection));
-                        minHeight = Math.Min(minHeight, Math.Abs(angleCorrection));
+                        connection.HeightDifference.Add(heightDifference);
+                        maxHeight = Math.Max(maxHeight, Math.Abs(heightDifference));
+                        minHeight = Math.Min(minHeight, Math.Abs(heightDifference));
                     }
                 }
 
