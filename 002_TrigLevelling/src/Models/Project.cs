@@ -1174,7 +1174,7 @@ namespace TrigLevelling.Models
             double newDist = meanCorrectedDist;
             string newFixPoint = fixPoint;
             string newFixPointTwo = "";
-            double vanID = 1;
+            double setupCount = 1;
             string temp = temperature;
 
             string filPath = Resources.ResultsLogFolder + Path.GetFileNameWithoutExtension(FileName) + ".txt";
@@ -1184,7 +1184,7 @@ namespace TrigLevelling.Models
                 double heightFromFile = double.Parse(lines[0]);
                 double distFromFile = double.Parse(lines[1]);
 
-                vanID = double.Parse(lines[2]) + 1;
+                setupCount = double.Parse(lines[2]) + 1;
                 temp = lines[3];
                 string fixPointFromFile = lines[4];
                 int direction;
@@ -1226,7 +1226,7 @@ namespace TrigLevelling.Models
             {
                 writer.WriteLine(newHeight);
                 writer.WriteLine(newDist);
-                writer.WriteLine(vanID);
+                writer.WriteLine(setupCount);
                 writer.WriteLine(temp);
                 writer.WriteLine(newFixPoint);
                 writer.WriteLine(newFixPointTwo);
@@ -1301,11 +1301,11 @@ namespace TrigLevelling.Models
             if (File.Exists(filPath))
             {
                 string[] lines = File.ReadAllLines(filPath);
-                double vanId = double.Parse(lines[2]);
+                double setupCount = double.Parse(lines[2]);
                 string fixPointOne = lines[4];
                 string fixPointTwo = lines[5];
 
-                double logVanId = (vanId - 1);
+                double logSetupCount = (setupCount - 1);
 
 
                 using (FileStream stream = new FileStream(filPath, FileMode.Create, FileAccess.Write))
@@ -1313,7 +1313,7 @@ namespace TrigLevelling.Models
                 {
                     writer.WriteLine(logHeight);
                     writer.WriteLine(logDist);
-                    writer.WriteLine(logVanId);
+                    writer.WriteLine(logSetupCount);
                     writer.WriteLine(temperature);
                     writer.WriteLine(fixPointOne);
                     writer.WriteLine(fixPointTwo);
