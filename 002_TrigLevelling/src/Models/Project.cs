@@ -1469,11 +1469,11 @@ namespace TrigLevelling.Models
 
         /// <summary>
         /// A leading "!" marks a disabled round. Distances are printed only on the first row (index
-        /// 0). A non-zero Err adds the index-error column.
+        /// 0). A non-zero indexError adds the index-error column.
         /// </summary>
-        private string PrintTextOutput(double rawAngleVanFace1, double rawAngleVanFace2, double Err,
+        private string PrintTextOutput(double rawAngleVanFace1, double rawAngleVanFace2, double indexError,
             double rawDistanceVan,
-            double distCorrr, double heightDiff, int index, bool enabled)
+            double distCorr, double heightDiff, int index, bool enabled)
         {
             string txt = enabled ? "" : "!";
             string s1;
@@ -1489,13 +1489,13 @@ namespace TrigLevelling.Models
             s2 = s2.PadRight(_stringPad).Substring(0, _stringCut);
             s6 = s6.PadRight(_stringPad).Substring(0, _stringCutHeight);
 
-            if (Err != 0) //Til print af resultat med dif fejlindex
+            if (indexError != 0) //Til print af resultat med dif fejlindex
             {
-                string s3err = Err.ToString("F5");
+                string s3err = indexError.ToString("F5");
                 if (index == 0)
                 {
                     s4 = rawDistanceVan.ToString("F4");
-                    s5 = distCorrr.ToString("F4");
+                    s5 = distCorr.ToString("F4");
                 }
 
                 s3err = s3err.PadRight(_stringPad).Substring(0, _stringCut);
@@ -1505,11 +1505,11 @@ namespace TrigLevelling.Models
                 txt = txt + s1 + " " + s2 + " " + s3err + " " + s4 + " " + s5 + " " +
                       s6;
             }
-            else if (index == 0 && distCorrr != -1)
+            else if (index == 0 && distCorr != -1)
             {
                 s4 = rawDistanceVan.ToString("F4");
                 s4 = s4.PadRight(_stringPad).Substring(0, _stringCut);
-                s5 = distCorrr.ToString("F4");
+                s5 = distCorr.ToString("F4");
                 s5 = s5.PadRight(_stringPad).Substring(0, _stringCut);
 
                 txt = txt + s1 + " " + s2 + " " + s4 + " " + s5 + " " + s6;
