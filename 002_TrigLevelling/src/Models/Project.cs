@@ -491,20 +491,20 @@ namespace TrigLevelling.Models
                 {
                     // Each journal line is read from its last 8 characters, so shorter lines
                     // throw.
-                    string clickpoint = matchingLines[i].Substring(matchingLines[i].Length - 8, 8);
+                    string journalPage = matchingLines[i].Substring(matchingLines[i].Length - 8, 8);
                     // A match means the first six characters are equal and the last digits differ
                     // by exactly 1. Example: pages ending …3 and …4 match. The search runs newest
                     // first and stops at the first match.
-                    if (currJourPage.Substring(0, 6) == clickpoint.Substring(0, 6) &&
+                    if (currJourPage.Substring(0, 6) == journalPage.Substring(0, 6) &&
                         Math.Abs(int.Parse(currJourPage.Substring(currJourPage.Length - 1, 1)) -
-                                 int.Parse(clickpoint.Substring(clickpoint.Length - 1, 1))) ==
+                                 int.Parse(journalPage.Substring(journalPage.Length - 1, 1))) ==
                         1)
                     {
                         int index = 0;
-                        // Keeps the last index whose page is equal to clickpoint, not the first.
+                        // Keeps the last index whose page is equal to journalPage, not the first.
                         for (int j = 0; j < matchingLines.Count; j++)
                         {
-                            if (matchingLines[j].Substring(matchingLines[j].Length - 8, 8) == clickpoint)
+                            if (matchingLines[j].Substring(matchingLines[j].Length - 8, 8) == journalPage)
                             {
                                 index = j;
                             }
