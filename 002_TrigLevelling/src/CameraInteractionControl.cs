@@ -186,8 +186,8 @@ namespace TrigLevelling
 
             // Intrinsics and camera-to-telescope placement are required arguments; the other
             // properties are passed as optional extras.
-            return SpatialImageFactory.CreateSpatialImage((IIntrinsicProperty)intr,
-                (IExtrinsicCameraRelativeToTelescopeProperty)camRelTel,
+            return SpatialImageFactory.CreateSpatialImage(intr,
+                camRelTel,
                 new IOptionalSpatialImagingProperty[] { distortion, intrImg, telRelIns, edmRelTel, camSpecs });
         }
 
@@ -273,7 +273,6 @@ namespace TrigLevelling
         {
             if (_calibration != null)
             {
-                var img = _calibration as ISpatialImage;
                 // The click is turned into fractions of the box; this matches the image because
                 // the box stretches the frame to fill it.
                 var x = e.X / (double)_pictureBox.Width;
@@ -284,7 +283,7 @@ namespace TrigLevelling
 
                 double horzAngle;
                 double vertAngle;
-                img.PixelToAngles(x, y, range, out horzAngle, out vertAngle);
+                _calibration.PixelToAngles(x, y, range, out horzAngle, out vertAngle);
 
                 if (InteractionMode == CameraInteractionMode.TurnTo)
                 {
@@ -337,15 +336,15 @@ namespace TrigLevelling
                 // The zoom bar stays disabled unless the camera supports digital zoom.
                 if (_cameraFeature.ListSupportedCaptureParameterTypes().Contains(CaptureParameterType.VideoDigitalZoom))
                 {
-                    var p = (ICaptureParameterVideoDigitalZoom)_cameraFeature
+                    var zoomParam = (ICaptureParameterVideoDigitalZoom)_cameraFeature
                             .CreateCaptureParameter(CaptureParameterType.VideoDigitalZoom);
 
                     _trackBarDigitalZoom.Enabled = true;
                     _trackBarDigitalZoom.Minimum = 1;
                     // The track bar range 1 to NumberOfSteps and its start value are taken from a
                     // fresh zoom parameter.
-                    _trackBarDigitalZoom.Maximum = p.NumberOfSteps;
-                    _trackBarDigitalZoom.Value = p.ZoomStep;
+                    _trackBarDigitalZoom.Maximum = zoomParam.NumberOfSteps;
+                    _trackBarDigitalZoom.Value = zoomParam.ZoomStep;
                     _trackBarDigitalZoom.SmallChange = 1;
                 }
             }

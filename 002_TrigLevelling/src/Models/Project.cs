@@ -90,18 +90,17 @@ namespace TrigLevelling.Models
         {
             FileName = filename;
             var fileNameWithoutExt = Path.GetFileNameWithoutExtension(FileName);
-            string printFileName = Resources.ResultsFolder + fileNameWithoutExt + "_print.txt";
-            PrintFileName = printFileName;
+            PrintFileName = Resources.ResultsFolder + fileNameWithoutExt + "_print.txt";
         }
 
-        public Project(string initials1, string initials2, string dato, string projectName, string filname, string printfilname, string description)
+        public Project(string initials1, string initials2, string dato, string projectName, string fileName, string printFileName, string description)
         {
             _initials1 = initials1;
             _initials2 = initials2;
             _dato = dato;
             _projectName = projectName;
-            FileName = filname;
-            PrintFileName = printfilname;
+            FileName = fileName;
+            PrintFileName = printFileName;
             _description = description;
         }
 
@@ -492,20 +491,20 @@ namespace TrigLevelling.Models
                 {
                     // Each journal line is read from its last 8 characters, so shorter lines
                     // throw.
-                    string clickpoint = matchingLines[i].Substring(matchingLines[i].Length - 8, 8);
+                    string journalPage = matchingLines[i].Substring(matchingLines[i].Length - 8, 8);
                     // A match means the first six characters are equal and the last digits differ
                     // by exactly 1. Example: pages ending …3 and …4 match. The search runs newest
                     // first and stops at the first match.
-                    if (currJourPage.Substring(0, 6) == clickpoint.Substring(0, 6) &&
+                    if (currJourPage.Substring(0, 6) == journalPage.Substring(0, 6) &&
                         Math.Abs(int.Parse(currJourPage.Substring(currJourPage.Length - 1, 1)) -
-                                 int.Parse(clickpoint.Substring(clickpoint.Length - 1, 1))) ==
+                                 int.Parse(journalPage.Substring(journalPage.Length - 1, 1))) ==
                         1)
                     {
                         int index = 0;
-                        // Keeps the last index whose page is equal to clickpoint, not the first.
+                        // Keeps the last index whose page is equal to journalPage, not the first.
                         for (int j = 0; j < matchingLines.Count; j++)
                         {
-                            if (matchingLines[j].Substring(matchingLines[j].Length - 8, 8) == clickpoint)
+                            if (matchingLines[j].Substring(matchingLines[j].Length - 8, 8) == journalPage)
                             {
                                 index = j;
                             }
@@ -738,14 +737,14 @@ namespace TrigLevelling.Models
         /// Creates or truncates both the data file and the print file and writes the same header to
         /// each. Any earlier content is lost.
         /// </summary>
-        public void PrintToFile(string filname, string printfilename)
+        public void PrintToFile(string fileName, string printfilename)
         {
-            using (FileStream stream = new FileStream(filname, FileMode.Create, FileAccess.Write))
+            using (FileStream stream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
             using (_sw = new StreamWriter(stream))
 
             {
                 _sw.WriteLine("Created in TrigLevelling by DranoZa A/S\n" + $"Version :{Assembly.GetExecutingAssembly().GetName().Version}\n\n" +
-                              "Program: " + _projectName + "\nFilename: " + filname + "\nDescription : " +
+                              "Program: " + _projectName + "\nFilename: " + fileName + "\nDescription : " +
                               _description + "\nDate : " + _dato + "\nInitials : " + _initials1 + " " +
                               _initials2 + "\n\n" +
                               $"Serial van1 : {Init.SerialVan1} prnr1 : {Init.Prnr1} prnr3 : {Init.Prnr3} TargetHeight : {Init.TargetHeightVan1} Psh1 : {Init.Psh1} Psh2 : {Init.Psh2} Psh3 : {Init.Psh3} \n" +
@@ -760,7 +759,7 @@ namespace TrigLevelling.Models
             using (_sw = new StreamWriter(stream))
             {
                 _sw.WriteLine("Created in TrigLevelling by DranoZa A/S\n" + $"Version :{Assembly.GetExecutingAssembly().GetName().Version}\n\n" +
-                              "Program: " + _projectName + "\nFilename: " + filname + "\nDescription : " + _description +
+                              "Program: " + _projectName + "\nFilename: " + fileName + "\nDescription : " + _description +
                               "\nDate : " + _dato + "\nInitials : " + _initials1 + " " + _initials2 + "\n\n" +
                               $"Serial van1 : {Init.SerialVan1} prnr1 : {Init.Prnr1} prnr3 : {Init.Prnr3} TargetHeight : {Init.TargetHeightVan1} Psh1 : {Init.Psh1} Psh2 : {Init.Psh2} Psh3 : {Init.Psh3} \n" +
                               $"Serial van2 : {Init.SerialVan2} prnr2 : {Init.Prnr2} prnr4 : {Init.Prnr4} TargetHeight : {Init.TargetHeightVan2} Psh4 : {Init.Psh4} Psh5 : {Init.Psh5} Psh6 : {Init.Psh6} \n\n\n" +
@@ -802,7 +801,7 @@ namespace TrigLevelling.Models
 
             double minHeight = 100000.0;
 
-            double rHeight = 0;
+            double maxHeight = 0;
             double heightDifMean = 0;
             // The correction uses the project ppm even though connection.PPM is set just above.
             double corrDist = GetCorrectedDistance(connection.RawDistance, _ppm, runPrnr);
@@ -821,26 +820,26 @@ namespace TrigLevelling.Models
                 writer.Write(HeaderText(false));
                 for (int i = 0; i < measureList.Count; i++)
                 {
-                    double angleCorrection = MeasureRound.GetHeightDifference(connection.TargetHeight,
+                    double heightDifference = MeasureRound.GetHeightDifference(connection.TargetHeight,
                         connection.VerticalAngles.Face1[i],
                         connection.VerticalAngles.Face2[i], connection.RawDistance, connection.PPM, runPrnr);
 
                     writer.Write(PrintTextOutput(connection.VerticalAngles.Face1[i], connection.VerticalAngles.Face2[i], 0,
                         connection.RawDistance, corrDist,
-                        angleCorrection, 0, measureList[i].Enabled));
+                        heightDifference, 0, measureList[i].Enabled));
 
                     if (measureList[i].Enabled)
                     {
                         // Heights are added to connection.HeightDifference here and again in the
                         // print-file loop. The list ends up with each value twice, and the mean
                         // stays the same.
-                        connection.HeightDifference.Add(angleCorrection);
-                        rHeight = Math.Max(rHeight, Math.Abs(angleCorrection));
-                        minHeight = Math.Min(minHeight, Math.Abs(angleCorrection));
+                        connection.HeightDifference.Add(heightDifference);
+                        maxHeight = Math.Max(maxHeight, Math.Abs(heightDifference));
+                        minHeight = Math.Min(minHeight, Math.Abs(heightDifference));
                     }
                 }
 
-                connection.MinMaxHeightDifference = Math.Abs(rHeight) - Math.Abs(minHeight);
+                connection.MinMaxHeightDifference = Math.Abs(maxHeight) - Math.Abs(minHeight);
                 // With no enabled rounds this is 0/0 and gives NaN.
                 connection.MeanHeightDifference = connection.HeightDifference.ToArray().Sum() / connection.HeightDifference.Count;
 
@@ -887,19 +886,19 @@ namespace TrigLevelling.Models
 
                 for (int i = 0; i < measureList.Count; i++)
                 {
-                    double angleCorrection = MeasureRound.GetHeightDifference(connection.TargetHeight,
+                    double heightDifference = MeasureRound.GetHeightDifference(connection.TargetHeight,
                         connection.VerticalAngles.Face1[i],
                         connection.VerticalAngles.Face2[i], connection.RawDistance, connection.PPM, runPrnr);
 
                     writer.Write(PrintTextOutput(connection.VerticalAngles.Face1[i], connection.VerticalAngles.Face2[i], 0,
-                        connection.RawDistance, corrDist, angleCorrection,
+                        connection.RawDistance, corrDist, heightDifference,
                         0, measureList[i].Enabled));
 
                     if (measureList[i].Enabled)
                     {
-                        connection.HeightDifference.Add(angleCorrection);
-                        rHeight = Math.Max(rHeight, Math.Abs(angleCorrection));
-                        minHeight = Math.Min(minHeight, Math.Abs(angleCorrection));
+                        connection.HeightDifference.Add(heightDifference);
+                        maxHeight = Math.Max(maxHeight, Math.Abs(heightDifference));
+                        minHeight = Math.Min(minHeight, Math.Abs(heightDifference));
                     }
                 }
 
@@ -1175,7 +1174,7 @@ namespace TrigLevelling.Models
             double newDist = meanCorrectedDist;
             string newFixPoint = fixPoint;
             string newFixPointTwo = "";
-            double vanID = 1;
+            double setupCount = 1;
             string temp = temperature;
 
             string filPath = Resources.ResultsLogFolder + Path.GetFileNameWithoutExtension(FileName) + ".txt";
@@ -1185,7 +1184,7 @@ namespace TrigLevelling.Models
                 double heightFromFile = double.Parse(lines[0]);
                 double distFromFile = double.Parse(lines[1]);
 
-                vanID = double.Parse(lines[2]) + 1;
+                setupCount = double.Parse(lines[2]) + 1;
                 temp = lines[3];
                 string fixPointFromFile = lines[4];
                 int direction;
@@ -1227,7 +1226,7 @@ namespace TrigLevelling.Models
             {
                 writer.WriteLine(newHeight);
                 writer.WriteLine(newDist);
-                writer.WriteLine(vanID);
+                writer.WriteLine(setupCount);
                 writer.WriteLine(temp);
                 writer.WriteLine(newFixPoint);
                 writer.WriteLine(newFixPointTwo);
@@ -1302,11 +1301,11 @@ namespace TrigLevelling.Models
             if (File.Exists(filPath))
             {
                 string[] lines = File.ReadAllLines(filPath);
-                double vanId = double.Parse(lines[2]);
+                double setupCount = double.Parse(lines[2]);
                 string fixPointOne = lines[4];
                 string fixPointTwo = lines[5];
 
-                double logVanId = (vanId - 1);
+                double logSetupCount = (setupCount - 1);
 
 
                 using (FileStream stream = new FileStream(filPath, FileMode.Create, FileAccess.Write))
@@ -1314,7 +1313,7 @@ namespace TrigLevelling.Models
                 {
                     writer.WriteLine(logHeight);
                     writer.WriteLine(logDist);
-                    writer.WriteLine(logVanId);
+                    writer.WriteLine(logSetupCount);
                     writer.WriteLine(temperature);
                     writer.WriteLine(fixPointOne);
                     writer.WriteLine(fixPointTwo);
@@ -1470,11 +1469,11 @@ namespace TrigLevelling.Models
 
         /// <summary>
         /// A leading "!" marks a disabled round. Distances are printed only on the first row (index
-        /// 0). A non-zero Err adds the index-error column.
+        /// 0). A non-zero indexError adds the index-error column.
         /// </summary>
-        private string PrintTextOutput(double rawAngleVanFace1, double rawAngleVanFace2, double Err,
+        private string PrintTextOutput(double rawAngleVanFace1, double rawAngleVanFace2, double indexError,
             double rawDistanceVan,
-            double distCorrr, double heightDiff, int index, bool enabled)
+            double distCorr, double heightDiff, int index, bool enabled)
         {
             string txt = enabled ? "" : "!";
             string s1;
@@ -1490,13 +1489,13 @@ namespace TrigLevelling.Models
             s2 = s2.PadRight(_stringPad).Substring(0, _stringCut);
             s6 = s6.PadRight(_stringPad).Substring(0, _stringCutHeight);
 
-            if (Err != 0) //Til print af resultat med dif fejlindex
+            if (indexError != 0) //Til print af resultat med dif fejlindex
             {
-                string s3err = Err.ToString("F5");
+                string s3err = indexError.ToString("F5");
                 if (index == 0)
                 {
                     s4 = rawDistanceVan.ToString("F4");
-                    s5 = distCorrr.ToString("F4");
+                    s5 = distCorr.ToString("F4");
                 }
 
                 s3err = s3err.PadRight(_stringPad).Substring(0, _stringCut);
@@ -1506,11 +1505,11 @@ namespace TrigLevelling.Models
                 txt = txt + s1 + " " + s2 + " " + s3err + " " + s4 + " " + s5 + " " +
                       s6;
             }
-            else if (index == 0 && distCorrr != -1)
+            else if (index == 0 && distCorr != -1)
             {
                 s4 = rawDistanceVan.ToString("F4");
                 s4 = s4.PadRight(_stringPad).Substring(0, _stringCut);
-                s5 = distCorrr.ToString("F4");
+                s5 = distCorr.ToString("F4");
                 s5 = s5.PadRight(_stringPad).Substring(0, _stringCut);
 
                 txt = txt + s1 + " " + s2 + " " + s4 + " " + s5 + " " + s6;
