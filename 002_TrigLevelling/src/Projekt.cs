@@ -202,7 +202,7 @@ namespace TrigLevelling
             // 2 = 98.5000 gon.
             double hz = (verticalAngle1 + 400 - verticalAngle2) / 2;
             // The angle is in gon, so π/200 converts it to radians (200 gon = π).
-            double cosHz = Math.Cos(3.141592653589793 * hz / 200);
+            double cosHz = Math.Cos(Math.PI * hz / 200);
             double obO = distanceVan1 * cosHz;
             // This is Pythagoras: the leg along the vertical is removed from the slope distance.
             // If that leg is longer than distance, the square root is of a negative number and the
@@ -335,7 +335,7 @@ namespace TrigLevelling
             // per metre. Multiplying by 1000 gives mm, and by 100 gives mm per 100 m. Example:
             // 0.0001 gon gives sin(1.5708e-6) × 1e5 ≈ 0.157 mm/100m.
             printObservation.stdMM =
-                1000 * Math.Sin(3.141592653589793 * SampleStandardDeviation(anglesDifferences) / 200) * 100;
+                1000 * Math.Sin(Math.PI * SampleStandardDeviation(anglesDifferences) / 200) * 100;
 
             // Criteria 
             printObservation.roundControlCriteriaVan1 = Init.UsePrecision ? correctedDistanceVan1 * Init.RoundCheckErrorConstantPrec / 100 : correctedDistanceVan1 * Init.RoundCheckErrorConstant / 100;
