@@ -200,10 +200,10 @@ namespace TrigLevelling
             // Averaging the face-1 reading with the face-2 reading taken from 400 gives a zenith
             // angle free of index error. Example: 98.5000 and 301.5000 give (98.5 + 400 - 301.5) /
             // 2 = 98.5000 gon.
-            double hz = (verticalAngle1 + 400 - verticalAngle2) / 2;
+            double zenithAngle = (verticalAngle1 + 400 - verticalAngle2) / 2;
             // The angle is in gon, so π/200 converts it to radians (200 gon = π).
-            double cosHz = Math.Cos(Math.PI * hz / 200);
-            double obO = distanceVan1 * cosHz;
+            double cosZenith = Math.Cos(Math.PI * zenithAngle / 200);
+            double obO = distanceVan1 * cosZenith;
             // This is Pythagoras: the leg along the vertical is removed from the slope distance.
             // If that leg is longer than distance, the square root is of a negative number and the
             // result is NaN.
