@@ -577,19 +577,19 @@ namespace TrigLevelling
                     // Pages are matched on their first 6 characters and count as neighbours when
                     // their last digits differ by exactly 1. A journal typed with fewer than 6
                     // characters matches none.
-                    var lastJournalIndex = ofsJournal[i]
+                    var journalId = ofsJournal[i]
                         .Substring(ofsJournal[i].Length - 8, 8);
 
 
-                    if (jStr.Length >= 6 && jStr.Substring(0, 6) == lastJournalIndex.Substring(0, 6))
+                    if (jStr.Length >= 6 && jStr.Substring(0, 6) == journalId.Substring(0, 6))
                     {
-                        var lastLJ = int.Parse(jStr.Substring(jStr.Length - 1, 1));
-                        var lastJSTR =
-                            int.Parse(lastJournalIndex.Substring(lastJournalIndex.Length - 1, 1));
+                        var typedLastDigit = int.Parse(jStr.Substring(jStr.Length - 1, 1));
+                        var journalIdLastDigit =
+                            int.Parse(journalId.Substring(journalId.Length - 1, 1));
 
-                        var jjj = Math.Abs(lastLJ - lastJSTR);
+                        var lastDigitGap = Math.Abs(typedLastDigit - journalIdLastDigit);
 
-                        if (jjj == 1)
+                        if (lastDigitGap == 1)
                         {
                             var inPutIndex1 = 0;
                             var inPutIndex2 = ofsJournal.Count - 1;
@@ -599,7 +599,7 @@ namespace TrigLevelling
                                 // id, so inPutIndex1 is its final occurrence. inPutIndex2 is
                                 // always the newest entry.
                                 if (ofsJournal[j].Substring(ofsJournal[j].Length - 8, 8) ==
-                                    lastJournalIndex)
+                                    journalId)
                                 {
                                     inPutIndex1 = j;
                                 }
