@@ -618,8 +618,7 @@ namespace TrigLevelling
                             journalRef1 = ofsJournal[inPutIndex1];
                             journalRef2 = ofsJournal[inPutIndex2];
 
-                            var avgd = ((distanceVal1 + distanceVal2) / 2);
-                            distanceValue = (double)avgd;
+                            distanceValue = (double)((distanceVal1 + distanceVal2) / 2);
 
                             JournalFrom =
                                 ofsJournal[inPutIndex1];
