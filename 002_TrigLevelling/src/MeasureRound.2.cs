@@ -117,16 +117,16 @@ namespace TrigLevelling
             double gainedDistance = distance + distance * ppm * Math.Pow(10, -6);
 
             //Middelvinkeln Vc1 og -Vc2 (-Vc2 fordi Brimeto Tpoland ikke er udviklet til gon)
-            double vertcialAngle = (verticalAngle1 + 400 - verticalAngle2) / 2;
+            double verticalAngle = (verticalAngle1 + 400 - verticalAngle2) / 2;
 
             //Projectionslængden af den korrigerede skråafstand på vinklen Vc1
-            double gk = Math.Cos(Math.PI * vertcialAngle / 200);
+            double gk = Math.Cos(Math.PI * verticalAngle / 200);
 
             //Længden som linjen over målpunktet, både forfra og omvendt, som skal korrgeres til middel
             double detAntog = gainedDistance * gk - targetHeight;
 
             //Niveaukorrektion
-            return (1 - Init.Refraction) / 2 / Init.EarthCurvation * gainedDistance * gainedDistance * Math.Sin(Math.PI * vertcialAngle / 200) * Math.Sin(Math.PI * vertcialAngle / 200) + detAntog;
+            return (1 - Init.Refraction) / 2 / Init.EarthCurvation * gainedDistance * gainedDistance * Math.Sin(Math.PI * verticalAngle / 200) * Math.Sin(Math.PI * verticalAngle / 200) + detAntog;
         }
 
         /// <summary>

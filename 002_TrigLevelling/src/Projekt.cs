@@ -643,18 +643,18 @@ namespace TrigLevelling
             string[] content = File.ReadAllLines(PrintFileName);
             int counter = content.Length;
 
-            string outpuFile;
+            string outputFile;
 
             // Without an earlier result block, the whole print file is the output.
             if (start == -1)
             {
-                outpuFile = PrintFileName;
+                outputFile = PrintFileName;
             }
 
             else
             {
-                outpuFile = TrigLevelling.Properties.Resources.ResultsLogFolder + "Print.txt";
-                using (var fOut = new FileStream(outpuFile, FileMode.Create, FileAccess.Write))
+                outputFile = TrigLevelling.Properties.Resources.ResultsLogFolder + "Print.txt";
+                using (var fOut = new FileStream(outputFile, FileMode.Create, FileAccess.Write))
                 using (var oStreamWriter = new StreamWriter(fOut))
                 {
                     // Offset 12 skips the previous result block written by PrintFinalizeToFile:
@@ -672,7 +672,7 @@ namespace TrigLevelling
             if (journalRef1 != null) journalRef1 = journalRef1.Replace("Journal page:", "").Trim();
             if (journalRef2 != null) journalRef2 = journalRef2.Replace("Journal page:", "").Trim();
 
-            return (outpuFile, journalRef1, journalRef2, distanceVal1, distanceVal2, distanceValue);
+            return (outputFile, journalRef1, journalRef2, distanceVal1, distanceVal2, distanceValue);
 
         }
 
@@ -1482,7 +1482,7 @@ namespace TrigLevelling
             double height = meanHeight;
             double distance = meanCorrectedDist;
             string fixPointNumber = fixPoint;
-            string jourenalValue = "";
+            string journalValue = "";
             double vanID = 1;
             string temp = temperature;
 
@@ -1507,7 +1507,7 @@ namespace TrigLevelling
                     fixPointNumber = oldFixPoint;
                 }
 
-                jourenalValue = fixPoint;
+                journalValue = fixPoint;
             }
 
             using (var fOut = new FileStream(filepath, FileMode.Create, FileAccess.Write))
@@ -1518,7 +1518,7 @@ namespace TrigLevelling
                 oStreamWriter.WriteLine(vanID);
                 oStreamWriter.WriteLine(temp);
                 oStreamWriter.WriteLine(fixPointNumber);
-                oStreamWriter.WriteLine(jourenalValue);
+                oStreamWriter.WriteLine(journalValue);
 
                 oStreamWriter.WriteLine(MainForm.direction);
                 oStreamWriter.WriteLine(MainForm.signedFromVan);
@@ -1530,7 +1530,7 @@ namespace TrigLevelling
             // end points are set. A start or end point of "" or "0" counts as unset.
             if (MainForm.hasTieIn != 0)
             {
-                if (jourenalValue != "0" && jourenalValue != "" && fixPointNumber != "0")
+                if (journalValue != "0" && journalValue != "" && fixPointNumber != "0")
                 {
                     return true;
                 }
