@@ -1137,13 +1137,13 @@ namespace TrigLevelling
                 sw.Dispose();
             }
 
-            bool val = UpdateLogVariableFile(currentCorrectedDistance, meanHeightDifference, connection.fixpoint, temperature);
+            bool lineClosed = UpdateLogVariableFile(currentCorrectedDistance, meanHeightDifference, connection.fixpoint, temperature);
 
             // The log is still updated for a transferred connection, but it never reports the line
             // as closed.
-            if (isTransfered) val = false;
+            if (isTransfered) lineClosed = false;
 
-            return val;
+            return lineClosed;
         }
 
         /// <summary>
