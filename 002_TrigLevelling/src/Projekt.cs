@@ -496,14 +496,14 @@ namespace TrigLevelling
                 File.ReadAllLines(TrigLevelling.Properties.Resources.ResultsLogFolder + file + ".txt");
 
             // Line 2 of the log is the setup count and line 7 is the stored signedFromVan value.
-            int resVan = Int32.Parse(lines[2]);
+            int setupCount = Int32.Parse(lines[2]);
             int vanid = int.Parse(lines[7]);
 
             // With 0 or 1 setups the stored instrument is used. An even count swaps 1 and 2, and
             // an odd count keeps the stored one.
-            if (resVan == 1 || resVan == 0) return vanid;
+            if (setupCount == 1 || setupCount == 0) return vanid;
 
-            if (resVan % 2 == 0)
+            if (setupCount % 2 == 0)
             {
                 if (vanid.Equals(1)) return 2;
                 return 1;
