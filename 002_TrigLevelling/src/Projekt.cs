@@ -881,11 +881,11 @@ namespace TrigLevelling
 
                 text += "Temperature: " + temperature + "\r\n";
 
-                double deltap = Double.Parse(lines[0]);
+                double heightDifference = Double.Parse(lines[0]);
                 double dis = Double.Parse(lines[1]);
 
                 text += "Setups: " + lines[2] + "\r\n";
-                text += "HeightDifference: " + string.Format("{0:F5}", deltap) + "\r\n";
+                text += "HeightDifference: " + string.Format("{0:F5}", heightDifference) + "\r\n";
                 text += "Distance: " + string.Format("{0:F2}", dis) + "\r\n";
             }
             catch
@@ -1625,7 +1625,7 @@ namespace TrigLevelling
                 using (var fOut = new FileStream(file, FileMode.Append, FileAccess.Write))
                 using (var oStreamWriter = new StreamWriter(fOut))
                 {
-                    double deltap = Double.Parse(lines[0]);
+                    double heightDifference = Double.Parse(lines[0]);
                     double dis = double.Parse(lines[1]);
 
                     // The date and the time both come from local time. In
@@ -1641,8 +1641,8 @@ namespace TrigLevelling
                     string distanceToDatabase = string.Format("{0:F2}", dis);
 
                     // Decimal commas become dots so that the "#" record uses dots in any culture.
-                    string disSend =
-                        string.Format("{0:F5}", deltap).Replace(",", ".");
+                    string heightSend =
+                        string.Format("{0:F5}", heightDifference).Replace(",", ".");
 
                     // journal must not be null here, or Replace throws and the catch reports the
                     // failure.
@@ -1657,7 +1657,7 @@ namespace TrigLevelling
                     oStreamWriter.WriteLine("Temperature: " + temperature);
                     oStreamWriter.WriteLine("Distance: " + string.Format("{0:F3}", dis));
                     oStreamWriter.WriteLine("Setups: " + lines[2]);
-                    oStreamWriter.WriteLine("HeightDifference: " + string.Format("{0:F5}", deltap));
+                    oStreamWriter.WriteLine("HeightDifference: " + string.Format("{0:F5}", heightDifference));
                     oStreamWriter.WriteLine("Datafile: " + FileName);
                     oStreamWriter.WriteLine("Journal page: " + journal);
                     oStreamWriter.WriteLine("");
@@ -1678,7 +1678,7 @@ namespace TrigLevelling
                                             " " +
                                             distanceSend +
                                             " " +
-                                            disSend +
+                                            heightSend +
                                             " " +
                                             journalSend +
                                             " " +
@@ -1701,7 +1701,7 @@ namespace TrigLevelling
                 using (var fOut = new FileStream(printfilename, FileMode.Append, FileAccess.Write))
                 using (var oStreamWriter = new StreamWriter(fOut))
                 {
-                    double deltap = Double.Parse(lines[0]);
+                    double heightDifference = Double.Parse(lines[0]);
                     double dis = double.Parse(lines[1]);
 
                     DateTime localDate = DateTime.Now.Date;
@@ -1713,8 +1713,8 @@ namespace TrigLevelling
                     string dateToString = date.Replace("-", ".");
                     string distanceToDatabase = string.Format("{0:F2}", dis);
 
-                    string disSend =
-                        string.Format("{0:F5}", deltap).Replace(",", ".");
+                    string heightSend =
+                        string.Format("{0:F5}", heightDifference).Replace(",", ".");
 
                     string distanceSend = distanceToDatabase.Replace(",", ".");string journalSend = journal.Replace(",", ".");
 
@@ -1726,7 +1726,7 @@ namespace TrigLevelling
                     oStreamWriter.WriteLine("Temperature: " + temperature);
                     oStreamWriter.WriteLine("Distance: " + string.Format("{0:F3}", dis));
                     oStreamWriter.WriteLine("Setups: " + lines[2]);
-                    oStreamWriter.WriteLine("HeightDifference: " + string.Format("{0:F5}", deltap));
+                    oStreamWriter.WriteLine("HeightDifference: " + string.Format("{0:F5}", heightDifference));
                     oStreamWriter.WriteLine("Datafile: " + FileName);
                     oStreamWriter.WriteLine("Journal page: " + journal);
                     oStreamWriter.WriteLine("");
@@ -1744,7 +1744,7 @@ namespace TrigLevelling
                                             " " +
                                             distanceSend +
                                             " " +
-                                            disSend +
+                                            heightSend +
                                             " " +
                                             journalSend +
                                             " " +
