@@ -156,14 +156,14 @@ namespace TrigLevelling
             {
                 // Face1 and Face2 vertical lists are read pairwise, up to the shorter list. The
                 // prism constant is fixed at -0.04 m.
-                double val = MeasureRound.GetHeightDifference(targetHeight, rawVListFace1[i], rawVListFace2[i], rawDistance, ppm, -0.04);
+                double roundHeightDifference = MeasureRound.GetHeightDifference(targetHeight, rawVListFace1[i], rawVListFace2[i], rawDistance, ppm, -0.04);
                 // The sign flips only for direction 0 and only in the mean; heightDifference keeps
                 // the unflipped values.
-                double v = direction == 0 ? -val : val;
-                heightDifference.Add(val);
-                meanHeightDifference += v;
-                maxVal = Math.Max(maxVal, Math.Abs(val));
-                minVal = Math.Min(minVal, Math.Abs(val));
+                double signedHeightDifference = direction == 0 ? -roundHeightDifference : roundHeightDifference;
+                heightDifference.Add(roundHeightDifference);
+                meanHeightDifference += signedHeightDifference;
+                maxVal = Math.Max(maxVal, Math.Abs(roundHeightDifference));
+                minVal = Math.Min(minVal, Math.Abs(roundHeightDifference));
             }
             // Without a pair of angles mean and spread stay at zero.
             if (heightDifference.Count == 0)
