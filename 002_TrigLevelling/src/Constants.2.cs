@@ -89,11 +89,11 @@ namespace TrigLevelling
             // decimal separator must match the system setting.
             double temp = double.Parse(temperature);
 
-            double refIndex = refCalc.CarrierWaveLength;
+            double carrierWaveLength = refCalc.CarrierWaveLength;
 
             // 273.16 turns the Celsius temperature into kelvin for the pressure over temperature
             // term.
-            return refCalc.RefractiveIndex - refIndex * pressure / (273.16d + temp);
+            return refCalc.RefractiveIndex - carrierWaveLength * pressure / (273.16d + temp);
         }
     }
 }
