@@ -65,16 +65,15 @@ namespace TrigLevelling
                             double ppm, double prismconstant)
         {
             List<double> hvalues = new List<double>();
-            double sumSquare = 0;
+            double heightsTotal = 0;
             // Each instrument loops over its own face pairs, so the two directions may contribute
             // different numbers of rounds.
             for (int i = 0; i < rawAnglesVan1Face1.Count && i < rawAnglesVan1Face2.Count; i++)
             {
                 double value = MeasureRound.GetHeightDifference(Init.TargetHeightVan2, rawAnglesVan1Face1[i], rawAnglesVan1Face2[i], distanceVan1, ppm, prismconstant);
                 hvalues.Add(Math.Abs(value));
-                // Despite the name, this accumulates signed values, not squares; the absolute
-                // values go only to hvalues.
-                sumSquare += value;
+                // The total takes the signed values; the absolute values go only to hvalues.
+                heightsTotal += value;
             }
             for (int i = 0; i < rawAnglesVan2Face1.Count && i < rawAnglesVan2Face2.Count; i++)
             {
@@ -83,12 +82,12 @@ namespace TrigLevelling
                 double value = MeasureRound.GetHeightDifference(Init.TargetHeightVan1, rawAnglesVan2Face1[i], rawAnglesVan2Face2[i], distanceVan2, ppm, -prismconstant);
                 value = -value;
                 hvalues.Add(Math.Abs(value));
-                sumSquare += value;
+                heightsTotal += value;
             }
             // Divides by the total count from both directions, e.g. three rounds each way averages
             // six values. With no rounds the count is zero and the result is NaN.
-            sumSquare /= hvalues.Count;
-            return sumSquare;
+            heightsTotal /= hvalues.Count;
+            return heightsTotal;
         }
     }
 }
