@@ -1483,7 +1483,7 @@ namespace TrigLevelling
             double distance = meanCorrectedDist;
             string fixPointNumber = fixPoint;
             string journalValue = "";
-            double vanID = 1;
+            double setupCount = 1;
             string temp = temperature;
 
             string filepath = Resources.ResultsLogFolder + Path.GetFileNameWithoutExtension(FileName) + ".txt";
@@ -1494,7 +1494,7 @@ namespace TrigLevelling
 
                 double oldHeight = double.Parse(lines[0]);
                 double oldDist = double.Parse(lines[1]);
-                vanID = double.Parse(lines[2]) + 1;
+                setupCount = double.Parse(lines[2]) + 1;
                 temp = lines[3];
                 string oldFixPoint = lines[4];
                 height = oldHeight + meanHeight;
@@ -1515,7 +1515,7 @@ namespace TrigLevelling
             {
                 oStreamWriter.WriteLine(height);
                 oStreamWriter.WriteLine(distance);
-                oStreamWriter.WriteLine(vanID);
+                oStreamWriter.WriteLine(setupCount);
                 oStreamWriter.WriteLine(temp);
                 oStreamWriter.WriteLine(fixPointNumber);
                 oStreamWriter.WriteLine(journalValue);
@@ -1575,7 +1575,7 @@ namespace TrigLevelling
 
                 double oldHeight = double.Parse(lines[0]);
                 double oldDist = double.Parse(lines[1]);
-                double vanID = double.Parse(lines[2]);
+                double setupCount = double.Parse(lines[2]);
                 // Line 3 is parsed as a number here, so a temperature that is not numeric makes
                 // this method throw.
                 double temp = double.Parse(lines[3]);
@@ -1588,7 +1588,7 @@ namespace TrigLevelling
                 // one.
                 oldHeight -= lastLogHeight;
                 oldDist -= lastLogDist;
-                vanID -= 1;
+                setupCount -= 1;
 
 
 
@@ -1597,7 +1597,7 @@ namespace TrigLevelling
                 {
                     oStreamWriter.WriteLine(oldHeight);
                     oStreamWriter.WriteLine(oldDist);
-                    oStreamWriter.WriteLine(vanID);
+                    oStreamWriter.WriteLine(setupCount);
                     oStreamWriter.WriteLine(temp);
                     oStreamWriter.WriteLine(oldFixPoint);
                     oStreamWriter.WriteLine(oldJournalPoint);
