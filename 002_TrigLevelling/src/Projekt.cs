@@ -200,10 +200,10 @@ namespace TrigLevelling
             // Averaging the face-1 reading with the face-2 reading taken from 400 gives a zenith
             // angle free of index error. Example: 98.5000 and 301.5000 give (98.5 + 400 - 301.5) /
             // 2 = 98.5000 gon.
-            double hz = (verticalAngle1 + 400 - verticalAngle2) / 2;
+            double zenithAngle = (verticalAngle1 + 400 - verticalAngle2) / 2;
             // The angle is in gon, so π/200 converts it to radians (200 gon = π).
-            double cosHz = Math.Cos(3.141592653589793 * hz / 200);
-            double obO = distanceVan1 * cosHz;
+            double cosZenith = Math.Cos(Math.PI * zenithAngle / 200);
+            double obO = distanceVan1 * cosZenith;
             // This is Pythagoras: the leg along the vertical is removed from the slope distance.
             // If that leg is longer than distance, the square root is of a negative number and the
             // result is NaN.
@@ -335,7 +335,7 @@ namespace TrigLevelling
             // per metre. Multiplying by 1000 gives mm, and by 100 gives mm per 100 m. Example:
             // 0.0001 gon gives sin(1.5708e-6) × 1e5 ≈ 0.157 mm/100m.
             printObservation.stdMM =
-                1000 * Math.Sin(3.141592653589793 * SampleStandardDeviation(anglesDifferences) / 200) * 100;
+                1000 * Math.Sin(Math.PI * SampleStandardDeviation(anglesDifferences) / 200) * 100;
 
             // Criteria 
             printObservation.roundControlCriteriaVan1 = Init.UsePrecision ? correctedDistanceVan1 * Init.RoundCheckErrorConstantPrec / 100 : correctedDistanceVan1 * Init.RoundCheckErrorConstant / 100;
@@ -496,14 +496,14 @@ namespace TrigLevelling
                 File.ReadAllLines(TrigLevelling.Properties.Resources.ResultsLogFolder + file + ".txt");
 
             // Line 2 of the log is the setup count and line 7 is the stored signedFromVan value.
-            int resVan = Int32.Parse(lines[2]);
+            int setupCount = Int32.Parse(lines[2]);
             int vanid = int.Parse(lines[7]);
 
             // With 0 or 1 setups the stored instrument is used. An even count swaps 1 and 2, and
             // an odd count keeps the stored one.
-            if (resVan == 1 || resVan == 0) return vanid;
+            if (setupCount == 1 || setupCount == 0) return vanid;
 
-            if (resVan % 2 == 0)
+            if (setupCount % 2 == 0)
             {
                 if (vanid.Equals(1)) return 2;
                 return 1;
@@ -577,19 +577,19 @@ namespace TrigLevelling
                     // Pages are matched on their first 6 characters and count as neighbours when
                     // their last digits differ by exactly 1. A journal typed with fewer than 6
                     // characters matches none.
-                    var lastJournalIndex = ofsJournal[i]
+                    var journalId = ofsJournal[i]
                         .Substring(ofsJournal[i].Length - 8, 8);
 
 
-                    if (jStr.Length >= 6 && jStr.Substring(0, 6) == lastJournalIndex.Substring(0, 6))
+                    if (jStr.Length >= 6 && jStr.Substring(0, 6) == journalId.Substring(0, 6))
                     {
-                        var lastLJ = int.Parse(jStr.Substring(jStr.Length - 1, 1));
-                        var lastJSTR =
-                            int.Parse(lastJournalIndex.Substring(lastJournalIndex.Length - 1, 1));
+                        var typedLastDigit = int.Parse(jStr.Substring(jStr.Length - 1, 1));
+                        var journalIdLastDigit =
+                            int.Parse(journalId.Substring(journalId.Length - 1, 1));
 
-                        var jjj = Math.Abs(lastLJ - lastJSTR);
+                        var lastDigitGap = Math.Abs(typedLastDigit - journalIdLastDigit);
 
-                        if (jjj == 1)
+                        if (lastDigitGap == 1)
                         {
                             var inPutIndex1 = 0;
                             var inPutIndex2 = ofsJournal.Count - 1;
@@ -599,7 +599,7 @@ namespace TrigLevelling
                                 // id, so inPutIndex1 is its final occurrence. inPutIndex2 is
                                 // always the newest entry.
                                 if (ofsJournal[j].Substring(ofsJournal[j].Length - 8, 8) ==
-                                    lastJournalIndex)
+                                    journalId)
                                 {
                                     inPutIndex1 = j;
                                 }
@@ -618,8 +618,7 @@ namespace TrigLevelling
                             journalRef1 = ofsJournal[inPutIndex1];
                             journalRef2 = ofsJournal[inPutIndex2];
 
-                            var avgd = ((distanceVal1 + distanceVal2) / 2);
-                            distanceValue = (double)avgd;
+                            distanceValue = (double)((distanceVal1 + distanceVal2) / 2);
 
                             JournalFrom =
                                 ofsJournal[inPutIndex1];
@@ -644,18 +643,18 @@ namespace TrigLevelling
             string[] content = File.ReadAllLines(PrintFileName);
             int counter = content.Length;
 
-            string outpuFile;
+            string outputFile;
 
             // Without an earlier result block, the whole print file is the output.
             if (start == -1)
             {
-                outpuFile = PrintFileName;
+                outputFile = PrintFileName;
             }
 
             else
             {
-                outpuFile = TrigLevelling.Properties.Resources.ResultsLogFolder + "Print.txt";
-                using (var fOut = new FileStream(outpuFile, FileMode.Create, FileAccess.Write))
+                outputFile = TrigLevelling.Properties.Resources.ResultsLogFolder + "Print.txt";
+                using (var fOut = new FileStream(outputFile, FileMode.Create, FileAccess.Write))
                 using (var oStreamWriter = new StreamWriter(fOut))
                 {
                     // Offset 12 skips the previous result block written by PrintFinalizeToFile:
@@ -673,7 +672,7 @@ namespace TrigLevelling
             if (journalRef1 != null) journalRef1 = journalRef1.Replace("Journal page:", "").Trim();
             if (journalRef2 != null) journalRef2 = journalRef2.Replace("Journal page:", "").Trim();
 
-            return (outpuFile, journalRef1, journalRef2, distanceVal1, distanceVal2, distanceValue);
+            return (outputFile, journalRef1, journalRef2, distanceVal1, distanceVal2, distanceValue);
 
         }
 
@@ -882,11 +881,11 @@ namespace TrigLevelling
 
                 text += "Temperature: " + temperature + "\r\n";
 
-                double deltap = Double.Parse(lines[0]);
+                double heightDifference = Double.Parse(lines[0]);
                 double dis = Double.Parse(lines[1]);
 
                 text += "Setups: " + lines[2] + "\r\n";
-                text += "HeightDifference: " + string.Format("{0:F5}", deltap) + "\r\n";
+                text += "HeightDifference: " + string.Format("{0:F5}", heightDifference) + "\r\n";
                 text += "Distance: " + string.Format("{0:F2}", dis) + "\r\n";
             }
             catch
@@ -1138,13 +1137,13 @@ namespace TrigLevelling
                 sw.Dispose();
             }
 
-            bool val = UpdateLogVariableFile(currentCorrectedDistance, meanHeightDifference, connection.fixpoint, temperature);
+            bool lineClosed = UpdateLogVariableFile(currentCorrectedDistance, meanHeightDifference, connection.fixpoint, temperature);
 
             // The log is still updated for a transferred connection, but it never reports the line
             // as closed.
-            if (isTransfered) val = false;
+            if (isTransfered) lineClosed = false;
 
-            return val;
+            return lineClosed;
         }
 
         /// <summary>
@@ -1483,8 +1482,8 @@ namespace TrigLevelling
             double height = meanHeight;
             double distance = meanCorrectedDist;
             string fixPointNumber = fixPoint;
-            string jourenalValue = "";
-            double vanID = 1;
+            string journalValue = "";
+            double setupCount = 1;
             string temp = temperature;
 
             string filepath = Resources.ResultsLogFolder + Path.GetFileNameWithoutExtension(FileName) + ".txt";
@@ -1495,7 +1494,7 @@ namespace TrigLevelling
 
                 double oldHeight = double.Parse(lines[0]);
                 double oldDist = double.Parse(lines[1]);
-                vanID = double.Parse(lines[2]) + 1;
+                setupCount = double.Parse(lines[2]) + 1;
                 temp = lines[3];
                 string oldFixPoint = lines[4];
                 height = oldHeight + meanHeight;
@@ -1508,7 +1507,7 @@ namespace TrigLevelling
                     fixPointNumber = oldFixPoint;
                 }
 
-                jourenalValue = fixPoint;
+                journalValue = fixPoint;
             }
 
             using (var fOut = new FileStream(filepath, FileMode.Create, FileAccess.Write))
@@ -1516,10 +1515,10 @@ namespace TrigLevelling
             {
                 oStreamWriter.WriteLine(height);
                 oStreamWriter.WriteLine(distance);
-                oStreamWriter.WriteLine(vanID);
+                oStreamWriter.WriteLine(setupCount);
                 oStreamWriter.WriteLine(temp);
                 oStreamWriter.WriteLine(fixPointNumber);
-                oStreamWriter.WriteLine(jourenalValue);
+                oStreamWriter.WriteLine(journalValue);
 
                 oStreamWriter.WriteLine(MainForm.direction);
                 oStreamWriter.WriteLine(MainForm.signedFromVan);
@@ -1531,7 +1530,7 @@ namespace TrigLevelling
             // end points are set. A start or end point of "" or "0" counts as unset.
             if (MainForm.hasTieIn != 0)
             {
-                if (jourenalValue != "0" && jourenalValue != "" && fixPointNumber != "0")
+                if (journalValue != "0" && journalValue != "" && fixPointNumber != "0")
                 {
                     return true;
                 }
@@ -1576,7 +1575,7 @@ namespace TrigLevelling
 
                 double oldHeight = double.Parse(lines[0]);
                 double oldDist = double.Parse(lines[1]);
-                double vanID = double.Parse(lines[2]);
+                double setupCount = double.Parse(lines[2]);
                 // Line 3 is parsed as a number here, so a temperature that is not numeric makes
                 // this method throw.
                 double temp = double.Parse(lines[3]);
@@ -1589,7 +1588,7 @@ namespace TrigLevelling
                 // one.
                 oldHeight -= lastLogHeight;
                 oldDist -= lastLogDist;
-                vanID -= 1;
+                setupCount -= 1;
 
 
 
@@ -1598,7 +1597,7 @@ namespace TrigLevelling
                 {
                     oStreamWriter.WriteLine(oldHeight);
                     oStreamWriter.WriteLine(oldDist);
-                    oStreamWriter.WriteLine(vanID);
+                    oStreamWriter.WriteLine(setupCount);
                     oStreamWriter.WriteLine(temp);
                     oStreamWriter.WriteLine(oldFixPoint);
                     oStreamWriter.WriteLine(oldJournalPoint);
@@ -1626,7 +1625,7 @@ namespace TrigLevelling
                 using (var fOut = new FileStream(file, FileMode.Append, FileAccess.Write))
                 using (var oStreamWriter = new StreamWriter(fOut))
                 {
-                    double deltap = Double.Parse(lines[0]);
+                    double heightDifference = Double.Parse(lines[0]);
                     double dis = double.Parse(lines[1]);
 
                     // The date and the time both come from local time. In
@@ -1642,8 +1641,8 @@ namespace TrigLevelling
                     string distanceToDatabase = string.Format("{0:F2}", dis);
 
                     // Decimal commas become dots so that the "#" record uses dots in any culture.
-                    string disSend =
-                        string.Format("{0:F5}", deltap).Replace(",", ".");
+                    string heightSend =
+                        string.Format("{0:F5}", heightDifference).Replace(",", ".");
 
                     // journal must not be null here, or Replace throws and the catch reports the
                     // failure.
@@ -1658,7 +1657,7 @@ namespace TrigLevelling
                     oStreamWriter.WriteLine("Temperature: " + temperature);
                     oStreamWriter.WriteLine("Distance: " + string.Format("{0:F3}", dis));
                     oStreamWriter.WriteLine("Setups: " + lines[2]);
-                    oStreamWriter.WriteLine("HeightDifference: " + string.Format("{0:F5}", deltap));
+                    oStreamWriter.WriteLine("HeightDifference: " + string.Format("{0:F5}", heightDifference));
                     oStreamWriter.WriteLine("Datafile: " + FileName);
                     oStreamWriter.WriteLine("Journal page: " + journal);
                     oStreamWriter.WriteLine("");
@@ -1679,7 +1678,7 @@ namespace TrigLevelling
                                             " " +
                                             distanceSend +
                                             " " +
-                                            disSend +
+                                            heightSend +
                                             " " +
                                             journalSend +
                                             " " +
@@ -1702,7 +1701,7 @@ namespace TrigLevelling
                 using (var fOut = new FileStream(printfilename, FileMode.Append, FileAccess.Write))
                 using (var oStreamWriter = new StreamWriter(fOut))
                 {
-                    double deltap = Double.Parse(lines[0]);
+                    double heightDifference = Double.Parse(lines[0]);
                     double dis = double.Parse(lines[1]);
 
                     DateTime localDate = DateTime.Now.Date;
@@ -1714,8 +1713,8 @@ namespace TrigLevelling
                     string dateToString = date.Replace("-", ".");
                     string distanceToDatabase = string.Format("{0:F2}", dis);
 
-                    string disSend =
-                        string.Format("{0:F5}", deltap).Replace(",", ".");
+                    string heightSend =
+                        string.Format("{0:F5}", heightDifference).Replace(",", ".");
 
                     string distanceSend = distanceToDatabase.Replace(",", ".");string journalSend = journal.Replace(",", ".");
 
@@ -1727,7 +1726,7 @@ namespace TrigLevelling
                     oStreamWriter.WriteLine("Temperature: " + temperature);
                     oStreamWriter.WriteLine("Distance: " + string.Format("{0:F3}", dis));
                     oStreamWriter.WriteLine("Setups: " + lines[2]);
-                    oStreamWriter.WriteLine("HeightDifference: " + string.Format("{0:F5}", deltap));
+                    oStreamWriter.WriteLine("HeightDifference: " + string.Format("{0:F5}", heightDifference));
                     oStreamWriter.WriteLine("Datafile: " + FileName);
                     oStreamWriter.WriteLine("Journal page: " + journal);
                     oStreamWriter.WriteLine("");
@@ -1745,7 +1744,7 @@ namespace TrigLevelling
                                             " " +
                                             distanceSend +
                                             " " +
-                                            disSend +
+                                            heightSend +
                                             " " +
                                             journalSend +
                                             " " +
