@@ -239,7 +239,7 @@ namespace TrigLevelling
         {
             _logger.Info("Pressed - BtnTransfer");
             SetStatus("Transfering...");
-            _isTransfered = true;
+            _isTransferred = true;
 
             VanId = _project.FindVanID();
             HasTieIn = 0;
@@ -410,7 +410,7 @@ namespace TrigLevelling
                 {
                     TieIn.RawDistance = _rawDistanceVan1;
                     TieIn.VerticalAngles = _van1Angles;
-                    isPrintFile = _project.PrintConnectionToFile(_measureList, TieIn, _isTransfered,
+                    isPrintFile = _project.PrintConnectionToFile(_measureList, TieIn, _isTransferred,
                         !string.IsNullOrWhiteSpace(TbAvgTemp.Text) ? TbAvgTemp.Text : "0");
                     _isConnecting = false;
                     // Each saved tie-in increments HasTieIn. Its parity is used elsewhere to pick
@@ -449,7 +449,7 @@ namespace TrigLevelling
                     ToggleStatusLineVsBoxes(true);
                 }
 
-                _isTransfered = false;
+                _isTransferred = false;
                 new SoundPlayer().PlaySync();
                 _logger.Info("Save - END");
             }
@@ -459,7 +459,7 @@ namespace TrigLevelling
                 _logger.Error("Save error", err);
                 SetStatus("Observation not saved!");
                 UpdateUI();
-                _isTransfered = false;
+                _isTransferred = false;
                 UpdateStatusBoxes();
                 MessageBox.Show("Der skete en fejl. Målingen er ikke blevet gemt", "FEJL", MessageBoxButtons.OK,
                     MessageBoxIcon.Error);
@@ -485,7 +485,7 @@ namespace TrigLevelling
                         DataGridUpdate();
                         if (_isActivelyMeasuring)
                         {
-                            _project.CalulateControls(_measureList);
+                            _project.CalculateControls(_measureList);
                             SetControls();
                         }
                     }

@@ -612,7 +612,7 @@ namespace TrigLevelling
 
                     _project.InitializePrintObservation(_van1Angles, _rawDistanceVan1, _van2Angles, _rawDistanceVan2);
 
-                    _project.CalulateControls(_measureList);
+                    _project.CalculateControls(_measureList);
 
                     SetControls();
 

@@ -28,7 +28,7 @@ namespace TrigLevelling
         
         List<MeasureDataGridViewModel> _measureList = new List<MeasureDataGridViewModel>();
         private BackgroundWorker _bw, _bwTieIn;
-        private bool _stopPressed, _lostConnection, _isConnecting, _isTransfered, _isAdding, _isActivelyMeasuring, _distanceCalculated;
+        private bool _stopPressed, _lostConnection, _isConnecting, _isTransferred, _isAdding, _isActivelyMeasuring, _distanceCalculated;
         private int _previousTieInRounds, _sensorTargetID;
         private double _targetH;
         private AngleFaces _van1Angles, _van2Angles;

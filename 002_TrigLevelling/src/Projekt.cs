@@ -210,7 +210,7 @@ namespace TrigLevelling
             return Math.Sqrt(distance * distance - obO * obO);
         }
 
-        public void CalulateControls(List<MeasureDataGridViewModel> measureList)
+        public void CalculateControls(List<MeasureDataGridViewModel> measureList)
         {
             // Without an observation there are no rounds to check, and criteria and controls keep
             // their previous values.
@@ -953,7 +953,7 @@ namespace TrigLevelling
         /// Writes one connection to both files, adds its mean to the log totals and returns true
         /// when this closed the line.
         /// </summary>
-        public bool PrintConnectionToFile(List<MeasureDataGridViewModel> measureList, Connection connection, bool isTransfered, string temperature)
+        public bool PrintConnectionToFile(List<MeasureDataGridViewModel> measureList, Connection connection, bool isTransferred, string temperature)
         {
             measureList = measureList.Where(m => { return !m.SumRow; }).ToList();
 
@@ -996,7 +996,7 @@ namespace TrigLevelling
             using (var fOut = new FileStream(FileName, FileMode.Append, FileAccess.Write))
             using (sw = new StreamWriter(fOut))
             {
-                if (isTransfered)
+                if (isTransferred)
                 {
                     sw.Write("T ");
                 }
@@ -1073,7 +1073,7 @@ namespace TrigLevelling
             using (var fOut = new FileStream(PrintFileName, FileMode.Append, FileAccess.Write))
             using (sw = new StreamWriter(fOut))
             {
-                if (isTransfered)
+                if (isTransferred)
                 {
                     sw.Write("T ");
                 }
@@ -1141,7 +1141,7 @@ namespace TrigLevelling
 
             // The log is still updated for a transferred connection, but it never reports the line
             // as closed.
-            if (isTransfered) lineClosed = false;
+            if (isTransferred) lineClosed = false;
 
             return lineClosed;
         }

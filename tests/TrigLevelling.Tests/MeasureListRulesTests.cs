@@ -112,7 +112,7 @@ namespace TrigLevelling.Tests
         [Theory]
         [InlineData(false, 0.02, 0.03, 0.04, 0.1)]
         [InlineData(true, 0.01, 0.015, 0.02, 0.05)]
-        public void CalulateControls_ComparesTheEnabledRounds_WithTheModesCriteria(bool precision,
+        public void CalculateControls_ComparesTheEnabledRounds_WithTheModesCriteria(bool precision,
             double roundCriteria, double roundsCriteria, double anglesCriteria, double distanceCriteria)
         {
             UseSettings(precision);
@@ -124,7 +124,7 @@ namespace TrigLevelling.Tests
             Observation controls = Project.PrintObservation;
 
             // Round 1 switched off: the spreads of rounds 0 and 2.
-            project.CalulateControls(project.MeasureListUpdate(Rows(true, false, true), van1, van2, 10, 10));
+            project.CalculateControls(project.MeasureListUpdate(Rows(true, false, true), van1, van2, 10, 10));
             Assert.Equal(5.0, controls.RoundControlVan1, 9);
             Assert.Equal(10.0, controls.RoundControlVan2, 9);
             Assert.Equal(7.5, controls.RoundsControlValue, 9);
@@ -137,7 +137,7 @@ namespace TrigLevelling.Tests
             Assert.Equal(distanceCriteria, controls.DistanceControlCriteria, 9);
 
             // No grid rows yet: every round counts.
-            project.CalulateControls(new List<MeasureDataGridViewModel>());
+            project.CalculateControls(new List<MeasureDataGridViewModel>());
             Assert.Equal(20.0, controls.RoundControlVan1, 9);
             Assert.Equal(20.0, controls.RoundControlVan2, 9);
             Assert.Equal(7.7, controls.RoundsControlValue, 9);
@@ -152,7 +152,7 @@ namespace TrigLevelling.Tests
             project.CalculateMeasurementDistance(10, 10);
             project.InitializePrintObservation(van1, 10, van2, 10);
             var rows = project.MeasureListUpdate(Rows(true, true), van1, van2, 10, 10);
-            project.CalulateControls(rows);
+            project.CalculateControls(rows);
             List<double?> Checks() => project.MeasureListUpdate(rows, van1, van2, 10, 10).Take(2).Select(m => m.AngleCheck).ToList();
             var checks = Checks();
 

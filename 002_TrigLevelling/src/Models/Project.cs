@@ -23,7 +23,7 @@ namespace TrigLevelling.Models
         // Setup navigation support - store all state needed for undo
         private readonly Stack<MeasurementSnapshot> _previousSetups = new Stack<MeasurementSnapshot>();
         /// <summary>
-        /// Shared by every Project instance. CalulateControls, PrintObservationsToFile and
+        /// Shared by every Project instance. CalculateControls, PrintObservationsToFile and
         /// MeasureListUpdate all read it, and DeleteLastSetupUpdateLog replaces it from a snapshot.
         /// It is null until InitializePrintObservation runs.
         /// </summary>
@@ -273,7 +273,7 @@ namespace TrigLevelling.Models
         /// PrintObservation, and it must run before PrintObservationsToFile, which only prints
         /// them.
         /// </summary>
-        public void CalulateControls(List<MeasureDataGridViewModel> measureList)
+        public void CalculateControls(List<MeasureDataGridViewModel> measureList)
         {
             if (PrintObservation == null) return;
 
@@ -775,7 +775,7 @@ namespace TrigLevelling.Models
         /// only when the log reports that both end points are set and the connection was not
         /// transferred.
         /// </summary>
-        public bool PrintConnectionToFile(List<MeasureDataGridViewModel> measureList, Connection connection, bool isTransfered,
+        public bool PrintConnectionToFile(List<MeasureDataGridViewModel> measureList, Connection connection, bool isTransferred,
             string temperature)
         {
             measureList = measureList.Where(m => m.SumRow == false).ToList();
@@ -810,7 +810,7 @@ namespace TrigLevelling.Models
             using (StreamWriter writer = new StreamWriter(stream))
 
             {
-                if (isTransfered)
+                if (isTransferred)
                 {
                     writer.Write("T ");
                 }
@@ -876,7 +876,7 @@ namespace TrigLevelling.Models
             using (FileStream stream = new FileStream(PrintFileName, FileMode.Append, FileAccess.Write))
             using (StreamWriter writer = new StreamWriter(stream))
             {
-                if (isTransfered)
+                if (isTransferred)
                 {
                     writer.Write("T ");
                 }
@@ -934,7 +934,7 @@ namespace TrigLevelling.Models
             accepts = UpdateLogVariableFile(corrDist, heightDifMean, connection.Fixpoint, temperature);
 
             // A transferred connection is logged but never reports acceptance.
-            if (isTransfered)
+            if (isTransferred)
             {
                 accepts = false;
             }
@@ -943,7 +943,7 @@ namespace TrigLevelling.Models
 
         /// <summary>
         /// Appends both vans' rounds and the controls to the data file. The control values come
-        /// from the last CalulateControls. The accumulated log changes only when Printed is true.
+        /// from the last CalculateControls. The accumulated log changes only when Printed is true.
         /// </summary>
         public void PrintObservationsToFile(List<MeasureDataGridViewModel> measureList)
         {
